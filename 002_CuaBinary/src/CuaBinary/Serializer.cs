@@ -1,0 +1,315 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+
+using Util;
+using DeBinary;
+using VM;
+
+namespace CuaBinary
+{
+    public sealed class Serializer
+    {
+     
+
+        public static void Write(object obj, IStream os)
+        {
+            WriteValue(obj, null, os);
+        }
+
+         public static object Read(object type, IStream os)
+        {
+
+            if (type as IType== null)
+                return DeBinary.Serializer.Read(type as Type, os);
+
+            return ReadValue(type as IType, os);
+        }
+        private static void WriteValue(object obj, Type type, IStream os)
+        {  
+            if (obj != null)
+            {
+                type = obj.GetType();
+            }
+
+
+            if (type ==  typeof(string))
+            {
+                string str = obj as string;
+                os.WriteString(str != null ? (string)obj : string.Empty);
+            }
+            else if (type == typeof(System.Char))
+            {
+                os.WriteInt32((System.Char)obj);
+            }
+            else if (type == typeof(short))
+            {
+                os.WriteInt32((short)obj);
+            }
+            else if (type == typeof(int))
+            {
+                os.WriteInt32((int)obj);
+            }
+            else if (type == typeof(long))
+            {
+                os.WriteInt64((long)obj);
+            }
+            else if (type == typeof(float))
+            {
+                os.WriteSingle((float)obj);
+            }
+            else if (type == typeof(double))
+            {
+                os.WriteDouble((double)obj);
+            }
+            else if (type == typeof(bool))
+            {
+                os.WriteInt32((bool)obj ? 1 : 0);
+            }
+            else if (type.BaseType ==typeof(Enum))
+            {
+                os.WriteInt32((int)obj);
+            }
+            else if (type ==typeof(byte[]))
+            {
+                os.WriteBytes(obj as byte[]);
+            }
+            else
+            {
+                var _obj = CuaInstance.RetriveSpecifyValue(obj);
+                if (obj != _obj)
+                {
+                    obj = _obj;
+                    type = _obj.GetType();
+                }
+
+                if (type.IsArray)
+                {
+                    if (obj != null)
+                    {
+                        Array array = (Array)obj;
+                        os.WriteInt32(array.Length);
+
+                        Type elementType = array.GetType().GetElementType();
+                        for (int i = 0; i < array.Length; i++)
+                        {
+                            WriteValue(array.GetValue(i), elementType, os);
+                        }
+                    }
+                    else
+                    {
+                        os.WriteInt32(0); 
+                    }
+                }
+                else if (typeof(IList).IsAssignableFrom(type))
+                {
+                    if (obj != null)
+                    {
+                        IList list = (IList)obj;
+                        os.WriteInt32(list.Count);
+
+                                             
+                        Type[] type2Args = type.GetGenericArguments();
+                        for (int i = 0; i < list.Count; i++)
+                        {
+                            WriteValue(list[i], type2Args[0], os);
+                        }
+                    }
+                    else
+                    {
+                        os.WriteInt32(0);
+                    }
+                }
+                else if (typeof(IDictionary).IsAssignableFrom(type))
+                {
+                    if (obj != null)
+                    {
+                        IDictionary dictionary = (IDictionary)obj;
+                        os.WriteInt32(dictionary.Count);
+
+                        Type[] type2Args = type.GetGenericArguments();
+                        foreach (DictionaryEntry de in dictionary)
+                        {
+                            WriteValue(de.Key, type2Args[0], os);
+                            WriteValue(de.Value, type2Args[1], os);
+                        }
+                    }
+                    else
+                    {
+                        os.WriteInt32(0);
+                    }
+                }
+                else
+                {
+                    CuaInstance cFinsObj = obj as CuaInstance;
+                    if (cFinsObj!=null)
+                    {
+                        List<IField> fs = new List<IField>();
+                        IField[] members = cFinsObj.type.GetFields(BindingFlags.Instance | BindingFlags.Public);
+                        foreach (var item in members)
+                        {
+                            if (item.IsDefined(cFinsObj.type.env.GetType(typeof(IgnoreAttribute)), true))
+                                continue;
+                            fs.Add(item);
+                        }
+                        fs.Sort((x, y) => (x.name.CompareTo(y.name)));
+
+                        foreach (var item in fs)
+                        {
+
+                            object v = item.GetValue(obj);
+                            WriteValue(v, item.fieldType.type, os);
+                        }
+
+
+                    }
+                    else
+                    {
+                        FieldInfo[] fs = type.GetFields(BindingFlags.Instance | BindingFlags.Public);
+
+                        Array.Sort(fs, (x, y) => (x.Name.CompareTo(y.Name)));
+                        for (int i = 0; i < fs.Length; i++)
+                        {
+                            FieldInfo f = fs[i];
+                            if (f.IsDefined(typeof(IgnoreAttribute), true))
+                            {
+                                continue;
+                            }
+                            object value = f.GetValue(obj);
+                            WriteValue(value, f.FieldType, os);
+                        }
+                    }
+
+                }
+            }
+        }
+        static Dictionary<IType, Cache> m_caches = new Dictionary<IType, Cache>();
+        static object ReadValue(IType t, IStream os)
+        {
+            if (t.type == typeof(string))
+            {
+                return os.ReadString();
+            }
+            else if (t.type == typeof(System.Char))
+            {
+                return (System.Char)os.ReadInt32();
+            }
+            else if (t.type == typeof(short))
+            {
+                return (short)os.ReadInt32();
+            }
+            else if (t.type == typeof(int))
+            {
+                return os.ReadInt32();
+            }
+            else if (t.type == typeof(long))
+            {
+                return os.ReadInt64();
+            }
+            else if (t.type == typeof(float))
+            {
+                return os.ReadSingle();
+            }
+            else if (t.type == typeof(double))
+            {
+                return os.ReadDouble();
+            }
+            else if (t.type == typeof(bool))
+            {
+                return os.ReadInt32() == 1 ? true : false;
+            }
+            else if (t.type.BaseType == typeof(Enum))
+            {
+                return Enum.ToObject(t.type, os.ReadInt32());
+            }
+            else if (t.type == typeof(byte[]))
+            {
+                return os.ReadBytes();
+            }
+            else if (t.IsArray)
+            {
+                int size = os.ReadInt32();
+                var ety = (t as IArrayType).GetElementType();
+                Array array = Array.CreateInstance(ety.type, size);
+                for (int i = 0; i < size; i++)
+                {
+                    array.SetValue(ReadValue(ety, os), i);
+                }
+                return array;
+            }
+            else
+            {
+                object tval = t.InitObj();
+
+             
+                var   tv = CuaInstance.RetriveSpecifyValue(tval);
+                
+
+                if (typeof(IList).IsAssignableFrom(t.type))
+                {
+                    int size = os.ReadInt32();
+
+                    for (int i = 0; i < size; i++)
+                    {
+                        (tv as IList).Add(ReadValue(t.gargs[0], os));
+                    }
+
+                }
+                else if (typeof(IDictionary).IsAssignableFrom(t.type))
+                {
+                    int size = os.ReadInt32();
+
+                    for (int i = 0; i < size; i++)
+                    {
+                        object key = ReadValue(t.gargs[0], os);
+                        object value = ReadValue(t.gargs[1], os);
+                        (tv as IDictionary).Add(key, value);
+                    }
+                }
+                else
+                {
+                    Cache cache;
+                    lock (m_caches)
+                    {
+                        if (!m_caches.TryGetValue(t, out cache))
+                        {
+                            m_caches.Add(t, cache = new Cache(t));
+                        }
+                    }
+                    for (int i = 0; i < cache.fs.Count; i++)
+                    {
+                        IField f = cache.fs[i];
+                        object value = ReadValue(f.fieldType, os);
+                        f.SetValue(tv, value);
+                    }
+                }
+                return tval;
+            }
+        }
+        class Cache
+        {
+            public Cache(IType type)
+            {
+                this.type = type;
+                IField[] members = type.GetFields(BindingFlags.Instance | BindingFlags.Public);
+                for (int i = 0; i < members.Length; i++)
+                {
+                    IField p = members[i];
+                    if (p.IsDefined(type.env.GetType(typeof(IgnoreAttribute)),true))
+                        continue;
+                    fs.Add(p);
+                }
+                fs.Sort((x, y) => (x.name.CompareTo(y.name)));
+            }
+            public List<IField> fs = new List<IField>();
+            public IType type;
+        }
+
+
+    }
+
+
+
+}

@@ -1,0 +1,12 @@
+/*
+ * Attaches a single untyped object, o, to a GameObject.
+ */
+using UnityEngine;
+
+namespace garderel
+{
+    public class AttackScript : MonoBehaviour
+    {
+        public object o { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+// 数据模块暂存
+namespace garderel.LSharpScript {
+    enum AchieveCount {
+        GetLookAdsNum   = 102,
+    }
+}

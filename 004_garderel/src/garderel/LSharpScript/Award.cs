@@ -1,0 +1,8 @@
+namespace garderel.LSharpScript
+{
+    public class Award
+    {
+        public LvType type;
+        public int Id;
+    }
+}

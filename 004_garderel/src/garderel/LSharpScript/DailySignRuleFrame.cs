@@ -1,0 +1,11 @@
+using garderel.cfg;
+using UnityEngine.UI;
+using garderel.tab;
+
+namespace garderel.LSharpScript
+{
+    public partial class DailySignRuleFrame
+    {
+      
+    }
+}

@@ -1,0 +1,66 @@
+using garderel.cfg;
+using garderel.LSharpScript;
+using garderel.pps;
+using Util;
+using UnityEngine;
+using UnityEngine.UI;
+using System;
+
+namespace garderel.LSharpScript
+{
+    public class GetMoneyShowItemPanel : ILSharpScript
+    {
+        public UnityEngine.UI.Text TimeText;
+        public UnityEngine.UI.Text NumText;
+        public UnityEngine.UI.Button Btn;
+
+        private void __LoadComponet(UnityEngine.Transform transform)
+        {
+            TimeText = transform.Find("@TimeText").GetComponent<UnityEngine.UI.Text>();
+            NumText = transform.Find("@NumText").GetComponent<UnityEngine.UI.Text>();
+            Btn = transform.Find("@Btn").GetComponent<UnityEngine.UI.Button>();
+        }
+
+        private void __DoInit()
+        {
+
+        }
+
+        private void __DoUninit()
+        {
+
+        }
+
+        private void __DoShow()
+        {
+
+        }
+
+        private void __DoHide()
+        {
+
+        }
+
+
+        public override void OnInitialize(BehaviorWrapper api)
+        {
+            __LoadComponet((api as Component).transform);
+            __DoInit();
+            base.OnInitialize(api);
+            this.Btn.onClick.AddListener(() =>
+            {
+
+            });
+        }
+
+        private void SetValue(ExchangeRMBRecordsNotify.Record record)
+        {
+            var wxdaKuan = CSingleton<garderel.tab.wxdakuan>.Inst().Find(record.mId);
+            DateTime timetest = TimerManager.twepoch.AddSeconds(record.time);
+            this.TimeText.text = timetest.ToString();
+            this.NumText.text = CodeStr.StrValue(20003, wxdaKuan.renminbi * 1.000f / 10000);
+        }
+
+    }
+}
+//end

@@ -1,0 +1,6 @@
+namespace garderel.LSharpScript {
+    public enum MsgBoxType {
+        Mbt_OkCancel,
+        Mbt_Ok,
+    }
+}

@@ -1,0 +1,83 @@
+using garderel.cfg;
+using garderel.LSharpScript;
+using Util;
+using UnityEngine;
+using UnityEngine.UI;
+using garderel.tab;
+
+namespace garderel.LSharpScript
+{
+    public class NewPlayerPageItemPanel : ILSharpScript
+    {
+        public UnityEngine.UI.Text norm_name;
+        public UnityEngine.UI.Text select_name;
+        public UnityEngine.Transform point;
+        public UnityEngine.UI.Text day;
+
+        private void __LoadComponet(UnityEngine.Transform transform)
+        {
+            norm_name = transform.Find("norm/@name").GetComponent<UnityEngine.UI.Text>();
+            select_name = transform.Find("select/@name").GetComponent<UnityEngine.UI.Text>();
+            point = transform.Find("@point");
+            day = transform.Find("@day").GetComponent<UnityEngine.UI.Text>();
+        }
+
+        private void __DoInit()
+        {
+
+        }
+
+        private void __DoUninit()
+        {
+
+        }
+
+        private void __DoShow()
+        {
+
+        }
+
+        private void __DoHide()
+        {
+
+        }
+
+
+        public override void OnInitialize(BehaviorWrapper api)
+        {
+            __LoadComponet((api as Component).transform);
+            __DoInit();
+            base.OnInitialize(api);
+
+            (api as Component).GetComponent<Button>().onClick.AddListener(() =>
+            {
+                (api as LSharpItemPanel).Select();
+            });
+        }
+
+        public override void OnUnInitialize()
+        {
+            __DoUninit();
+            base.OnUnInitialize();
+        }
+
+        public override void OnShow()
+        {
+            __DoShow();
+            base.OnShow();
+        }
+
+        public override void OnHide()
+        {
+            __DoHide();
+            base.OnHide();
+        }
+
+        public void SetValue(int page)
+        {
+
+        }
+
+    }
+}
+//end

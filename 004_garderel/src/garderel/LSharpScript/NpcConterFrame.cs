@@ -1,0 +1,127 @@
+using garderel.cfg;
+using garderel.pps;
+using garderel.tab;
+using Util;
+using BaseFuncUtil;
+using HtmlAgilityPack;
+using config;
+
+namespace garderel.LSharpScript{
+    public class NpcConterFrame : ILSharpScript
+    {
+        public UnityEngine.UI.Text bg_title;
+        public UnityEngine.UI.Button bg_close;
+        public UnityEngine.UI.Button ad;
+        public UnityEngine.UI.Text  ad_Text;
+        public UnityEngine.UI.Text CaishenShow;
+        public UnityEngine.UI.Image caishen;
+        public UnityEngine.UI.Image zhoujie;
+        private int m_mid;
+        private garderel.cfg.item m_item;
+
+        void __LoadComponet(UnityEngine.Transform transform)
+        {
+            bg_title   = (UnityEngine.UI.Text)transform.Find("bg/@title").GetComponent<UnityEngine.UI.Text>();
+            bg_close   = (UnityEngine.UI.Button)transform.Find("bg/@close").GetComponent<UnityEngine.UI.Button>();
+            ad   = (UnityEngine.UI.Button)transform.Find("@ad").GetComponent<UnityEngine.UI.Button>();
+            ad_Text   = (UnityEngine.UI.Text )transform.Find("@ad/@Text").GetComponent<UnityEngine.UI.Text >();
+            CaishenShow   = (UnityEngine.UI.Text)transform.Find("@CaishenShow").GetComponent<UnityEngine.UI.Text>();
+            caishen   = (UnityEngine.UI.Image)transform.Find("@caishen").GetComponent<UnityEngine.UI.Image>();
+            zhoujie   = (UnityEngine.UI.Image)transform.Find("@zhoujie").GetComponent<UnityEngine.UI.Image>();
+        }
+        
+        void __DoInit()
+        {
+        }
+        
+        void __DoUninit()
+        {
+        }
+
+        void __DoShow()
+        {
+        }
+
+        void __DoHide()
+        {
+        }
+		
+		public override void OnInitialize(BehaviorWrapper api)
+        {
+            __LoadComponet(api.transform);
+            
+            __DoInit();
+            
+            base.OnInitialize(api);
+            
+            bg_close.onClick.AddListener(()=>
+            {
+                GuiManager.Inst().HideFrame(api);
+                HomeSceneManager.Inst().LevelNpc();
+            });
+
+            ad.onClick.AddListener(() =>
+            {
+                if (m_item!=null)
+                {
+                    if (m_item.levels[0].value - HSingleton<PlayerModule>.Inst().GetNpcCount(m_item) > 0)
+                    {
+                        HomeSceneManager.Inst().Record(garderel.pps.CombatRequest.CType.Npc, m_mid);
+                    }
+                    else
+                    {
+                        HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10023) ,0f);
+                    }
+                }
+                GuiManager.Inst().HideFrame(api);
+            });
+        }
+
+        public override void OnShow()
+        {
+            base.OnShow();
+            
+            HSingleton<PlayerModule>.Inst().onPlayerSync.Add(RefreshShow);
+        }
+        public override void OnHide()
+        {
+            HSingleton<PlayerModule>.Inst().onPlayerSync.Rmv(RefreshShow);
+			
+			base.OnHide();
+        }
+        
+        public override void OnUnInitialize()
+        {
+            
+            base.OnUnInitialize();
+        }
+        private void RefreshShow()
+        {
+            OnDisplay(m_mid);
+        }
+        
+        public void OnDisplay(int mId)
+        {
+            m_mid = mId;
+             
+            m_item =  CSingleton<garderel.tab.item>.Inst().Find(mId);
+            
+            Util.UnityHelper.ShowHide(caishen,mId == 5001);
+            Util.UnityHelper.ShowHide(zhoujie,mId == 5002);
+            
+            switch ((NpcId)mId) {
+                case NpcId.chaishen:
+                    bg_title.text = CodeStr.StrValue(10015);
+                break;
+                case NpcId.zhoujie:
+                    bg_title.text = CodeStr.StrValue(10016);
+                    break;
+            }
+
+            if (m_item!=null)
+            {
+                CaishenShow.text = CodeStr.StrValue(40001, m_item.levels[0].value - HSingleton<PlayerModule>.Inst().GetNpcCount(m_item));
+            }
+        }
+    }
+}
