@@ -5,7 +5,6 @@
  */
 using System;
 using System.Collections.Generic;
-using UnityEditor;
 using System.IO;
 using UnityEngine;
 

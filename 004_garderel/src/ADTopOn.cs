@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cat;
 using UnityEngine;
 using Util;
 using Logger = Util.Logger;

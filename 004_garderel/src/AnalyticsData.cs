@@ -39,7 +39,7 @@ public class AnalyticsData : Singleton<AnalyticsData>, IPluginLib
     /// <summary>
     /// 账号
     /// </summary>
-    public void SetAccount(string accountId, int accountType, string name, int lv, Gender gender, int age, string srvId)
+    public void SetAccount(string accountId, int accountType, string name, int lv, Gender gender = default, int age = 0, string srvId = null)
     {
         var p = TDGAProfile.SetProfile(accountId);
         p.SetProfileType((TDGAProfile.ProfileType)accountType);

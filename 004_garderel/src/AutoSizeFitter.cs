@@ -12,6 +12,13 @@ using UnityEngine.UI;
 [RequireComponent(typeof (RectTransform))]
 public class AutoSizeFitter : MonoBehaviour
 {
+    [System.Flags]
+    public enum Layout
+    {
+        Width = 1,
+        Height = 2,
+    }
+
     public RectTransform target;
 
     public int type;

@@ -6,9 +6,7 @@
 using System;
 using UnityEngine;
 using Util.ILSharp;
-using SimpleJSON;
 using Util;
-using Util.Extention;
 
 
 public abstract class ILSharpWrapper : BehaviorWrapper, IInvokable

@@ -5,7 +5,6 @@
  */
 using UnityEngine;
 using Util.ILSharp;
-using SimpleJSON;
 using System;
 
 public class LSharpItemPanel : ILSharpWrapper, IListItemBase<object>, IListItem
@@ -73,7 +72,6 @@ public class LSharpItemPanel : ILSharpWrapper, IListItemBase<object>, IListItem
 
     public override void OnUnInitialize()
     {
-        m_api.OnUnInitialize();
         if (disp != null)
         {
             disp.OnUnInitialize();

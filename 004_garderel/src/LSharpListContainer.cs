@@ -3,7 +3,6 @@
  * initialises.
  */
 using UnityEngine;
-using SimpleJSON;
 
 public class LSharpListContainer: GuiListBasic<LSharpItemPanel, LSharpItemPanel, object>
 {

@@ -3,7 +3,6 @@
  */
 using UnityEngine;
 using System;
-using Util.Extention;
 
 public class LSharpListSuper : GuiListSuper<LSharpItemPanel, LSharpItemPanel, object>
 {

@@ -2,11 +2,9 @@
  * Scrolling list of script-driven item panels, adding no members of its own.
  */
 using UnityEngine;
-using SimpleJSON;
 using Util.ILSharp;
 using System.Linq.Expressions;
 using System.Reflection.Emit;
-using Util.Reg;
 
 public class LSharpScrollSuper : GuiScrollListSuper<LSharpItemPanel, LSharpItemPanel, object>
 {

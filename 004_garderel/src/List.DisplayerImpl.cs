@@ -42,7 +42,7 @@ internal class HoriontalSuperDisplayImpl<TItem, TValue> : ISuperDisplayImpl<TIte
 		if(row <= 0) row = 1;
 		this.row = row;
 		logic.lister.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, column * logic.size.x + logic.sizeAdd);
-		if(autoInterval == AlignSuper.AutoSize) logic.lister.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, column * logic.size.y);
+		if(autoInterval == AlignSuper.AutoSize) logic.lister.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, row * logic.size.y);
 	}
 
 	public void Goto(int index, bool center = false)
@@ -143,13 +143,13 @@ internal class CVerticalSuperDisplayImpl<TItem, TValue>
 	public void Goto(int index, bool center = false)
 	{
 		index = Mathf.Clamp(index, 0, logic.values.Count - 1);
-		// GetY(index + 1) is the bottom edge of the item. With rows 50 high and index 4, yoff is
-		// 250 before centering subtracts half the clip height.
-		float yoff = -(center ? logic.cliper.rect.height*0.5f : 0) + GetY(index + 1);
+		// GetY(index) is the top edge of the item. With rows 50 high and index 4, yoff is 200
+		// before centering subtracts half the clip height.
+		float yoff = -(center ? logic.cliper.rect.height*0.5f : 0) + GetY(index);
 		// When the content below the offset is shorter than the viewport, the offset is clamped so
 		// the content's bottom meets the viewport's bottom. The later check against 0 stops
 		// scrolling above the top, including for content shorter than the viewport.
-		if(logic.lister.rect.height + yoff < logic.cliper.rect.height)
+		if(logic.lister.rect.height - yoff < logic.cliper.rect.height)
 		{
 			yoff = logic.lister.rect.height - logic.cliper.rect.height;
 		}

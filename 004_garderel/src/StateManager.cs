@@ -6,14 +6,6 @@ using Util;
 using System;
 using System.Collections.Generic;
 
-public interface ISceneLoad
-{
-    void Begin(string scene, Func<GameObject, IEnumerator> perform,
-        bool autoSet, Action allDone);
-    bool IsSwitching();
-    void CompleteSwitch();
-}
-
 public class StateManager : Singleton<StateManager>
 {
     public void StartGame(ISceneLoad load,

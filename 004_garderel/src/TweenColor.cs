@@ -31,12 +31,12 @@ public class TweenColor : UITweener
         }
     }
     
-    static public TweenColor Begin(GameObject go, float duration, Color from, Color to, Renderer render)
+    static public global::TweenColor Begin(GameObject go, float duration, Color from, Color to, Renderer render)
     {
-        TweenColor comp = go.GetComponent<TweenColor>();
+        global::TweenColor comp = go.GetComponent<global::TweenColor>();
 	    if (comp == null)
         {
-            comp = go.AddComponent<TweenColor>();
+            comp = go.AddComponent<global::TweenColor>();
         }
 
         // The passed renderer replaces any found in Awake, even when it is null, in which case

@@ -46,6 +46,8 @@ namespace garderel
 		CoinMax			= 106,
 		DoubleAward		= 1001,
 		AutoService		= 1002,
+		Diamand = Money, Coins = DoubleAward, effect_coin_add = DoubleAward,
+		AIService = AutoService, ProfitAtuoGet = AutoService, effect_customer_protect = AutoService,
 	}
 
 	public enum Obj3DShape
@@ -60,14 +62,18 @@ namespace garderel
 		{
 			Sy	= 1,
 			Up	= 2,
+			Sync = Sy, EnterGame = Sy, Update = Up,
 		}
 
 		public enum ProtoStatus
 		{
 			Unknown	= 0,
 			Award	= 1,
+			award = Award, Complete = Award, FINISHED = Award, PROTO_STATUS_FINISH = Award, READYGET = Award, Advance = Award, newbie = Award,
 			Doing	= 2,
+			Incomplete = Doing, UNAVAILABLE = Doing, PROTO_STATUS_UNFINISH = Doing, UN_DONE = Doing, NotLock = Doing, processing = Doing,
 			Done	= 3,
+			done = Done, Finished = Done, TIMEOUT = Done, disposable = Done, None = Done,
 		}
 	}
 }

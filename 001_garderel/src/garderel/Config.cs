@@ -205,6 +205,7 @@ namespace pps
             Anonymous = 0,
             WXCode = 1,
             WXOpenId = 2,
+            AC_UNICID = Anonymous, AC_WECHAT = WXCode, AC_OPEN_ID = WXOpenId,
         }
         public ACType type;
         public string account;
@@ -248,6 +249,7 @@ namespace pps
             NotExistOrMissPwd = 2,
             NoSrv = 3,
             Forbidden = 4,
+            Ok = Norm, BadRequest = NoSrv,
         }
         public Result ret;
         public string ipAddr;
@@ -746,6 +748,7 @@ namespace pps
             Equip = 1,
             Form = 2,
             Girl = 3,
+            Make = Equip, TABLE = Equip, Game = Form,
         }
         public class Item : ISerializable
         {

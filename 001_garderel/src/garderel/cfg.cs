@@ -146,6 +146,7 @@ namespace garderel
 
 		public class activity : ISerializable
 		{
+			public enum Type { SevenRank = 1 }
 			public class _entry : ISerializable
 			{
 				public int tId;
@@ -296,6 +297,11 @@ namespace garderel
 				AutoService			= 2,
 				NormCustomer		= 3,
 				QuickCustomer       = 4,
+				GetMoney = DoubleAward, VipExp = DoubleAward, DOUBLE = DoubleAward,
+				Use_Coin = AutoService, Auto = AutoService,
+				Customer = NormCustomer, LvelMaxCustomers = NormCustomer, custom_limit = NormCustomer,
+				Level_Up = QuickCustomer, AddCustomers = QuickCustomer, ADD_CUSTOMER = QuickCustomer, custom_clear = QuickCustomer,
+				Money_Coin = BankDoubleCoin,
 				BankDoubleCoin      = 5
 			}
 			[PrimaryKey]
@@ -338,6 +344,7 @@ namespace garderel
 				SignTotal 		= 3,
 				Friend 			= 4,
 				DailyAD 		= 5,
+				LEVEL = Exp, DAY = SignTotal, FRIEND = Friend, GIRL = 0,
 			}
 			public class _cond : ISerializable
 			{
@@ -367,6 +374,7 @@ namespace garderel
 			public enum LimitType
 			{
 				Daily 			= 1,
+				DAILY_MAX = Daily, VALUE_MAX = Total,
 				Total			= 2
 			}
 			public class _limit : ISerializable

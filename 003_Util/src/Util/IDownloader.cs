@@ -19,6 +19,7 @@ namespace Util
             ReadError,
             CheckSumError,
             WriteError,
+            OK = Normal, DOWNLOADFAILE = ReadError, FileReadError = ReadError, FileCheckSumError = CheckSumError, FileWriteError = WriteError,
         }
 
         public              ParamActions onCode = new ParamActions();

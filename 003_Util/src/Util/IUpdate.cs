@@ -182,7 +182,7 @@ namespace Util
                             throw new InvalidDataException(rmv[i]);
                         }
 
-                        var name = path + rmv[i];
+                        var name = Path.Combine(path, rmv[i]);
                         if (File.Exists(name))
                         {
                             File.Delete(name);
@@ -376,6 +376,7 @@ namespace Util
             {
                 Latest,
                 NeedUpdate,
+                Update = NeedUpdate,
             }
 
             public Result client = new Result();

@@ -3,7 +3,6 @@
  * static events on sign-in, sign-out and forget. AuthLogin sets this state and then fires
  * onAuthIn. Forget clears the saved account before firing onAuthForget.
  */
-using Config;
 using UnityEngine;
 using Util;
 

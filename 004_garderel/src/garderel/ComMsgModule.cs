@@ -33,6 +33,12 @@ namespace garderel
         {
         }
 
+        public enum Type
+        {
+            Coin = CC.ItemCoin1,
+            Diamand = CC.ItemMoney2,
+        }
+
         public enum NoticeType
         {
             None,

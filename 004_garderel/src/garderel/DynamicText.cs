@@ -31,7 +31,7 @@ namespace garderel
             tp = PoolObj<TextContent>.Alloc();
             tp.color = HTColor.RGBA(c.r, c.g, c.b, c.a);
             tp.size = comp.fontSize;
-            tp.style = comp.fontStyle;
+            tp.style = (HTFontStyle)comp.fontStyle;
             segments = Parser.Rich(text, tp);
 
             for (int i = 0; i < segments.Count; ++i)

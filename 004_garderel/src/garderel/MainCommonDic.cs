@@ -3,6 +3,7 @@ namespace garderel {
         Norm,
         Timeout,
         Error,
+        RT_OK = Norm,
     }
     public struct StateType
     {
@@ -13,6 +14,7 @@ namespace garderel {
     public enum Obj3DType
     {
         Unknown = 0,
+        None = Unknown,
         Table = 1,
         Bank = 2,
         Decorate = 4,

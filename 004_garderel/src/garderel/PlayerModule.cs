@@ -15,10 +15,7 @@ using garderel.cfg;
 using garderel.tab;
 using Util;
 using garderel.pps;
-using garderel.pps.utils;
-using garderel.pps.dbtab;
 using config;
-using SWIF;
 
 namespace garderel
 {

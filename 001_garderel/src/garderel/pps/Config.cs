@@ -198,13 +198,21 @@ public enum CType
 {
 None = 0,
 FinishCustomer,
+FIX = FinishCustomer, GetDrop = FinishCustomer,
 DrawBank,
+TOKEN_UPDATE = DrawBank, COIN_BIN = DrawBank,
 ADNpc = 101,
+AD_LEVELUP_NPC = ADNpc, Npc = ADNpc,
 ADCleanDesktop,
+AD_LEVELUP_COIN = ADCleanDesktop, CT_clickOnTableKit = ADCleanDesktop,
 ADQuickCustomer,
+AD_ADD_CUSTOM = ADQuickCustomer, special = ADQuickCustomer,
 ADDoubleAwardBuff,
+AD_EFFECT_USED = ADDoubleAwardBuff, doubleBuff = ADDoubleAwardBuff,
 ADAutoService,
-ADDoubleBankCoin
+AD_ChangeSkin = ADAutoService, UseAuto = ADAutoService,
+ADDoubleBankCoin,
+AD_COIN = ADDoubleBankCoin, AD_COIN_BIN = ADDoubleBankCoin
 }
 public class CR : Util.ISerializable
 {
@@ -1131,12 +1139,14 @@ Game = 3,
 Girl = 4,
 NPC = 5,
 CUSTOMER = 6,
+Service = CUSTOMER, Decorate = Item, Npc = NPC,
 Dirty = 7
 }
 public enum SubsType
 {
 Bank = 1,
 Desktop = 2,
+Table = Desktop,
 Carpet = 3,
 Wood = 4,
 PC = 5,

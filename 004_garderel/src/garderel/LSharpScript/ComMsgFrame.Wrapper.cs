@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Util;
+using Util.Extention;
 
 namespace garderel.LSharpScript
 {

@@ -40,7 +40,7 @@ namespace garderel.LSharpScript
         {
         }
 
-        public void Display(string title, string show, string btn, Action actBtn, bool OpenTime = false)
+        public void Display(string title, string show, string btn, Action actBtn = null, bool OpenTime = false)
         {
             this.bg_title.text = title;
             this.bg_Show_ShowText.text = show;

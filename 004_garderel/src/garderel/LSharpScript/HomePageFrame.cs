@@ -15,7 +15,6 @@ using DoubleBuffModule = garderel.pps.DoubleBuffModule;
 using EstateModule = garderel.pps.EstateModule;
 using Mod = garderel.pps.Mod;
 using ProtoBase = garderel.pps.ProtoBase;
-using norrobex;
 using Random = UnityEngine.Random;
 
 namespace garderel.LSharpScript 

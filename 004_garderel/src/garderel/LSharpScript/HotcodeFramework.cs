@@ -38,8 +38,8 @@ namespace garderel.LSharpScript
             {
                 switch (type)
                 {
-                    case (int)IState2.Type.Login: return new LoginState();
-                    case (int)IState2.Type.Main: return new MainState();
+                    case StateType.Login: return new LoginState();
+                    case StateType.Main: return new MainState();
                 }
                 return null;
             });
@@ -82,7 +82,7 @@ namespace garderel.LSharpScript
         {
 			// The Login type number goes through the factory registered in Start, which creates a
 			// LoginState.
-			Singleton<StateManager>.Instance.Change((int)IState2.Type.Login, null);
+			Singleton<StateManager>.Instance.Change(StateType.Login, null);
         }
 
         /// <summary>

@@ -14,7 +14,6 @@ using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using System;
 using config;
-using cn.sharesdk.unity3d;
 using UnityEngine.Playables;
 using garderel;
 using System.Linq;

@@ -2,9 +2,6 @@
  * Base for interface frames that reads its display settings from an optional FrameParam component.
  * In Awake it makes sure the frame has a GraphicRaycaster, adding one when the object lacks it.
  */
-using DotNetApi;
-using Gui;
-using Randoms;
 using UnityEngine;
 using UnityEngine.UI;
 using Util;

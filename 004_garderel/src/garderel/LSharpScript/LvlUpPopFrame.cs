@@ -11,7 +11,6 @@ using garderel.pps;
 using garderel.cfg;
 using UnityEngine.SceneManagement;
 using config;
-using cn.sharesdk.unity3d;
 using UnityEngine.Playables;
 using garderel;
 

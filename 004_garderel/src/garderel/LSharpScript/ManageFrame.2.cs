@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using garderel.luna;
 using garderel.pps;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,8 +9,8 @@ using garderel.cfg;
 using HtmlAgilityPack;
 using ICSharpCode.SharpZipLib.Zip;
 using garderel;
-using LitJson;
 using Util;
+using Util.Extention;
 using config;
 /*---------以下为添加空间引用区域,请于此区域添加所需引用空间----------*/
 

@@ -10,7 +10,6 @@ using garderel.cfg;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using config;
-using cn.sharesdk.unity3d;
 using UnityEngine.Playables;
 using garderel;
 

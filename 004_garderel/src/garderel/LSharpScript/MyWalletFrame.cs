@@ -1,19 +1,15 @@
 using System;
 using System.Collections.Generic;
 using garderel.cfg;
-using garderel.lang;
-using garderel.lunalib;
 using garderel;
 using garderel.pps;
 using HtmlAgilityPack;
 using ICSharpCode.SharpZipLib.Zip;
 using UnityEngine;
 using UnityEngine.UI;
-using LitJson;
 using Object = UnityEngine.Object;
 using config;
 using DG.Tweening;
-using garderel.util;
 using Util;
 
 /*---------以下为添加空间引用区域,请于此区域添加所需引用空间----------*/

@@ -1,4 +1,3 @@
-using Cfg.Common;
 using config;
 using garderel.cfg;
 using garderel.tab;

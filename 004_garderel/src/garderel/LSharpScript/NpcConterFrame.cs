@@ -2,7 +2,6 @@ using garderel.cfg;
 using garderel.pps;
 using garderel.tab;
 using Util;
-using BaseFuncUtil;
 using HtmlAgilityPack;
 using config;
 

@@ -1,15 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
-using BaseUtilities;
-using Cfg.Common;
 using UnityEngine;
 using Util;
-using garderel.Imgs;
 using UnityEngine.Networking;
 using config;
 using garderel.cfg;
 using garderel.tab;
-using pps;
 
 namespace garderel.LSharpScript
 {

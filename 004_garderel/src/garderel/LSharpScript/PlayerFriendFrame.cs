@@ -1,4 +1,3 @@
-using pps;
 using UnityEngine;
 using garderel.pps;
 

@@ -4,12 +4,9 @@
  * empty.
  */
 using DeJson;
-using garderel.config;
 using garderel.pps;
 using Util;
-using Config;
 using UnityEngine;
-using garderel.res;
 using garderel.tab;
 using UnityEngine.UI;
 

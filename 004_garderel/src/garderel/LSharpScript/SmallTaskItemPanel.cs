@@ -3,16 +3,12 @@
  * looking it up before base initialization runs; the remaining lifecycle hooks hold no code.
  */
 using DeJson;
-using garderel.config;
 using garderel.pps;
 using Util;
-using Config;
 using UnityEngine;
-using garderel.res;
 using garderel.tab;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Gui;
 
 namespace garderel.LSharpScript
 {

@@ -7,8 +7,6 @@ using System.Collections;
 using UnityEngine.UI;
 using System;
 using UnityEngine;
-using Wheel;
-using s;
 using System.Collections.Generic;
 using Object = UnityEngine.Object;
 using Button = UnityEngine.UI.Button;

@@ -5,16 +5,12 @@
  * only pops a message, so SetValue must run before the claim button is pressed.
  */
 using DeJson;
-using garderel.config;
 using garderel.pps;
 using Util;
-using Config;
 using UnityEngine;
-using garderel.res;
 using garderel.tab;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Gui;
 
 namespace garderel.LSharpScript
 {

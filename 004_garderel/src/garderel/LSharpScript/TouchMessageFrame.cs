@@ -3,9 +3,6 @@
  * adds a long-press signal. A press records its start time, a release, exit or drag clears it, and
  * each OnUpdate call reports OnStationary while the press is held.
  */
-using DotNetApi;
-using Gui;
-using Randoms;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using garderel.pps;
 using Util;
 using DG.Tweening;
 using UnityEngine.UI;
-using s;
 using garderel.cfg;
 using garderel.tab;
 using UnityEngine;

@@ -16,15 +16,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using Loader;
-using Gui;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using Util;
 using garderel;
-using garderel.C;
 
 namespace garderel.LSharpScript
 {

@@ -464,10 +464,10 @@ namespace garderel.pps {
       HSingleton<PlayerModule>.Inst().BindPlayer(proto.value);
       // The state change is skipped when the state is already Main, so a repeat login does not
       // restart the main state.
-      if (!(Singleton<StateManager>.Inst().state == State.Main)) {
+      if (!(Singleton<StateManager>.Inst().state == StateType.Main)) {
         // Set before Change so the flag is already true while the Main state is entered.
         MainState.first = true;
-        Singleton<StateManager>.Inst().Change(State.Main, null);
+        Singleton<StateManager>.Inst().Change(StateType.Main, null);
       }
       // Picks the last row, in table order, whose totalExp is at most the player's totalExp. With
       // rows of 0, 100 and 250 in that order and a player at 180, the row at 100 is picked. If no

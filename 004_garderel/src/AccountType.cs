@@ -1,0 +1,5 @@
+// Third-party account kinds that ThirdpartLogin signs in with.
+public enum AccountType
+{
+    Wechat,
+}

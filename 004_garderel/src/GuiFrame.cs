@@ -1,0 +1,4 @@
+// A frame whose logic is a plain component instead of a script.
+public class GuiFrame : BehaviorWrapper
+{
+}

@@ -1,0 +1,6 @@
+/*
+ * Non-generic base of the list contract that list items hold.
+ */
+public interface IListBase
+{
+}

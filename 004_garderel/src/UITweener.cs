@@ -1,0 +1,36 @@
+using System;
+using UnityEngine;
+
+// A Tweener with one step, OnStep(factor); messageProcessed returning true replaces that step.
+public class UITweener : Tweener
+{
+    public bool useCurve;
+    public AnimationCurve animationCurve = new AnimationCurve(new Keyframe(0f, 0f, 0f, 1f), new Keyframe(1f, 1f, 1f, 0f));
+    public Func<float, bool> messageProcessed;
+
+    [Serializable]
+    class Step : Impl
+    {
+        [SerializeField] public UITweener owner;
+
+        protected override void OnStep(Tweener tweener, float factor, float scale)
+        {
+            owner.Apply(factor);
+        }
+    }
+
+    public UITweener()
+    {
+        Add(new Step { owner = this });
+    }
+
+    void Apply(float factor)
+    {
+        if (useCurve && animationCurve != null) factor = animationCurve.Evaluate(factor);
+        if (messageProcessed == null || !messageProcessed(factor)) OnStep(factor);
+    }
+
+    protected virtual void OnStep(float factor)
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace garderel
+{
+    // States of CustomerObj as other classes name them.
+    public enum CustomerState
+    {
+        Wait = CustomerObj.State.Wait,
+        Idieing = CustomerObj.State.AskService,
+        Service = 6,
+    }
+}
