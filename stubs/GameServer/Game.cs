@@ -14,7 +14,6 @@ namespace GameServer
     public class Player
     {
         public long id;
-        public string openId;
         public DateTime firstLogin = DateTime.Now;
         public int money, coin = 500, totalExp, dailyCustomer, dailyAD, bankCur;
         public long bankDrawTime = Game.Now();
@@ -49,13 +48,18 @@ namespace GameServer
             return value;
         }
 
+        // The bank's level: value is what it earns a minute, attr[0] its limit.
+        public item._level Bank()
+        {
+            var bank = estates.Find(it => tab.item.Inst().Find(it.mId).type == (TypeId)((int)item.MainType.Item * TypeId.D + (int)item.SubsType.Bank));
+            return bank == null ? null : tab.item.Inst().Find(bank.mId).levels[bank.stepIdx];
+        }
+
         public int BankCoin(long now)
         {
-            var bank = estates.Find(it => tab.item.Inst().Find(it.mId).type.subs == (int)item.SubsType.Bank);
-            if (bank == null) return 0;
-            var lv = tab.item.Inst().Find(bank.mId).levels[bank.stepIdx];
+            var lv = Bank();
             // the client's PlayerModule.BankCoin, so both show the same figure
-            return Math.Min(bankCur + bankCur + lv.value * (int)(now - bankDrawTime) / 60, lv.attr[0].value);
+            return lv == null ? 0 : Math.Min(bankCur + bankCur + lv.value * (int)(now - bankDrawTime) / 60, lv.attr[0].value);
         }
     }
 
@@ -99,7 +103,7 @@ namespace GameServer
             if (proto is AccountLoginRequest a)
             {
                 string openId = a.type == AccountLoginRequest.ACType.WXCode ? "wx" + a.account
-                    : string.IsNullOrEmpty(a.account) ? "guest" + (m_nextId + 1) : a.account;
+                    : string.IsNullOrEmpty(a.account) ? "guest" + m_receipts.Count : a.account;
                 var receipt = Guid.NewGuid().ToByteArray();
                 m_receipts[Convert.ToBase64String(receipt)] = openId;
                 outs.Add(new AccountLoginResponse
@@ -121,7 +125,7 @@ namespace GameServer
             Player p;
             if (!m_players.TryGetValue(id, out p))
             {
-                p = m_players[id] = new Player { id = ++m_nextId, openId = id, main = tab.task.Inst().Find(it => it.type == task.Type.Main).id };
+                p = m_players[id] = new Player { id = ++m_nextId, main = tab.task.Inst().Find(it => it.type == task.Type.Main).id };
                 foreach (int mId in DeJson.Serializer.Read<CConf>(CodeStr.StrValue(CodeError.CConf)).estates)
                     p.estates.Add(new EstateNotify.Item { type = EType(mId), mId = mId, stepIdx = 0 });
             }
@@ -174,7 +178,7 @@ namespace GameServer
                 case AchieveFinishRequest rq:
                     {
                         var a = tab.achieve.Inst().Find(rq.id);
-                        int idx = AchieveIdx(p, rq.id);
+                        int idx = p.achieveIdx.GetValueOrDefault(rq.id);
                         var rs = new AchieveFinishResponse { ret = a == null ? CodeError.ConfigError : idx >= a.lvs.Count ? 10026 : Reached(p, a.lvs[idx].conds) ? 0 : 10010 };
                         if (rs.ret == 0)
                         {
@@ -390,11 +394,6 @@ namespace GameServer
             return p.dailyAD;
         }
 
-        static int AchieveIdx(Player p, int id)
-        {
-            return p.achieveIdx.GetValueOrDefault(id);
-        }
-
         static ProtoStatus TaskStatus(Player p, task t)
         {
             if (p.claimed.Contains(t.id)) return ProtoStatus.Done;
@@ -416,8 +415,7 @@ namespace GameServer
         static PlayerNotify PlayerState(Player p, NotifyAction act)
         {
             long now = Now();
-            var bank = p.estates.Find(it => tab.item.Inst().Find(it.mId).type.subs == (int)item.SubsType.Bank);
-            var bankLv = bank == null ? null : tab.item.Inst().Find(bank.mId).levels[bank.stepIdx];
+            var bankLv = p.Bank();
             var signs = tab.sign.Inst().RecordList;
             return new PlayerNotify
             {
@@ -474,7 +472,7 @@ namespace GameServer
             {
                 act = act,
                 values = types.Select(type => new AchieveNotify.Group { type = type, any = p.Progress(type, 0) }).ToList(),
-                doings = records.ConvertAll(a => new AchieveNotify.Doing { id = a.id, idx = AchieveIdx(p, a.id) }),
+                doings = records.ConvertAll(a => new AchieveNotify.Doing { id = a.id, idx = p.achieveIdx.GetValueOrDefault(a.id) }),
             };
         }
 

@@ -7,7 +7,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+	public enum RuntimePlatform { OSXEditor = 0, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
 	public enum LogType { Error, Assert, Warning, Log, Exception }
 
@@ -90,6 +90,8 @@ namespace UnityEngine
 		public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
 	}
 
+	public partial class Input { }
+
 	public static class Screen
 	{
 		public static int width { get; set; } = 720;
@@ -123,5 +125,5 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-	public enum GraphicsDeviceType { Direct3D11 = 2, Null = 4, OpenGLES2 = 8, OpenGLES3 = 11, Metal = 16, OpenGLCore = 17, Vulkan = 21 }
+	public enum GraphicsDeviceType { Null = 4 }
 }

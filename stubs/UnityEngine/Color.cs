@@ -46,22 +46,20 @@ namespace UnityEngine
 	{
 		public Color color;
 		public float time;
-		public GradientColorKey(Color col, float time) { color = col; this.time = time; }
 	}
 
 	[Serializable]
 	public struct GradientAlphaKey
 	{
 		public float alpha, time;
-		public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
 	}
 
 	[Serializable]
 	public class Gradient
 	{
 		public GradientMode mode;
-		public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
-		public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
+		public GradientColorKey[] colorKeys = { new GradientColorKey { color = Color.white }, new GradientColorKey { color = Color.white, time = 1 } };
+		public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey { alpha = 1 }, new GradientAlphaKey { alpha = 1, time = 1 } };
 
 		public Color Evaluate(float time)
 		{
@@ -94,7 +92,6 @@ namespace UnityEngine
 	public struct Keyframe
 	{
 		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value) : this(time, value, 0, 0) { }
 		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 	}
 

@@ -10,7 +10,6 @@ namespace UnityEngine
 		internal readonly List<Component> m_Components = new List<Component>();
 		internal bool m_Active = true;
 		internal bool m_Asset; // part of a loaded prefab: no messages, not in the scene
-		internal bool m_DontDestroyOnLoad;
 
 		public int layer { get; set; }
 

@@ -40,18 +40,14 @@ namespace UnityEngine
 			PlayerLoop.Remove(obj);
 		}
 
-		public static void DontDestroyOnLoad(Object target)
-		{
-			var go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go != null) go.transform.root.gameObject.m_DontDestroyOnLoad = true;
-		}
+		// No scene is ever unloaded here, so every object already outlives scene loads.
+		public static void DontDestroyOnLoad(Object target) { }
 
 		public static T FindObjectOfType<T>() where T : Object
 		{
 			foreach (var go in GameObject.all.ToArray())
 			{
 				if (go.m_Destroyed || !go.activeInHierarchy) continue;
-				if (typeof(GameObject) == typeof(T)) return (T)(Object)go;
 				foreach (var c in go.m_Components)
 					if (c is T t && !c.m_Destroyed) return t;
 			}

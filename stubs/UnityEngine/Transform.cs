@@ -64,7 +64,6 @@ namespace UnityEngine
 		static float Inv(float f) => f == 0 ? 0 : 1 / f;
 
 		public Transform parent { get => m_Parent; set => SetParent(value, true); }
-		public Transform root => m_Parent == null ? this : m_Parent.root;
 		public int childCount => m_Children.Count;
 		public Transform GetChild(int index) => m_Children[index];
 		public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();

@@ -61,7 +61,7 @@ namespace Util
         public void Update()
         {
             deltaTimeMs = (int)(Time.deltaTime * 1000);
-            serverTimeMs = m_syncMs + (long)((Time.realtimeSinceStartup - m_syncAt) * 1000);
+            serverTimeMs = m_syncMs + (long)Math.Round((Time.realtimeSinceStartup - m_syncAt) * 1000d);
             onFrameUpdate.Fire();
             float now = TimeGet(TimeType.Time);
             foreach (var t in m_timers.ToArray())

@@ -105,4 +105,11 @@ namespace UnityEngine.Networking
     }
 
     public class DownloadHandlerBuffer : DownloadHandler { }
+
+    // The image is not decoded: a blank placeholder texture stands for it.
+    public class DownloadHandlerTexture : DownloadHandler
+    {
+        public DownloadHandlerTexture(bool readable) { }
+        public Texture2D texture { get { return new Texture2D(1, 1); } }
+    }
 }

@@ -1,4 +1,4 @@
-using PlayerModule = HSingleton<global::PlayerModule>;
+using PlayerModule = HSingleton<garderel.PlayerModule>;
 using UnityEngine.UI;
 
 namespace garderel.LSharpScript

@@ -1,6 +1,6 @@
 using Util;
 using UnityEngine.UI;
-using PlayerModule = HSingleton<global::PlayerModule>;
+using PlayerModule = HSingleton<garderel.PlayerModule>;
 using System;
 
 namespace garderel.LSharpScript

@@ -1,5 +1,5 @@
 using UnityEngine.UI;
-using PlayerModule = HSingleton<global::PlayerModule>;
+using PlayerModule = HSingleton<garderel.PlayerModule>;
 
 namespace garderel.LSharpScript
 {

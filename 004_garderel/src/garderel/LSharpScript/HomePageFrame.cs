@@ -11,10 +11,7 @@ using garderel.cfg;
 using DG.Tweening;
 using garderel.pps;
 using garderel.tab;
-using DoubleBuffModule = garderel.pps.DoubleBuffModule;
-using EstateModule = garderel.pps.EstateModule;
-using Mod = garderel.pps.Mod;
-using ProtoBase = garderel.pps.ProtoBase;
+using EstateModule = garderel.EstateModule;
 using Random = UnityEngine.Random;
 
 namespace garderel.LSharpScript 
