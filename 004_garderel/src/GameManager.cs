@@ -17,6 +17,6 @@ public class GameManager : MonoBehaviour
         DeviceInfo.Update();
         Singleton<PluginLib>.Inst().Update();
         Singleton<TimerManager>.Inst().Update();
-        Coroutine.manager.Update();
+        Util.Coroutine.manager.Update();
     }
 }

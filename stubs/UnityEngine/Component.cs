@@ -140,6 +140,7 @@ namespace UnityEngine
 		internal readonly MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done;
+		internal int frame; // the frame it last ran in: a step resumes on a later frame
 		object wait;
 		float wakeTime;
 
@@ -159,6 +160,7 @@ namespace UnityEngine
 
 		internal void Step()
 		{
+			frame = Time.frameCount;
 			while (!done)
 			{
 				if (stack.Count == 0) { done = true; return; }

@@ -32,7 +32,7 @@ namespace UnityEngine
 			Send("FixedUpdate");
 			Send("Update");
 			foreach (var c in coroutines.ToArray())
-				if (!c.done) c.Step();
+				if (!c.done && c.frame != Time.frameCount) c.Step();
 			coroutines.RemoveAll(c => c.done);
 			Send("LateUpdate");
 			while (destroyQueue.Count > 0)
