@@ -97,8 +97,7 @@ namespace UnityEngine
 		}
 
 		// Unity's order: z, then x, then y.
-		public static Quaternion Euler(float x, float y, float z) => Axis(y, 1) * Axis(x, 0) * Axis(z, 2);
-		public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
+		public static Quaternion Euler(Vector3 e) => Axis(e.y, 1) * Axis(e.x, 0) * Axis(e.z, 2);
 
 		public Vector3 eulerAngles
 		{
@@ -120,7 +119,6 @@ namespace UnityEngine
 				}
 				return new Vector3(Mathf.Repeat(ex, 360), Mathf.Repeat(ey, 360), Mathf.Repeat(ez, 360));
 			}
-			set => this = Euler(value);
 		}
 
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
@@ -222,8 +220,8 @@ namespace UnityEngine
 		public float x, y, width, height;
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
-		public Vector2 position { get => new Vector2(x, y); set { x = value.x; y = value.y; } }
-		public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
+		public Vector2 position => new Vector2(x, y);
+		public Vector2 size => new Vector2(width, height);
 		public Vector2 center => new Vector2(x + width / 2, y + height / 2);
 		public float xMin => x;
 		public float yMin => y;

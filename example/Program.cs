@@ -1,0 +1,161 @@
+// The host: plays the Unity player for the game in a console (see README).
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Text.Json;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Program
+{
+    class Settings
+    {
+        public string dataPath { get; set; }
+        public string persistentDataPath { get; set; }
+        public string platform { get; set; }
+    }
+
+    const string Help = "commands: click <ui path> | tap <x> <y> | tap <scene object path> | wait <seconds> | quit";
+
+    static bool s_quit;
+    static string s_frames = "";
+
+    public static void Main(string[] args)
+    {
+        string file = Path.GetFullPath(args.Length > 0 ? args[0] : "example.json");
+        var settings = JsonSerializer.Deserialize<Settings>(File.ReadAllText(file));
+        string dir = Path.GetDirectoryName(file);
+        Application.dataPath = Path.GetFullPath(Path.Combine(dir, settings.dataPath));
+        Application.persistentDataPath = Path.GetFullPath(Path.Combine(dir, settings.persistentDataPath));
+        Application.platform = Enum.Parse<RuntimePlatform>(settings.platform);
+        Application.quitting += () => s_quit = true;
+
+        var input = new BlockingCollection<string>();
+        new Thread(() =>
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null) input.Add(line);
+            input.Add("quit");
+        }) { IsBackground = true }.Start();
+
+        Console.WriteLine(Help);
+        new GameObject("GameManager").AddComponent<GameManager>();
+
+        var clock = Stopwatch.StartNew();
+        double last = 0, busyUntil = 0;
+        bool print = false;
+        while (!s_quit)
+        {
+            double now = clock.Elapsed.TotalSeconds;
+            PlayerLoop.RunFrame((float)(now - last));
+            last = now;
+
+            if (print && now >= busyUntil || FramesChanged())
+            {
+                PrintScreen();
+                print = false;
+            }
+            string cmd;
+            if (now >= busyUntil && input.TryTake(out cmd))
+            {
+                busyUntil = now + Run(cmd.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+                print = true;
+            }
+            Thread.Sleep(30);
+        }
+    }
+
+    // Runs one command; returns how many seconds to let the game run before the next one.
+    static double Run(string[] a)
+    {
+        if (a.Length == 0) return 0;
+        switch (a[0])
+        {
+            case "click":
+                if (a.Length == 2 && EventSystem.Click(a[1]) == null) Console.WriteLine("no active object " + a[1]);
+                return 0.5;
+            case "tap":
+                if (a.Length == 3) EventSystem.Click(new Vector2(float.Parse(a[1]), float.Parse(a[2])));
+                else if (a.Length == 2)
+                {
+                    var go = EventSystem.Find(a[1]);
+                    if (go == null) Console.WriteLine("no active object " + a[1]);
+                    else EventSystem.Click((Vector2)Camera3d().WorldToScreenPoint(go.transform.position));
+                }
+                return 0.5;
+            case "wait":
+                return a.Length == 2 ? double.Parse(a[1]) : 1;
+            case "quit":
+                s_quit = true;
+                return 0;
+        }
+        Console.WriteLine(Help);
+        return 0;
+    }
+
+    static Camera Camera3d()
+    {
+        return Singleton<CameraControl>.Inst().camera3d;
+    }
+
+    static List<Transform> Frames()
+    {
+        var frames = new List<Transform>();
+        var root = EventSystem.Find("GuiManager");
+        if (root != null)
+            foreach (Transform t in root.transform)
+                if (t.gameObject.activeInHierarchy) frames.Add(t);
+        return frames;
+    }
+
+    static bool FramesChanged()
+    {
+        string names = string.Join(",", Frames().ConvertAll(t => t.name));
+        if (names == s_frames) return false;
+        s_frames = names;
+        return true;
+    }
+
+    // The open frames with their active texts and buttons, then the scene objects that a tap can hit.
+    static void PrintScreen()
+    {
+        Console.WriteLine("---- screen at " + Time.time.ToString("0.0") + " s");
+        foreach (var frame in Frames())
+        {
+            Console.WriteLine("[" + frame.name + "]");
+            PrintNodes(frame, frame.name);
+        }
+        var cam = Camera3d();
+        if (cam)
+        {
+            var map = cam.transform;
+            while (map.parent != null) map = map.parent;
+            Console.WriteLine("[scene " + map.name + "]");
+            foreach (var c in map.GetComponentsInChildren<Collider2D>())
+                Console.WriteLine("  " + PathOf(c.transform) + " at " + (Vector2)cam.WorldToScreenPoint(c.transform.position));
+        }
+    }
+
+    static void PrintNodes(Transform t, string path)
+    {
+        foreach (Transform child in t)
+        {
+            if (!child.gameObject.activeInHierarchy) continue;
+            string p = path + "/" + child.name;
+            var text = child.GetComponent<Text>();
+            bool button = child.GetComponent<Button>() || child.GetComponent<Toggle>();
+            if (button || text && !string.IsNullOrEmpty(text.text))
+                Console.WriteLine("  " + p + (button ? " (button)" : "") + (text ? " \"" + text.text.Replace("\n", "\\n") + "\"" : ""));
+            PrintNodes(child, p);
+        }
+    }
+
+    static string PathOf(Transform t)
+    {
+        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+    }
+}
