@@ -33,6 +33,7 @@ public static class Program
         Application.persistentDataPath = Path.GetFullPath(Path.Combine(dir, settings.persistentDataPath));
         Application.platform = Enum.Parse<RuntimePlatform>(settings.platform);
         Application.quitting += () => s_quit = true;
+        Application.logMessageReceived += (c, stack, type) => { if (type == LogType.Exception) Console.Error.WriteLine(stack); };
 
         var input = new BlockingCollection<string>();
         new Thread(() =>

@@ -50,7 +50,7 @@ public sealed class ADTopOn : Singleton<ADTopOn>, IPluginLib
 
     public void ShowRewardAd(Action done, Action cancel)
     {
-        if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.OSXEditor)
+        if (Application.platform != RuntimePlatform.Android)
         {
             done();
             return;
@@ -63,7 +63,7 @@ public sealed class ADTopOn : Singleton<ADTopOn>, IPluginLib
     public string GetChannelId()
     {
         string cid = null;
-        if (Application.platform != RuntimePlatform.WindowsEditor && Application.platform != RuntimePlatform.OSXEditor)
+        if (Application.platform == RuntimePlatform.Android)
         {
             cid = csjJo.Call<string>("GetChannelId");
         }

@@ -331,7 +331,8 @@ public sealed class CrashCaught
 
     /// <summary>
     /// Builds the report text: device, OS, processor, memory and battery lines, then the uncaught
-    /// flag and exception name when a name is given, then the reason and the stack trace.
+    /// flag and exception name when a name is given, then the reason and the stack trace, and logs it
+    /// as an error through Util.Logger.
     /// </summary>
     private static void _reportException(bool uncaught, string name, string reason, string stackTrace)
     {
@@ -358,6 +359,7 @@ public sealed class CrashCaught
 
         writer.Write(string.Format("--exception reason: {0}\r\n", reason));
         writer.Write(stackTrace);
+        Util.Logger.Instance.Error(writer.ToString());
     }
 }
 

@@ -19,7 +19,7 @@ public class GuiScrollListSuper<TItem, TItemDef, TValue> : GuiBasicListSuper<TIt
     where TItemDef: Component
 {
     /// <summary>
-    /// Speed set on the clip's velocity by SlidePrev, SlideNext and SlideTo.
+    /// Speed of the slides started by SlidePrev, SlideNext and SlideTo.
     /// </summary>
     public float speed = 500f;
     /// <summary>
@@ -110,7 +110,7 @@ public class GuiScrollListSuper<TItem, TItemDef, TValue> : GuiBasicListSuper<TIt
         v = (m_cachedRc.anchoredPosition - lastPos) / (Time.time - t);
         // A speed decaying by exp(-dec * t) still covers v / dec in total, so the release point is
         // pushed forward by that amount and converted to item units along the layout axis.
-        var tmp = Div(m_cachedRc.anchoredPosition - center + v / dec, logic.size);
+        var tmp = Div(Mul(m_cachedRc.anchoredPosition - center + v / dec, sign), logic.size);
         m_goto = Mathf.RoundToInt(_GetPos(tmp));
         // Example: focus 2, MaxInpulse 5 and a projection of 10 give a target of 7, which is then
         // clamped to the list; Max keeps the upper bound at 0 for an empty list.
@@ -199,10 +199,13 @@ public class GuiScrollListSuper<TItem, TItemDef, TValue> : GuiBasicListSuper<TIt
 
     private void DoSmooth()
     {
-        // Keeps at least extremum speed in the current direction so the content cannot creep to a
-        // halt before reaching the target.
-        if (v.sqrMagnitude < extremum * extremum)
-            v = v.normalized * extremum;
+        // Keeps at least extremum speed toward the target so the content cannot creep to a halt
+        // or move away before reaching it.
+        var to = _GetPos(Mul(logic.size * m_goto, sign) + center - m_cachedRc.anchoredPosition);
+        if (v.sqrMagnitude < extremum * extremum || _GetPos(v) * to < 0) {
+            v = Vector2.zero;
+            _SetPos(ref v, Vector2.one * Mathf.Sign(to) * extremum);
+        }
         var offset = v * Time.deltaTime;
         if (CheckArrive(m_goto, offset)) {
             Arrived(m_goto);
@@ -232,14 +235,14 @@ public class GuiScrollListSuper<TItem, TItemDef, TValue> : GuiBasicListSuper<TIt
         if (_GetPos(c) < 0) {
             _SetPos(ref pos, center);
             m_cachedRc.anchoredPosition = pos;
-        } else if (_GetPos(c - m_cachedRc.rect.size + coffset) > 0) {
+        } else if (_GetPos(c - m_cachedRc.rect.size + logic.size) > 0) {
             _SetPos(ref pos, Mul(m_cachedRc.rect.size, sign) + center - coffset);
             m_cachedRc.anchoredPosition = pos;
         }
 
         var tmp = Div(Mul(pos - center, sign), logic.size);
-        // Rounds the x component half up to the nearest index; 2.5 gives 3 and 2.4 gives 2.
-        m_curFocus = Mathf.FloorToInt(tmp.x + 0.5f);
+        // Rounds the layout-axis component half up to the nearest index; 2.5 gives 3 and 2.4 gives 2.
+        m_curFocus = Mathf.FloorToInt(_GetPos(tmp) + 0.5f);
     }
 
     float _GetPos(Vector2 pos)
@@ -280,7 +283,7 @@ public class GuiScrollListSuper<TItem, TItemDef, TValue> : GuiBasicListSuper<TIt
             m_goto = m_curFocus - 1;
             var vel = clip.velocity;
             _SetPos(ref vel, Mul(Vector2.one * speed, -sign));
-            clip.velocity = vel;
+            v = vel;
             m_clipState = ClipState.Smooth;
         }
     }
@@ -291,21 +294,20 @@ public class GuiScrollListSuper<TItem, TItemDef, TValue> : GuiBasicListSuper<TIt
             m_goto = m_curFocus + 1;
             var vel = clip.velocity;
             _SetPos(ref vel, Mul(Vector2.one * speed, sign));
-            clip.velocity = vel;
+            v = vel;
             m_clipState = ClipState.Smooth;
         }
     }
 
     public void SlideTo(int offset)
     {
-        // Clamps the index into the list and slides there unless that item already has focus; the
-        // velocity direction is always the same as SlideNext's.
+        // Clamps the index into the list and slides there unless that item already has focus.
         var to = Mathf.Clamp(offset, 0, values.Count - 1);
         if (m_curFocus != to) {
             m_goto = to;
             var vel = clip.velocity;
-            _SetPos(ref vel, Mul(Vector2.one * speed, sign));
-            clip.velocity = vel;
+            _SetPos(ref vel, Mul(Vector2.one * speed, to > m_curFocus ? sign : -sign));
+            v = vel;
             m_clipState = ClipState.Smooth;
         }
     }

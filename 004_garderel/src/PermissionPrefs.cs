@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 public class PermissionPrefs : IPrefs<PermissionPrefs>
 {
-    Dictionary<string,int> permissions = new Dictionary<string, int>();
+    public Dictionary<string,int> permissions = new Dictionary<string, int>();
 
     /// <summary>
     /// Returns defaultValue for names never received.

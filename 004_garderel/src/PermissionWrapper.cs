@@ -3,7 +3,7 @@
  * using the last saved state. CheckPermissions gets a JSON map from permission name to state,
  * turns Denied into ShouldAsk unless Denied was saved before, saves any change through
  * PrefsManager and returns the map. RequestPermissions runs that check first, then sends the
- * selected names to Java, whose reply arrives in OnRequestCallback. Initialize must run before any
+ * selected names to Java, whose reply OnRequestCallback saves. Initialize must run before any
  * static call on Android, because it creates m_ajc; other platforms return Granted for every name.
  */
 using System.Collections.Generic;
@@ -94,6 +94,10 @@ public class PermissionWrapper : Singleton<PermissionWrapper>, IPluginLib
     public void OnRequestCallback(string resultJson)
     {
         var result = Serializer.Read<Dictionary<string, int>>(resultJson);
+        if (PrefsManager.permission.Update(result))
+        {
+            PrefsManager.permission.Save();
+        }
     }
 
     /// <summary>

@@ -116,6 +116,7 @@ public class PluginLib : Singleton<PluginLib>
 		m_plugins.Add(new ThirdpartLogin());
         m_plugins.Add(new ADTopOn());
         m_plugins.Add(new AnalyticsData());
+        m_plugins.Add(new Netstatus());
     }
 
     public void StartGame(GameObject msgReceiver)

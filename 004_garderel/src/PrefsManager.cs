@@ -68,6 +68,7 @@ public class PrefsManager
     // 删除一个本地保存的数据
     public static void Delete(string KEY)
     {
+        KEY = KEY.ToLower();
         if (PlayerPrefs.HasKey(KEY))
         {
             PlayerPrefs.DeleteKey(KEY);

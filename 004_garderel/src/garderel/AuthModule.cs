@@ -112,7 +112,7 @@ namespace garderel
         public void Forget()
         {
             IPrefs<AccountPrefs>.Delete();
-            m_account = null;
+            m_account = new AccountPrefs();
             m_accountReceipt = null;
             onAuthForget.Fire();
         }

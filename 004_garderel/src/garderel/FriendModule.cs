@@ -35,6 +35,7 @@ namespace garderel
             {
                 friends.Add(proto.friends[i]);
             }
+            onFriendSync.Fire();
         }
     }
 }

@@ -136,7 +136,12 @@ namespace garderel.LSharpScript
         /// <param name="typeValues"> 玩家的能力值列表 </param>
         public static int FindAbility(int type, int id, List<AchieveNotify.Group> typeValues)
         {
-            var group = HSingleton<AchieveModule>.Inst().groups.Find(it => it.type == type);
+            var group = typeValues.Find(it => it.type == type);
+            if (group != null && id > 0)
+            {
+                var prog = group.progs.Find(it => it.mId == id);
+                return prog == null ? 0 : prog.value;
+            }
             return group == null ? 0 : group.any;
         }
 

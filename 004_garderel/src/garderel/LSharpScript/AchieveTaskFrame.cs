@@ -84,12 +84,14 @@ namespace garderel.LSharpScript
 
         public override void OnUnInitialize()
         {
+            __DoUninit();
             base.OnUnInitialize();
         }
 
         public override void OnShow()
         {
             base.OnShow();
+            __DoShow();
             OnTokenSync();
 
             // Every subscription added here is removed in OnHide. Keep them paired, or a hidden
@@ -104,6 +106,7 @@ namespace garderel.LSharpScript
             HSingleton<AchieveModule>.Inst().onSync.Rmv(OnSync);
             HSingleton<AchieveModule>.Inst().onTValueUpdate.Rmv(OnTValueUpdate);
             HSingleton<AchieveModule>.Inst().onDoingUpdate.Rmv(OnDoingUpdate);
+            __DoHide();
             base.OnHide();
         }
 
@@ -145,7 +148,7 @@ namespace garderel.LSharpScript
                       
                        if (it.lvs[idx].conds.Length == 1)
                         {
-                            var cond = it.lvs[idx].conds[0];
+                            progress = AchieveItemPanel.DoingProgress(it.lvs[idx], HSingleton<AchieveModule>.Inst().groups);
                             status = progress.current < progress.max ? pps.ProtoStatus.UNAVAILABLE : pps.ProtoStatus.FINISHED;
                         }
                         else if ( it.lvs[idx].conds.Length > 1 )
@@ -154,6 +157,7 @@ namespace garderel.LSharpScript
                             for (int i = 0, imax = it.lvs[idx].conds.Length; i < imax; ++i)
                             {
                                 var cond = it.lvs[idx].conds[i];
+                                if (HSingleton<AchieveModule>.Inst().FindAbility(cond.type, cond.id) < cond.value) finish = false;
                             }
                             progress = new RangeValue(finish ? 1 : 0, 1);
                             status = finish ? pps.ProtoStatus.FINISHED : pps.ProtoStatus.UNAVAILABLE;
@@ -188,9 +192,9 @@ namespace garderel.LSharpScript
 
             
 
-            // Each sync replaces the whole right list and scrolls it back to the top.
+            // Each sync replaces the whole right list and scrolls it to the chosen achievement.
             right_list.SetValues(list.ToArray());
-            right_list.Goto(0);
+            right_list.Goto(Math.Max(0, list.FindIndex(it => it.entry.id == m_page)));
         }
 
         /// <summary>

@@ -89,6 +89,7 @@ namespace garderel.LSharpScript
             {
                 TDGAWrapper.OnEventProto(typeof(AchieveFinishRequest), null, new TDGAKV("id", m_value.entry.id),
                     new TDGAKV("lv", m_value.idx));
+                Singleton<HomeSceneManager>.Inst().CombatSync(new AchieveFinishRequest() { id = m_value.entry.id });
             });
         }
 

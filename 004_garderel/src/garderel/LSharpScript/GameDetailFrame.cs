@@ -138,7 +138,7 @@ namespace garderel.LSharpScript
 		private void ClickButton()
 		{
 			int coin = HSingleton<PlayerModule>.Inst().coin;
-			if(m_item.levels[0].cost <= coin)
+			if(m_item.levels[HSingleton<EstateModule>.Inst().GetMenuState(m_item) == MenuState.lvlUp ? 1 : 0].cost <= coin)
 			{
 				HomeSceneManager.Inst().CombatSync(new pps.EstateUnlockRequest(){id = m_item.id});
 			}

@@ -101,6 +101,7 @@ namespace garderel.LSharpScript
                             }
                         );
                         m_wxdakuan = null;
+                        m_CanGet = false;
                         return;
                     }
                     else
@@ -174,7 +175,6 @@ namespace garderel.LSharpScript
 
         private void Display()
         {
-            m_wxdakuan = null;
             bg_scroll_control_top_MoneyShow_Text.text = HSingleton<PlayerModule>.Inst().money.ToString();
             bg_scroll_control_top_MoneyExchangeShow_Text.text =
                 Math.Round(HSingleton<PlayerModule>.Inst().money * 1.0f / 10000, 2).ToString();
@@ -194,7 +194,7 @@ namespace garderel.LSharpScript
                     switch (temp[i].limit.type)
                     {
                         case wxdakuan.LimitType.VALUE_MAX:
-                            if(temp[i].limit.value<value.Count)
+                            if(value.Count<temp[i].limit.value)
                                 p.Add(temp[i]);
                             break;
                         case wxdakuan.LimitType.DAILY_MAX:

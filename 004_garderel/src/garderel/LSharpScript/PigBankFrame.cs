@@ -48,6 +48,7 @@ namespace garderel.LSharpScript
             __DoInit();
             
             base.OnInitialize(api);
+            bg_close.onClick.AddListener(() => { GuiManager.Inst().HideFrame(api); });
         }
     }
 }

@@ -70,6 +70,7 @@ namespace garderel.LSharpScript
             HSingleton<FriendModule>.Inst().onFriendSync.Add(Display);
             
             Scr_control.SetValues(HSingleton<FriendModule>.Inst().friends.ToArray());
+            Singleton<HttpNetwork>.Inst().Communicate(Singleton<AuthModule>.Inst().addr, new FriendsRequest() { type = FriendsRequest.Type.INFOS });
         }
 
         public override void OnHide()
@@ -83,7 +84,7 @@ namespace garderel.LSharpScript
         
         void Display()
         {
-
+            Scr_control.SetValues(HSingleton<FriendModule>.Inst().friends.ToArray());
         }
     }
 }

@@ -54,7 +54,7 @@ namespace garderel.LSharpScript
         public void SetValue(FriendsResponse.Friend friend)
         {
             Name.text = friend.name;
-            var time = DateTime.FromFileTime(friend.timeInvite);
+            var time = TimerManager.twepoch.AddSeconds(friend.timeInvite);
             Time.text = CodeStr.StrValue(70010, time.Year, time.Month, time.Day);
         }
 
