@@ -57,8 +57,8 @@ public static class Program
 
             if (print && now >= busyUntil || FramesChanged())
             {
+                print &= now < busyUntil;
                 PrintScreen();
-                print = false;
             }
             string cmd;
             if (now >= busyUntil && input.TryTake(out cmd))
@@ -113,17 +113,20 @@ public static class Program
         return frames;
     }
 
+    static string FrameNames()
+    {
+        return string.Join(",", Frames().ConvertAll(t => t.name));
+    }
+
     static bool FramesChanged()
     {
-        string names = string.Join(",", Frames().ConvertAll(t => t.name));
-        if (names == s_frames) return false;
-        s_frames = names;
-        return true;
+        return FrameNames() != s_frames;
     }
 
     // The open frames with their active texts and buttons, then the scene objects that a tap can hit.
     static void PrintScreen()
     {
+        s_frames = FrameNames();
         Console.WriteLine("---- screen at " + Time.time.ToString("0.0") + " s");
         foreach (var frame in Frames())
         {

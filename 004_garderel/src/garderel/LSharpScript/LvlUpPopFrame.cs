@@ -100,7 +100,7 @@ namespace garderel.LSharpScript
                 GetMoney_GetMoneyNumShow_HonbaoShow.text = m_exp.money.ToString();
                 // For example money 50000 shows 50000 in the first text and 5 in the exchange
                 // text.
-                GetMoney_ExchangeShow_ExchangeNum.text = (m_exp.money / 10000).ToString();
+                GetMoney_ExchangeShow_ExchangeNum.text = (m_exp.money / 10000f).ToString();
             }
         }
     }
