@@ -15,6 +15,7 @@ public static class Program
     class Settings
     {
         public string dataPath { get; set; }
+        public string streamingAssetsPath { get; set; }
         public string persistentDataPath { get; set; }
         public string platform { get; set; }
     }
@@ -30,6 +31,7 @@ public static class Program
         var settings = JsonSerializer.Deserialize<Settings>(File.ReadAllText(file));
         string dir = Path.GetDirectoryName(file);
         Application.dataPath = Path.GetFullPath(Path.Combine(dir, settings.dataPath));
+        if (settings.streamingAssetsPath != null) Application.streamingAssetsPath = Path.GetFullPath(Path.Combine(dir, settings.streamingAssetsPath));
         Application.persistentDataPath = Path.GetFullPath(Path.Combine(dir, settings.persistentDataPath));
         Application.platform = Enum.Parse<RuntimePlatform>(settings.platform);
         Application.quitting += () => s_quit = true;

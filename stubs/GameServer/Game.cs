@@ -59,7 +59,7 @@ namespace GameServer
         {
             var lv = Bank();
             // the client's PlayerModule.BankCoin, so both show the same figure
-            return lv == null ? 0 : Math.Min(bankCur + bankCur + lv.value * (int)(now - bankDrawTime) / 60, lv.attr[0].value);
+            return lv == null ? 0 : Math.Min(bankCur + lv.value * (int)(now - bankDrawTime) / 60, lv.attr[0].value);
         }
     }
 
@@ -330,7 +330,7 @@ namespace GameServer
 
         static void DrawBank(Player p, long now, int mult)
         {
-            p.money += p.BankCoin(now) * mult;
+            p.coin += p.BankCoin(now) * mult;
             p.bankCur = 0;
             p.bankDrawTime = now;
             p.Count(ClueType.NF_Bank);

@@ -58,6 +58,7 @@ namespace garderel
             public const int FindTable = 3;
             public const int Wait = 4;
             public const int AskService = 5;
+            public const int Service = 6;
             public const int PlayGame = 7;
             public const int Leave = 8;
         }

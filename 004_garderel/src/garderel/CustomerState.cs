@@ -5,6 +5,6 @@ namespace garderel
     {
         Wait = CustomerObj.State.Wait,
         Idieing = CustomerObj.State.AskService,
-        Service = 6,
+        Service = CustomerObj.State.Service,
     }
 }

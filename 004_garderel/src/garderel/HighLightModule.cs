@@ -171,9 +171,9 @@ namespace garderel
                     {
                         for (int i = 0; i < date.entries.Count; i++)
                         {
-                            if (date.day == day)
+                            if (date.day == day && date.entries[i].status == ProtoStatus.award)
                             {
-                                return date.entries[i].status == ProtoStatus.award;
+                                return true;
                             }
                         }
                     }

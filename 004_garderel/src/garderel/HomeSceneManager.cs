@@ -32,10 +32,12 @@ public class HomeSceneManager : Singleton<HomeSceneManager>, IScene, IGameEvent
     public ServiceManager service = new ServiceManager();
     public class Op
     {
-        garderel.pps.CombatRequest.CType m_type;
-        int m_mId;
-        long m_time;
-        long m_randSeed;
+        public garderel.pps.CombatRequest.CType m_type;
+        public int m_mId;
+        public long m_time;
+        public long m_randSeed;
+
+        public Op() { }
 
         public Op(garderel.pps.CombatRequest.CType type, int mId, long time, long randSeed)
         {
@@ -87,11 +89,7 @@ public class HomeSceneManager : Singleton<HomeSceneManager>, IScene, IGameEvent
         m_clickTimes = 0;
         GetCustomerData();
         m_uniqueId = ExchangeMoney;
-        TimerManager.Inst().onFrameUpdate.Add(OnFrameUpdate);
-        TimerManager.Inst().Add(OnTimer1000Ms, 1000);
-        TimerManager.Inst().Add(OnTimer200Ms, 200);
-        EstateModule.Inst().onEstateSync.Add(EstateSync);
-        m_ops = (List<Op>)PrefsManager.Load(typeof(List<Op>).Name, typeof(List<Op>));
+        m_ops = (List<Op>)PrefsManager.Load(typeof(Op).Name, typeof(List<Op>));
         if (m_ops == null)
         {
             m_ops = new List<Op>();
@@ -270,7 +268,7 @@ public class HomeSceneManager : Singleton<HomeSceneManager>, IScene, IGameEvent
             if (!target)
             {
                 Util.Logger.Instance.Error("mId : " + dec.id);
-                return;
+                continue;
             }
             EstateNotify.Item estate = EstateModule.Inst().equips.Find((EstateNotify.Item it) => { return it.mId == dec.id; });
             if (estate != null)
@@ -367,7 +365,6 @@ public class HomeSceneManager : Singleton<HomeSceneManager>, IScene, IGameEvent
         }
 
         EstateSync();
-        this.createMap = new CreateMap(24, 48, 0.25f);
         yield return null;
         tab.item.Inst().RecordList.ForEach(it =>
         {
@@ -380,6 +377,10 @@ public class HomeSceneManager : Singleton<HomeSceneManager>, IScene, IGameEvent
             }
         });
         SummonNextNpc(true);
+        TimerManager.Inst().onFrameUpdate.Add(OnFrameUpdate);
+        TimerManager.Inst().Add(OnTimer1000Ms, 1000);
+        TimerManager.Inst().Add(OnTimer200Ms, 200);
+        EstateModule.Inst().onEstateSync.Add(EstateSync);
     }
 
     public void SummonNextNpc(bool IsStart)
@@ -499,7 +500,7 @@ public class HomeSceneManager : Singleton<HomeSceneManager>, IScene, IGameEvent
                 {
                     long now = TimerManager.Inst().serverTimeMs / 1000;
                     int num =HSingleton<PlayerModule>.Inst().BankCoin(now);
-                    HSingleton<PlayerModule>.Inst().AddToken(num, 0);
+                    HSingleton<PlayerModule>.Inst().AddToken(0, num);
                     AddOp(new Op(type, 0, now, seed), PlayerBehaviorType.NowSend);
                     GuiManager.Inst().ReplaceAll(typeof(HomePageFrame).Name).As<HomePageFrame>().GetMoneyShow(null, num);
                 }
@@ -673,6 +674,8 @@ public class HomeSceneManager : Singleton<HomeSceneManager>, IScene, IGameEvent
                 }
             }
         }
+        else
+            action.Invoke(TimerManager.Inst().serverTimeMs / 1000);
     }
 
     public void PlayGetMoneyShow(Transform tran, int CoinNum)
@@ -706,6 +709,11 @@ public class ServiceManager
 
     public void Update(long timeMs, int deltaMs)
     {
+        while (waits.Count > 0)
+        {
+            waits.First.Value.customer.Server();
+            waits.RemoveFirst();
+        }
     }
 
     public LinkedList<Book> waits = new LinkedList<Book>();

@@ -61,7 +61,6 @@ namespace garderel
             {
                 m_transform = new GameObject("object").transform;
             }
-            UnityHelper.SetLayerRecursively(m_transform, tagLayer);
             UnityHelper.Show(m_transform, parent ? parent : Singleton<HomeSceneManager>.Inst().objsRoot, false, false);
             m_type = type;
             CreateObj(mId, stepIdx);
@@ -94,6 +93,7 @@ namespace garderel
             // create the object
             m_obj = GameObjPool.Instance.CreateObjSync(m_stepIdx < 0 ? CodeStr.StrValue(10029) : m_objRes.levels[m_stepIdx].model); 
             UnityHelper.Show(m_obj.transform, transform, true, false);
+            UnityHelper.SetLayerRecursively(m_transform, tagLayer);
 
             m_obj.transform.localPosition = Vector3.zero;
             m_obj.transform.localScale = Vector3.one;

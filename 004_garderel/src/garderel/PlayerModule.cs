@@ -143,7 +143,7 @@ namespace garderel
         /// </summary>
         public int BankCoin(long nowSec) {
             int curBank = bankCur + (bankCoinDelta * (int)(nowSec - bankDrawTime) / 60);
-            return Math.Min(bankCur + curBank, bankMax);
+            return Math.Min(curBank, bankMax);
         }
 
         public void Sync(PlayerInfoNotify playerNo) {

@@ -1,4 +1,5 @@
-// Stands in for the Unity engine (UnityEngine.UI): Button, Toggle and Slider driven by the EventSystems stand-in.
+// Stands in for the Unity engine (UnityEngine.UI): Button, Toggle (and ToggleGroup) and Slider driven by the EventSystems stand-in.
+using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -17,17 +18,42 @@ namespace UnityEngine.UI
     public class Toggle : UIBehaviour, IPointerClickHandler
     {
         [SerializeField] bool m_IsOn;
+        public ToggleGroup group;
         public UnityEvent<bool> onValueChanged { get; } = new UnityEvent<bool>();
 
+        // In a group, the others turn off before this one reports on; without allowSwitchOff the last one on stays on.
         public bool isOn
         {
             get { return m_IsOn; }
-            set { if (m_IsOn != value) { m_IsOn = value; onValueChanged.Invoke(value); } }
+            set
+            {
+                if (m_IsOn == value || !value && group != null && !group.allowSwitchOff && !group.AnyOtherOn(this)) return;
+                m_IsOn = value;
+                if (value && group != null) group.NotifyToggleOn(this);
+                onValueChanged.Invoke(value);
+            }
         }
+
+        protected override void OnEnable() { if (group != null) group.toggles.Add(this); }
+        protected override void OnDisable() { if (group != null) group.toggles.Remove(this); }
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             if (eventData.button == PointerEventData.InputButton.Left && IsActive()) isOn = !isOn;
+        }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        public bool allowSwitchOff;
+        internal readonly List<Toggle> toggles = new List<Toggle>();
+
+        internal bool AnyOtherOn(Toggle toggle) => toggles.Exists(t => t != toggle && t.isOn);
+
+        internal void NotifyToggleOn(Toggle toggle)
+        {
+            foreach (var t in toggles.ToArray())
+                if (t != toggle) t.isOn = false;
         }
     }
 

@@ -210,9 +210,9 @@ AD_ADD_CUSTOM = ADQuickCustomer, special = ADQuickCustomer,
 ADDoubleAwardBuff,
 AD_EFFECT_USED = ADDoubleAwardBuff, doubleBuff = ADDoubleAwardBuff,
 ADAutoService,
-AD_ChangeSkin = ADAutoService, UseAuto = ADAutoService,
+AD_COIN = ADAutoService, UseAuto = ADAutoService,
 ADDoubleBankCoin,
-AD_COIN = ADDoubleBankCoin, AD_COIN_BIN = ADDoubleBankCoin
+AD_ChangeSkin = ADDoubleBankCoin, AD_COIN_BIN = ADDoubleBankCoin
 }
 public class CR : Util.ISerializable
 {
