@@ -100,6 +100,7 @@ public class Tweener : MonoBehaviour
 
     protected virtual void OnBegin()
     {
+        for (int i = 0; i < Count; i++) Get(i).Begin(this);
         onBegin.Fire();
     }
     protected virtual void OnStop()
@@ -300,6 +301,7 @@ public class Tweener : MonoBehaviour
         }
         #endregion
         #region impl 方法
+        public void Begin(Tweener tweener) { OnBegin(tweener); }
         public void Sample(Tweener tweener, float val)
         {
             if (disable) return;
@@ -936,6 +938,7 @@ public class TweenRotation : UITweener
         // 0..360.
         tween.from = tween.rotation.eulerAngles;
         tween.to = eulerAngles;
+        tween.duration = duration;
         tween.Play();
         return tween;
     }
@@ -976,6 +979,7 @@ public class TweenScale  : UITweener
         // size.
         tween.from = tween.scale;
         tween.to = scale;
+        tween.duration = duration;
         tween.Play();
         return tween;
     }
@@ -1011,6 +1015,7 @@ public class TweenTransform : UITweener
         }
         tween.from = from;
         tween.to = to;
+        tween.duration = duration;
         // With no from transform, the current world position, world rotation and local scale are
         // stored as fixed start values.
         if(from == null)

@@ -166,7 +166,7 @@ public class Drag3DObj
         if (current > 0)
         {
             m_to = current - 1;
-            m_velocity = delta * 2;
+            m_velocity = -delta * 2;
             m_clipState = ClipState.Smooth;
         }
     }
@@ -177,7 +177,7 @@ public class Drag3DObj
         if (current < count - 1)
         {
             m_to = current + 1;
-            m_velocity = -delta * 2;
+            m_velocity = delta * 2;
             m_clipState = ClipState.Smooth;
         }
     }

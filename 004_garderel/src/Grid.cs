@@ -171,17 +171,17 @@ public class CreateMap
 
         foreach (var col in go.GetComponentsInChildren<BoxCollider2D>())
         {
-            Vector3 pos = col.transform.localToWorldMatrix.MultiplyPoint3x4((col.transform.localPosition + (Vector3) col.offset));
+            Vector3 pos = col.transform.localToWorldMatrix.MultiplyPoint3x4(col.offset);
             // The collider size is scaled by the transform and grown by radius on each axis, so
             // half the radius is added on every side.
             Vector2 size = col.size * (Vector2) col.transform.lossyScale + Vector2.one * radius;
             // Edges are divided by GRID and rounded to cell indices. The loops below clamp the
             // range to the map and extend it by one cell on the high side of each axis.
-            int minX = Mathf.RoundToInt((pos.x - size.x * 0.5f) / GRID);
-            int maxX = Mathf.RoundToInt((pos.x + size.x * 0.5f) / GRID);
+            int minX = Mathf.RoundToInt((pos.x - size.x * 0.5f) / GRID) + OFFSET.x;
+            int maxX = Mathf.RoundToInt((pos.x + size.x * 0.5f) / GRID) + OFFSET.x;
 
-            int minY = Mathf.RoundToInt((pos.y - size.y * 0.5f) / GRID);
-            int maxY = Mathf.RoundToInt((pos.y + size.y * 0.5f) / GRID);
+            int minY = Mathf.RoundToInt((pos.y - size.y * 0.5f) / GRID) + OFFSET.y;
+            int maxY = Mathf.RoundToInt((pos.y + size.y * 0.5f) / GRID) + OFFSET.y;
 
             for (int x = Mathf.Max(minX, 0); x <= Mathf.Min(maxX + 1, SIZE.x - 1); x++)
             {

@@ -14,7 +14,7 @@ public class ScreenFade : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        colorList.Add(Color.blue);
+        colorList.Add(blue);
         sp = GetComponent<SpriteRenderer>();
         // The integer Random.Range excludes its upper bound, so with the single entry added above
         // the pick is always index 0.

@@ -423,7 +423,7 @@ namespace GameServer
                 money = p.money,
                 coin = p.coin,
                 totalExp = p.totalExp,
-                totalDay = p.Days + 1,
+                totalDay = p.Days,
                 expDones = p.expDones,
                 iclock = NowMs(),
                 bankCur = p.bankCur,

@@ -51,7 +51,7 @@ namespace Tests.Components
             anim.spaceTime = 0.1f;
             anim.ChangeCount = 5;
             anim.GoldCoinChangeShow(50);
-            Run(0.45f);
+            Run(0.6f);
             Assert.InRange(int.Parse(anim.currency.text), 101, 149);
             Run(1);
             Assert.Equal("150", anim.currency.text);

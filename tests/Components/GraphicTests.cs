@@ -105,7 +105,7 @@ namespace Tests.Components
             var image = Make("gradient", typeof(RectTransform), typeof(Image));
             image.AddComponent<Gradients>();
             var geo = Make("geometry", typeof(RectTransform)).AddComponent<GuiGeometry>();
-            geo.color = Color.red;
+            geo.color = new Color(1, 0, 0);
             geo.mesh = new Mesh
             {
                 vertices = new[] { Vector3.zero, new Vector3(10, 0), new Vector3(0, 10) },
@@ -136,7 +136,7 @@ namespace Tests.Components
             Assert.Equal(new[] { 0, 1, 2 }, vh.triangles);
             Assert.Equal(new Vector2(1, 0), vh.vertices[1].uv0);
             Assert.Equal(new Vector2(0.5f, 1), vh.vertices[2].uv0);
-            Assert.Equal((Color32)Color.red, vh.vertices[0].color);
+            Assert.Equal(new Color32(255, 0, 0, 255), vh.vertices[0].color);
             Near(Time.time * 0.5f, raw.GetComponent<RawImage>().uvRect.x);
             Assert.Equal(new Vector2(420, 60), target.rect.size);
         }

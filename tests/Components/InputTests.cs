@@ -157,10 +157,11 @@ namespace Tests.Components
             clip.onEndDrag = log;
 
             EventSystem.Press(clip.gameObject);
-            EventSystem.Drag(new Vector2(200, 140));
-            EventSystem.Release(new Vector2(200, 140));
+            EventSystem.Drag(new Vector2(200, 185));
+            EventSystem.Drag(new Vector2(200, 125));
+            EventSystem.Release(new Vector2(200, 125));
             Assert.Equal(new Vector2(0, -60), clip.content.anchoredPosition);
-            Assert.Equal("begin drag end ", log.text);
+            Assert.Equal("begin drag drag end ", log.text);
         }
 
         [Fact]

@@ -32,7 +32,8 @@ namespace garderel
             tp.color = HTColor.RGBA(c.r, c.g, c.b, c.a);
             tp.size = comp.fontSize;
             tp.style = (HTFontStyle)comp.fontStyle;
-            segments = Parser.Rich(text, tp);
+            length = 0;
+            segments = Parser.Rich(text, tp.Clone());
 
             for (int i = 0; i < segments.Count; ++i)
             {

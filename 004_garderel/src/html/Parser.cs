@@ -300,8 +300,8 @@ namespace html
             var va = no.GetAttributeValue("VALIGN", string.Empty);
 
             // Alignment is cleared first, so a spin or p without attributes drops the inherited
-            // alignment. Horizontal and vertical flags are ORed into one value, and JUSTIFY is
-            // treated as CENTER.
+            // alignment. The horizontal align goes in the low 16 bits and the vertical in the high
+            // 16 bits, and JUSTIFY is treated as CENTER.
             def.align = 0;
             if (!string.IsNullOrEmpty(ha))
             {
@@ -317,8 +317,8 @@ namespace html
             {
                 switch (va.ToUpperInvariant())
                 {
-                    case "TOP": def.align |= (uint)HTVertAlign.VTop; break;
-                    case "BOTTOM": def.align |= (uint)HTVertAlign.VBottom; break;
+                    case "TOP": def.align |= (uint)HTVertAlign.VTop << 16; break;
+                    case "BOTTOM": def.align |= (uint)HTVertAlign.VBottom << 16; break;
                     case "MIDDLE": def.align |= (uint)HTVertAlign.VCenter; break;
                 }
             }

@@ -55,7 +55,6 @@ namespace garderel.LSharpScript
 
             Singleton<ModuleManager>.Inst().Regist(new ActivityModule());
             Singleton<ControllerManager>.Inst().Regist(new HomeSceneManager());
-            Singleton<ControllerManager>.Inst().StartGame();
 
             // Net.NetHelper.factory reads Net.Protos.manager only after this constructor and both
             // Register calls have run, so keep these lines in this order.
