@@ -4,6 +4,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using System.Text.Json;
 using System.Threading;
 using UnityEngine;
@@ -23,7 +24,7 @@ public static class Program
     const string Help = "commands: click <ui path> | tap <x> <y> | tap <scene object path> | wait <seconds> | quit";
 
     static bool s_quit;
-    static string s_frames = "";
+    static string s_ui = "";
 
     public static void Main(string[] args)
     {
@@ -57,7 +58,7 @@ public static class Program
             PlayerLoop.RunFrame((float)(now - last));
             last = now;
 
-            if (print && now >= busyUntil || FramesChanged())
+            if (print && now >= busyUntil || UiChanged())
             {
                 print &= now < busyUntil;
                 PrintScreen();
@@ -115,38 +116,19 @@ public static class Program
         return frames;
     }
 
-    static string FrameNames()
+    // The open frames with their shown texts and buttons.
+    static string Ui()
     {
-        return string.Join(",", Frames().ConvertAll(t => t.name));
-    }
-
-    static bool FramesChanged()
-    {
-        return FrameNames() != s_frames;
-    }
-
-    // The open frames with their active texts and buttons, then the scene objects that a tap can hit.
-    static void PrintScreen()
-    {
-        s_frames = FrameNames();
-        Console.WriteLine("---- screen at " + Time.time.ToString("0.0") + " s");
+        var sb = new StringBuilder();
         foreach (var frame in Frames())
         {
-            Console.WriteLine("[" + frame.name + "]");
-            PrintNodes(frame, frame.name);
+            sb.AppendLine("[" + frame.name + "]");
+            UiNodes(sb, frame, frame.name);
         }
-        var cam = Camera3d();
-        if (cam)
-        {
-            var map = cam.transform;
-            while (map.parent != null) map = map.parent;
-            Console.WriteLine("[scene " + map.name + "]");
-            foreach (var c in map.GetComponentsInChildren<Collider2D>())
-                Console.WriteLine("  " + PathOf(c.transform) + " at " + (Vector2)cam.WorldToScreenPoint(c.transform.position));
-        }
+        return sb.ToString();
     }
 
-    static void PrintNodes(Transform t, string path)
+    static void UiNodes(StringBuilder sb, Transform t, string path)
     {
         foreach (Transform child in t)
         {
@@ -155,8 +137,30 @@ public static class Program
             var text = child.GetComponent<Text>();
             bool button = child.GetComponent<Button>() || child.GetComponent<Toggle>();
             if (button || text && !string.IsNullOrEmpty(text.text))
-                Console.WriteLine("  " + p + (button ? " (button)" : "") + (text ? " \"" + text.text.Replace("\n", "\\n") + "\"" : ""));
-            PrintNodes(child, p);
+                sb.AppendLine("  " + p + (button ? " (button)" : "") + (text ? " \"" + text.text.Replace("\n", "\\n") + "\"" : ""));
+            UiNodes(sb, child, p);
+        }
+    }
+
+    static bool UiChanged()
+    {
+        return Ui() != s_ui;
+    }
+
+    // The UI, then the scene objects that a tap can hit.
+    static void PrintScreen()
+    {
+        s_ui = Ui();
+        Console.WriteLine("---- screen at " + Time.time.ToString("0.0") + " s");
+        Console.Write(s_ui);
+        var cam = Camera3d();
+        if (cam)
+        {
+            var map = cam.transform;
+            while (map.parent != null) map = map.parent;
+            Console.WriteLine("[scene " + map.name + "]");
+            foreach (var c in map.GetComponentsInChildren<Collider2D>())
+                Console.WriteLine("  " + PathOf(c.transform) + " at " + (Vector2)cam.WorldToScreenPoint(c.transform.position));
         }
     }
 

@@ -425,7 +425,7 @@ namespace GameServer
                 totalExp = p.totalExp,
                 totalDay = p.Days,
                 expDones = p.expDones,
-                iclock = NowMs(),
+                iclock = Now(),
                 bankCur = p.bankCur,
                 bankMax = bankLv == null ? 0 : bankLv.attr[0].value,
                 bankCoinDelta = bankLv == null ? 0 : bankLv.value,

@@ -5,9 +5,12 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Button : UIBehaviour, IPointerClickHandler
+    public class Button : UIBehaviour, IPointerClickHandler, IPointerDownHandler
     {
         public UnityEvent onClick { get; } = new UnityEvent();
+
+        // A press is taken by the button itself, not by a press handler above it.
+        public virtual void OnPointerDown(PointerEventData eventData) { }
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
@@ -15,8 +18,10 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : UIBehaviour, IPointerClickHandler
+    public class Toggle : UIBehaviour, IPointerClickHandler, IPointerDownHandler
     {
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+
         [SerializeField] bool m_IsOn;
         public ToggleGroup group;
         public UnityEvent<bool> onValueChanged { get; } = new UnityEvent<bool>();

@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Util;
+using Xunit;
+
+namespace Tests.Game
+{
+    // The game as the README starts it: the server stand-in and the example host, each a process of its own,
+    // the host driven by typed commands and read by the screen it prints.
+    public class StartTests
+    {
+        static readonly string Repo = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
+
+        sealed class Run : IDisposable
+        {
+            public readonly string dir = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
+            readonly int m_port;
+            readonly StringBuilder m_out = new StringBuilder();
+            readonly List<Process> m_procs = new List<Process>();
+            Process m_game;
+            int m_seen;
+
+            public Run()
+            {
+                var l = new TcpListener(IPAddress.Loopback, 0);
+                l.Start();
+                m_port = ((IPEndPoint)l.LocalEndpoint).Port;
+                l.Stop();
+                Directory.CreateDirectory(Path.Combine(dir, "StreamingAssets"));
+                File.WriteAllText(Path.Combine(dir, "StreamingAssets/GamePath.xml"),
+                    Regex.Replace(File.ReadAllText(Path.Combine(Repo, "004_garderel/StreamingAssets/GamePath.xml")), @"127\.0\.0\.1:\d+", "127.0.0.1:" + m_port));
+                File.Copy(Path.Combine(Repo, "stubs/GameServer/notice.xml"), Path.Combine(dir, "notice.xml"));
+            }
+
+            public void StartServer(string version = "1.0.0")
+            {
+                File.WriteAllText(Path.Combine(dir, "GameServer.json"), "{\"port\": " + m_port + ", \"data\": \"" + Path.Combine(Repo, "001_garderel/data")
+                    + "\", \"version\": \"" + version + "\", \"clientUrl\": \"http://127.0.0.1/client\"}");
+                var server = Start("GameServer.dll", Path.Combine(dir, "GameServer.json"));
+                var up = new ManualResetEventSlim();
+                server.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.StartsWith("GameServer:")) up.Set(); };
+                server.BeginOutputReadLine();
+                Assert.True(up.Wait(30000), "the server stand-in did not start");
+            }
+
+            public void StartGame()
+            {
+                File.WriteAllText(Path.Combine(dir, "example.json"), "{\"dataPath\": \"" + Path.Combine(Repo, "004_garderel")
+                    + "\", \"streamingAssetsPath\": \"StreamingAssets\", \"persistentDataPath\": \"run\", \"platform\": \"WindowsEditor\"}");
+                m_game = Start("example.dll", Path.Combine(dir, "example.json"));
+                m_game.OutputDataReceived += (s, e) => { lock (m_out) m_out.AppendLine(e.Data); };
+                m_game.BeginOutputReadLine();
+            }
+
+            Process Start(string dll, string settings)
+            {
+                var psi = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+                psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, dll));
+                psi.ArgumentList.Add(settings);
+                var p = Process.Start(psi);
+                p.ErrorDataReceived += (s, e) => { };
+                p.BeginErrorReadLine();
+                m_procs.Add(p);
+                return p;
+            }
+
+            public void Type(string command)
+            {
+                m_game.StandardInput.WriteLine(command);
+            }
+
+            // Waits until the screen, printed after what was already seen, shows the text; returns that screen on.
+            public string See(string text, int seconds = 30)
+            {
+                for (var until = DateTime.Now.AddSeconds(seconds); DateTime.Now < until; Thread.Sleep(50))
+                {
+                    string s;
+                    lock (m_out) s = m_out.ToString();
+                    int i = s.IndexOf(text, m_seen, StringComparison.Ordinal);
+                    if (i >= 0)
+                    {
+                        int start = s.LastIndexOf("---- screen", i, StringComparison.Ordinal);
+                        m_seen = i + text.Length;
+                        return s.Substring(Math.Max(start, 0));
+                    }
+                }
+                lock (m_out) throw new Xunit.Sdk.XunitException("not shown: " + text + "\n" + m_out);
+            }
+
+            public void Dispose()
+            {
+                foreach (var p in m_procs)
+                {
+                    if (!p.HasExited) p.Kill(true);
+                    p.Dispose();
+                }
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void UpdateCheckLoadsConfigAndGuestLoginEndsOnHomePage()
+        {
+            using (var run = new Run())
+            {
+                run.StartServer();
+                run.StartGame();
+                run.See("[StartGameFrame]");
+                byte[] zip = File.ReadAllBytes(Path.Combine(run.dir, "run/config.zip"));
+                var info = new AssetMetaInfo();
+                info.Read(new RawStream(new MemoryStream(File.ReadAllBytes(Path.Combine(run.dir, "run/cfg.assetInfo")))));
+                Assert.Equal(info.versionMD5, Crypt.GetMD5_32(zip, 0, zip.Length));
+
+                run.Type("click StartGameFrame/@TheAgreement/@Agree");
+                run.Type("click StartGameFrame/@notice/@close");
+                run.Type("click StartGameFrame/@game/Agree/@AgreeToggle");
+                run.Type("click StartGameFrame/@game/@ok");
+                string home = run.See("[HomePageFrame]");
+                Assert.Contains("HomePageFrame/top/@MyCoin/@count \"500\"", home);
+                Assert.Contains("HomePageFrame/buttom/@guide/Inside/@Text \"", home);
+                Assert.Contains("[scene s_home]", home);
+            }
+        }
+
+        [Fact]
+        public void StartErrorPaths()
+        {
+            // The notice page unreachable: the error button shows, and retries once the server is up.
+            using (var run = new Run())
+            {
+                run.StartGame();
+                run.See("VersionCheckFrame/@error/@des \"NETWORK FAILED ...\"");
+                run.StartServer();
+                run.Type("click VersionCheckFrame/@error");
+                run.See("[StartGameFrame]");
+            }
+            // Another client version on the server: the update check stops and offers the new client.
+            using (var run = new Run())
+            {
+                run.StartServer("2.0.0");
+                run.StartGame();
+                run.See("VersionCheckFrame/@error/@des \"A new client is out, tap to get it\"");
+                Assert.False(File.Exists(Path.Combine(run.dir, "run/config.zip")));
+            }
+        }
+    }
+}
