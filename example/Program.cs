@@ -58,7 +58,7 @@ public static class Program
             PlayerLoop.RunFrame((float)(now - last));
             last = now;
 
-            if (print && now >= busyUntil || UiChanged())
+            if (print && now >= busyUntil || Ui() != s_ui)
             {
                 print &= now < busyUntil;
                 PrintScreen();
@@ -87,7 +87,7 @@ public static class Program
                 else if (a.Length == 2)
                 {
                     var go = EventSystem.Find(a[1]);
-                    if (go == null) Console.WriteLine("no active object " + a[1]);
+                    if (go == null || !Camera3d()) Console.WriteLine("no active scene object " + a[1]);
                     else EventSystem.Click((Vector2)Camera3d().WorldToScreenPoint(go.transform.position));
                 }
                 return 0.5;
@@ -140,11 +140,6 @@ public static class Program
                 sb.AppendLine("  " + p + (button ? " (button)" : "") + (text ? " \"" + text.text.Replace("\n", "\\n") + "\"" : ""));
             UiNodes(sb, child, p);
         }
-    }
-
-    static bool UiChanged()
-    {
-        return Ui() != s_ui;
     }
 
     // The UI, then the scene objects that a tap can hit.

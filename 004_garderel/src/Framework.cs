@@ -40,7 +40,6 @@ public class Framework : Singleton<Framework>
         camera2d = new GameObject("camera2d").AddComponent<Camera>();
         camera2d.orthographicSize = Screen.height / 2f;
         camera2d.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-        Object.DontDestroyOnLoad(camera2d.gameObject);
         UpSet();
     }
 

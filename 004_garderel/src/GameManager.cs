@@ -6,7 +6,6 @@ public class GameManager : MonoBehaviour
 {
     void Awake()
     {
-        DontDestroyOnLoad(gameObject);
         CrashCaught.Register(this);
         new Framework(gameObject);
         Singleton<GuiManager>.Inst().ShowFrame(typeof(garderel.LSharpScript.VersionCheckFrame).Name);

@@ -30,6 +30,7 @@ namespace GameServer
         public HashSet<int> entriesClaimed = new HashSet<int>();
         public Dictionary<int, int> achieveIdx = new Dictionary<int, int>();
         public List<ExchangeRMBRecordsNotify.Record> records = new List<ExchangeRMBRecordsNotify.Record>();
+        public List<FriendsResponse.Friend> friends = new List<FriendsResponse.Friend>();
 
         public int Days { get { return (DateTime.Now.Date - firstLogin.Date).Days; } }
         public EstateNotify.Item Estate(int mId) { return estates.Find(it => it.mId == mId); }
@@ -259,8 +260,17 @@ namespace GameServer
                         break;
                     }
                 case FriendsRequest rq:
-                    answers.Add(new FriendsResponse { ret = 0, count = 0 });
+                    answers.Add(new FriendsResponse { ret = 0, count = p.friends.Count, friends = p.friends });
                     break;
+                case FriendAddRequest rq:
+                    {
+                        // the invitee sends the invite code of the player who invited them
+                        var inviter = m_players.Values.FirstOrDefault(it => it != p && rq.inviteCode != null && BitConverter.GetBytes(it.id).SequenceEqual(rq.inviteCode));
+                        if (inviter != null && !inviter.friends.Exists(it => it.name == "Player " + p.id))
+                            inviter.friends.Add(new FriendsResponse.Friend { name = "Player " + p.id, timeInvite = Now() });
+                        answers.Add(new FriendAddResponse { ret = inviter == null ? CodeError.ConfigError : 0 });
+                        break;
+                    }
                 case CheatRequest rq:
                     p.coin += rq.coin;
                     answers.Add(new CheatResponse { ret = 0 });
@@ -389,7 +399,7 @@ namespace GameServer
             {
                 case wxdakuan.CondType.Exp: return p.expDones.Count > 0 ? p.expDones.Max() : 0;
                 case wxdakuan.CondType.SignTotal: return p.Days + 1;
-                case wxdakuan.CondType.Friend: return 0;
+                case wxdakuan.CondType.Friend: return p.friends.Count;
             }
             return p.dailyAD;
         }

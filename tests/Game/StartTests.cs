@@ -18,11 +18,12 @@ namespace Tests.Game
     {
         static readonly string Repo = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
 
-        sealed class Run : IDisposable
+        internal sealed class Run : IDisposable
         {
             public readonly string dir = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
             readonly int m_port;
             readonly StringBuilder m_out = new StringBuilder();
+            readonly StringBuilder m_log = new StringBuilder();
             readonly List<Process> m_procs = new List<Process>();
             Process m_game;
             int m_seen;
@@ -50,13 +51,14 @@ namespace Tests.Game
                 Assert.True(up.Wait(30000), "the server stand-in did not start");
             }
 
-            public void StartGame()
+            public void StartGame(string platform = "WindowsEditor")
             {
                 File.WriteAllText(Path.Combine(dir, "example.json"), "{\"dataPath\": \"" + Path.Combine(Repo, "004_garderel")
-                    + "\", \"streamingAssetsPath\": \"StreamingAssets\", \"persistentDataPath\": \"run\", \"platform\": \"WindowsEditor\"}");
+                    + "\", \"streamingAssetsPath\": \"StreamingAssets\", \"persistentDataPath\": \"run\", \"platform\": \"" + platform + "\"}");
                 m_game = Start("example.dll", Path.Combine(dir, "example.json"));
                 m_game.OutputDataReceived += (s, e) => { lock (m_out) m_out.AppendLine(e.Data); };
                 m_game.BeginOutputReadLine();
+                m_game.ErrorDataReceived += (s, e) => { lock (m_log) m_log.AppendLine(e.Data); };
             }
 
             Process Start(string dll, string settings)
@@ -94,11 +96,21 @@ namespace Tests.Game
                 lock (m_out) throw new Xunit.Sdk.XunitException("not shown: " + text + "\n" + m_out);
             }
 
+            // Waits until the game's log (its standard error) holds the text; returns the log.
+            public string Logged(string text, int seconds = 30)
+            {
+                for (var until = DateTime.Now.AddSeconds(seconds); DateTime.Now < until; Thread.Sleep(50))
+                    lock (m_log)
+                        if (m_log.ToString().Contains(text)) return m_log.ToString();
+                lock (m_log) throw new Xunit.Sdk.XunitException("not logged: " + text + "\n" + m_log);
+            }
+
             public void Dispose()
             {
                 foreach (var p in m_procs)
                 {
                     if (!p.HasExited) p.Kill(true);
+                    p.WaitForExit();
                     p.Dispose();
                 }
                 Directory.Delete(dir, true);

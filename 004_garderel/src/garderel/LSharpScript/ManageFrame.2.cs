@@ -189,8 +189,8 @@ center_menu_list.listItem = ILSharpWrapper.load(typeof(ManageMenuItemPanel).Name
             __DoShow();
             
             base.OnShow();
-            HSingleton<EstateModule>.Inst().onEstateSync.Add(SwitchPage);
             HSingleton<EstateModule>.Inst().onEstateSync.Add(GirlDisplay);
+            HSingleton<EstateModule>.Inst().onEstateSync.Add(SwitchPage);
             PageShowHide();
             Display();
             SwitchPage();
