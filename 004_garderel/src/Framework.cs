@@ -46,6 +46,7 @@ public class Framework : Singleton<Framework>
     // Applies and keeps the player's settings.
     public void UpSet()
     {
+        Singleton<MusicManager>.Inst().SetVolume(PrefsManager.setting.musicVolumn * 0.01f, PrefsManager.setting.soundVolumn * 0.01f);
         PrefsManager.setting.Save();
     }
 

@@ -8,6 +8,7 @@ public class MusicManager : Singleton<MusicManager>
     readonly AudioSource m_music;
     readonly AudioSource m_sound;
     readonly CoroutineHelper m_coroutine = new CoroutineHelper();
+    float m_volume = 1;
 
     public MusicManager()
     {
@@ -16,6 +17,13 @@ public class MusicManager : Singleton<MusicManager>
         m_music = go.AddComponent<AudioSource>();
         m_music.loop = true;
         m_sound = go.AddComponent<AudioSource>();
+    }
+
+    // Music and sound volumes, 0..1.
+    public void SetVolume(float music, float sound)
+    {
+        m_volume = m_music.volume = music;
+        m_sound.volume = sound;
     }
 
     public void PlaySound(string name)
@@ -39,16 +47,16 @@ public class MusicManager : Singleton<MusicManager>
     {
         for (float t = 0; t < fadeTime; t += Time.deltaTime)
         {
-            m_music.volume = 1 - t / fadeTime;
+            m_music.volume = (1 - t / fadeTime) * m_volume;
             yield return null;
         }
         m_music.clip = Singleton<BundleManager>.Inst().LoadSync<AudioClip>(name);
         m_music.Play();
         for (float t = 0; t < fadeTime; t += Time.deltaTime)
         {
-            m_music.volume = t / fadeTime;
+            m_music.volume = t / fadeTime * m_volume;
             yield return null;
         }
-        m_music.volume = 1;
+        m_music.volume = m_volume;
     }
 }

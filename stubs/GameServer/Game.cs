@@ -103,6 +103,12 @@ namespace GameServer
         {
             if (proto is AccountLoginRequest a)
             {
+                // No game server to hand out: the login is refused.
+                if (string.IsNullOrEmpty(Program.settings.game))
+                {
+                    outs.Add(new AccountLoginResponse { ret = AccountLoginResponse.Result.NoSrv });
+                    return;
+                }
                 string openId = a.type == AccountLoginRequest.ACType.WXCode ? "wx" + a.account
                     : string.IsNullOrEmpty(a.account) ? "guest" + m_receipts.Count : a.account;
                 var receipt = Guid.NewGuid().ToByteArray();
@@ -110,7 +116,7 @@ namespace GameServer
                 outs.Add(new AccountLoginResponse
                 {
                     ret = AccountLoginResponse.Result.Norm,
-                    ipAddr = Program.url + "/game",
+                    ipAddr = Program.url + Program.settings.game,
                     ticket = new AccountReceipt.Ticket { accountTicket = 1, receipt = receipt },
                     _account = (int)a.type + openId,
                 });

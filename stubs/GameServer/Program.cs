@@ -16,6 +16,7 @@ namespace GameServer
         public string data;
         public string version;
         public string clientUrl;
+        public string game;
     }
 
     public static class Program

@@ -40,10 +40,10 @@ namespace Tests.Game
                 File.Copy(Path.Combine(Repo, "stubs/GameServer/notice.xml"), Path.Combine(dir, "notice.xml"));
             }
 
-            public void StartServer(string version = "1.0.0")
+            public void StartServer(string version = "1.0.0", string game = "/game")
             {
                 File.WriteAllText(Path.Combine(dir, "GameServer.json"), "{\"port\": " + m_port + ", \"data\": \"" + Path.Combine(Repo, "001_garderel/data")
-                    + "\", \"version\": \"" + version + "\", \"clientUrl\": \"http://127.0.0.1/client\"}");
+                    + "\", \"version\": \"" + version + "\", \"clientUrl\": \"http://127.0.0.1/client\", \"game\": \"" + game + "\"}");
                 var server = Start("GameServer.dll", Path.Combine(dir, "GameServer.json"));
                 var up = new ManualResetEventSlim();
                 server.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.StartsWith("GameServer:")) up.Set(); };
@@ -160,6 +160,18 @@ namespace Tests.Game
                 run.StartGame();
                 run.See("VersionCheckFrame/@error/@des \"A new client is out, tap to get it\"");
                 Assert.False(File.Exists(Path.Combine(run.dir, "run/config.zip")));
+            }
+            // No game server to hand out: the account login is refused and the player is told so.
+            using (var run = new Run())
+            {
+                run.StartServer(game: "");
+                run.StartGame();
+                run.See("[StartGameFrame]");
+                run.Type("click StartGameFrame/@TheAgreement/@Agree");
+                run.Type("click StartGameFrame/@notice/@close");
+                run.Type("click StartGameFrame/@game/Agree/@AgreeToggle");
+                run.Type("click StartGameFrame/@game/@ok");
+                Assert.DoesNotContain("[HomePageFrame]", run.See("MessageBoxFrame/@des \"No server\""));
             }
         }
     }
