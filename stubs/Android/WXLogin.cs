@@ -1,4 +1,4 @@
-// Stand-in for the game's Java plug-in com.syvenex.tts.WXLogin (WeChat sign-in, share, clipboard): WeChat is not rebuilt; a login answers with a new one-time code, a share is kept in WXLogin.shared, a copy goes to the activity's clipboard.
+// Stand-in for the game's Java plug-in com.syvenex.tts.WXLogin (WeChat sign-in, share, clipboard): WeChat is not rebuilt; a login answers with a new one-time code, a share is logged, a copy goes to the activity's clipboard.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -9,7 +9,6 @@ namespace com.syvenex.tts
 {
     public class WXLogin : Plugin
     {
-        public static readonly List<string> shared = new List<string>();
         static WXLogin s_last;
 
         public WXLogin(Activity activity, string receiver, string method, string callbacks) : base(activity, receiver, method, callbacks)
@@ -26,9 +25,7 @@ namespace com.syvenex.tts
 
         public static void ShareImage(string openId, string text, int type, int width, int height, int flag)
         {
-            string share = openId + " " + type + " " + width + "x" + height;
-            Debug.Log("WeChat share: " + share);
-            shared.Add(share);
+            Debug.Log("WeChat share: " + openId + " " + type + " " + width + "x" + height);
             s_last.Send("ShareResultCallback", "ok");
         }
 

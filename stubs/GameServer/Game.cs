@@ -441,7 +441,7 @@ namespace GameServer
                 totalExp = p.totalExp,
                 totalDay = p.Days,
                 expDones = p.expDones,
-                iclock = Now(),
+                iclock = now,
                 bankCur = p.bankCur,
                 bankMax = bankLv == null ? 0 : bankLv.attr[0].value,
                 bankCoinDelta = bankLv == null ? 0 : bankLv.value,

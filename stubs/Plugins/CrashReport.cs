@@ -1,4 +1,4 @@
-// Stands in for the Crasheye and Bugly crash-report SDKs: nothing is reported; each call is kept in Crasheye.sent / BuglyAgent.sent and logged.
+// Stands in for the Crasheye and Bugly crash-report SDKs: nothing is reported; each call is logged.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,11 +12,8 @@ public enum LogSeverity
 
 public static class Crasheye
 {
-    public static readonly List<string> sent = new List<string>();
-
     static void Send(string call)
     {
-        sent.Add(call);
         Debug.Log("Crasheye " + call);
     }
 
@@ -31,11 +28,8 @@ public static class Crasheye
 
 public static class BuglyAgent
 {
-    public static readonly List<string> sent = new List<string>();
-
     static void Send(string call)
     {
-        sent.Add(call);
         Debug.Log("Bugly " + call);
     }
 

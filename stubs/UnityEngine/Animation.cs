@@ -4,9 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum QueueMode { CompleteOthers, PlayNow }
-	public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers }
+	public enum WrapMode { Default = 0, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum QueueMode { CompleteOthers }
+	public enum AnimationCullingType { AlwaysAnimate }
 
 	public class AnimationClip : Object
 	{

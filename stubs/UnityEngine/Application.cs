@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXEditor = 0, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
-	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum LogType { Error, Warning, Log, Exception }
 
 	// The host sets platform and the paths; by default a Linux player whose data sits beside the program.
 	public partial class Application
@@ -90,8 +90,6 @@ namespace UnityEngine
 		public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
 	}
 
-	public partial class Input { }
-
 	public static class Screen
 	{
 		public static int width { get; set; } = 720;
@@ -99,7 +97,7 @@ namespace UnityEngine
 	}
 
 	public enum OperatingSystemFamily { Other, MacOSX, Windows, Linux }
-	public enum BatteryStatus { Unknown, Charging, Discharging, NotCharging, Full }
+	public enum BatteryStatus { Unknown }
 
 	public static class SystemInfo
 	{

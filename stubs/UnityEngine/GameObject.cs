@@ -13,8 +13,6 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0 ? typeof(RectTransform) : typeof(Transform), false)
 		{
 			foreach (var t in components) AddComponent(t);
@@ -60,8 +58,7 @@ namespace UnityEngine
 				return transform;
 			}
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
+				if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.m_GameObject = this;
 			m_Components.Add(c);

@@ -25,7 +25,7 @@ namespace UnityEngine
 			Time.time += Time.deltaTime;
 			Time.realtimeSinceStartup += deltaSeconds;
 			Time.frameCount++;
-			foreach (var mb in Live())
+			foreach (var mb in Components<MonoBehaviour>())
 				if (!mb.m_Started && Alive(mb)) mb.DoStart();
 			Physics2D.Step();
 			foreach (var rb in Components<Rigidbody>()) rb.Step(Time.deltaTime);
@@ -47,7 +47,7 @@ namespace UnityEngine
 
 		static void Send(string message)
 		{
-			foreach (var mb in Live())
+			foreach (var mb in Components<MonoBehaviour>())
 				if (mb.m_Started && Alive(mb)) mb.Send(message);
 		}
 
@@ -58,13 +58,6 @@ namespace UnityEngine
 				if (!go.m_Destroyed && go.activeInHierarchy)
 					foreach (var c in go.m_Components)
 						if (c is T t && !c.m_Destroyed) l.Add(t);
-			return l;
-		}
-
-		static List<MonoBehaviour> Live()
-		{
-			var l = Components<MonoBehaviour>();
-			l.RemoveAll(mb => !mb.enabled);
 			return l;
 		}
 

@@ -32,10 +32,7 @@ namespace VM
 
     public interface IMethod { }
 
-    public interface ICrosserBridge
-    {
-        void Create(CuaInstance inst);
-    }
+    public interface ICrosserBridge { }
 
     public class CuaInstance
     {
@@ -81,12 +78,11 @@ namespace VM
 
     public class Env
     {
-        static readonly Dictionary<Type, Type> m_crossers = new Dictionary<Type, Type>();
         readonly Dictionary<Type, ClrType> m_types = new Dictionary<Type, ClrType>();
 
+        // A plain object passes through, so no interface needs a bridge.
         public static void RegCrosser(Type type, Type bridge)
         {
-            m_crossers[type] = bridge;
         }
 
         public object Call(IMethod m, object self, params object[] args)

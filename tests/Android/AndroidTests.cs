@@ -22,20 +22,13 @@ namespace Tests.Android
             {
                 run.StartServer();
                 run.StartGame("Android");
-                run.See("[StartGameFrame]");
-                run.Type("click StartGameFrame/@TheAgreement/@Agree");
-                run.Type("click StartGameFrame/@notice/@close");
-                run.Type("click StartGameFrame/@game/Agree/@AgreeToggle");
-                run.Type("click StartGameFrame/@game/@ok");
+                run.Login();
                 string code = Regex.Match(run.Logged("WeChat login: code "), "WeChat login: code (\\w+)").Groups[1].Value;
-                run.See("[NoviceGuideFrame]");
+                run.Guide();
                 var prefs = JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Path.Combine(run.dir, "run/PlayerPrefs.json")));
                 var account = DeJson.Serializer.Read<AccountPrefs>(prefs["accountprefs"]);
                 Assert.Equal((int)garderel.pps.AccountLoginRequest.ACType.WXCode, account.type);
                 Assert.Equal("wx" + code, account.openId);
-                run.Type("click NoviceGuideFrame");
-                run.Type("click NoviceGuideFrame");
-                run.Type("click CalendarFrame");
 
                 run.Type("click HomePageFrame/center/@invite");
                 string invite = Regex.Match(run.See("InviteFrame/top/inviteNum/@Text \""), "inviteNum/@Text \"([^\"]+)\"").Groups[1].Value;
@@ -56,22 +49,11 @@ namespace Tests.Android
                 run.Logged("TalkingData OnEvent [ui click] frame HomePageFrame : button /center");
             }
         }
-
     }
 
     [Collection("Core")]
     public class AndroidPluginTests : EngineTest
     {
-        class Capture : Util.ILogger
-        {
-            public readonly List<string> errors = new List<string>();
-            public void Debug(string msg, Exception e) { }
-            public void Info(string msg, Exception e) { }
-            public void Warn(string msg, Exception e) { }
-            public void Error(string msg, Exception e) { errors.Add(msg); }
-            public void Fatal(string msg, Exception e) { }
-        }
-
         [Fact]
         public void PluginsPermissionsNetstatusAndCrashReport()
         {
@@ -83,7 +65,7 @@ namespace Tests.Android
             var logger = typeof(Util.Logger).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic);
             var before = logger.GetValue(null);
             Undo(() => logger.SetValue(null, before));
-            var capture = new Capture();
+            var capture = new Tests.Core.BasicsTests.Capture();
             new Util.Logger(capture);
 
             var lib = Fresh(() => new PluginLib());
@@ -113,7 +95,7 @@ namespace Tests.Android
             CrashCaught.Register(null);
             Undo(() => typeof(CrashCaught).GetMethod("Unregister", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null));
             Debug.LogError("table 3 lost");
-            Assert.Contains(capture.errors, e => e.Contains("--exception reason: table 3 lost"));
+            Assert.Contains(capture.lines, e => e.StartsWith("E") && e.Contains("--exception reason: table 3 lost"));
         }
     }
 }

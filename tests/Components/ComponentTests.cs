@@ -224,6 +224,22 @@ namespace Tests.Components
         }
 
         [Fact]
+        public void SortScriptRestacksEachLayerFromItsLowestOrder()
+        {
+            var go = Make("sorted");
+            SpriteRenderer Sprite(int layer, int order)
+            {
+                var r = Child(go, "sprite", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+                r.sortingLayerID = layer;
+                r.sortingOrder = order;
+                return r;
+            }
+            var sprites = new[] { Sprite(0, -2), Sprite(0, 3), Sprite(7, 4) };
+            go.AddComponent<garderel.SortScript>().RelocateLayer(2, 100);
+            Assert.Equal(new[] { 140, 145, 144 }, Array.ConvertAll(sprites, r => r.sortingOrder));
+        }
+
+        [Fact]
         public void ABConfigFiltersAndMapsAssets()
         {
             Assert.True(ABConfig.IsIgnoreAsset("Assets/Code/a.cs"));

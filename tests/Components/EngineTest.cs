@@ -4,6 +4,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Util;
+using Util.ILSharp;
 using Xunit;
 
 namespace Tests.Components
@@ -34,6 +35,18 @@ namespace Tests.Components
         }
 
         protected void Undo(Action undo) => m_undo.Add(undo);
+
+        // The script host as Framework sets it, with the views read from the folder given.
+        protected void Scripts(string views)
+        {
+            var roots = Resources.viewRoots;
+            var impl = ILSharpWrapper.impl;
+            var regular = ILSharpWrapper.regular;
+            Undo(() => { Resources.viewRoots = roots; ILSharpWrapper.impl = impl; ILSharpWrapper.regular = regular; });
+            Resources.viewRoots = new[] { views };
+            ILSharpWrapper.impl = () => new LSharpAPIImpl();
+            ILSharpWrapper.regular = LSharpAPIImpl.RegularType;
+        }
 
         protected GameObject Own(GameObject go)
         {

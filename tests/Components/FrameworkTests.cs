@@ -39,14 +39,7 @@ namespace Tests.Components
         {
             Fresh(() => new BundleManager());
             var gui = Fresh(() => new GuiManager());
-            var roots = Resources.viewRoots;
-            var impl = ILSharpWrapper.impl;
-            var regular = ILSharpWrapper.regular;
-            Undo(() => { Resources.viewRoots = roots; ILSharpWrapper.impl = impl; ILSharpWrapper.regular = regular; });
-            Resources.viewRoots = new[] { ViewsDir() };
-            // As Framework sets them.
-            ILSharpWrapper.impl = () => new LSharpAPIImpl();
-            ILSharpWrapper.regular = LSharpAPIImpl.RegularType;
+            Scripts(ViewsDir());
 
             var script = gui.ShowFrame<DropItemPanel>();
             var frame = (ILSharpWrapper)script.api;

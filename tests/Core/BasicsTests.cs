@@ -13,7 +13,7 @@ namespace Tests.Core
         class One : Singleton<One> { }
         class Two : CSingleton<Two> { }
         class Keyed { public string name = "n"; [PrimaryKey] public int id = 4; }
-        class Capture : ILogger
+        internal class Capture : ILogger
         {
             public List<string> lines = new List<string>();
             public void Debug(string msg, Exception e) { lines.Add("D" + msg); }

@@ -26,7 +26,7 @@ namespace Tests.Core
         [Fact]
         public void TabRowsToRecordsThroughZipAndBack()
         {
-            var mgr = CSVTableManager.Inst() ?? new CSVTableManager();
+            var mgr = Data.ConfigDataTests.Fresh();
             // id type group root | lv name icon model des cost value upAwardMoney attr (a list of classes)
             item.Inst().UnMarsh(Rows(
                 "id\ttype\tgroup\troot\tlv\tname\ticon\tmodel\tdes\tcost\tvalue\tupAwardMoney\tattr",
@@ -54,10 +54,7 @@ namespace Tests.Core
             var before = item.Inst().RecordList.Select(Bytes).Concat(messageTip.Inst().RecordList.Select(Bytes)).ToList();
             var path = Path.GetTempFileName();
             mgr.SaveBinaryZipFile(path, null);
-            foreach (var t in mgr.tables) t.GetType().GetMethod("Destroy").Invoke(t, null);
-            mgr.Destroy();
-
-            new CSVTableManager().LoadBinaryZipFile(File.ReadAllBytes(path), null, false);
+            Data.ConfigDataTests.Fresh().LoadBinaryZipFile(File.ReadAllBytes(path), null, false);
             File.Delete(path);
             var after = item.Inst().RecordList.Select(Bytes).Concat(messageTip.Inst().RecordList.Select(Bytes)).ToList();
             Assert.Equal(before, after);

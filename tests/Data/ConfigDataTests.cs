@@ -12,21 +12,19 @@ namespace Tests.Data
     [Collection("Core")]
     public class ConfigDataTests
     {
-        static string DataDir()
+        // A shipped table's text, its lines split at tabs as the host's converter splits them.
+        internal static void LoadShipped(Util.ICSVSerializer table)
         {
-            var dir = new DirectoryInfo(System.AppContext.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "001_garderel", "data"))) dir = dir.Parent;
-            return Path.Combine(dir.FullName, "001_garderel", "data");
+            CSVHelper.linesConverter = (type, bytes) =>
+                Encoding.UTF8.GetString(bytes).Split('\n').Select(l => l.TrimEnd('\r').Split(UserDefineFormatParser.FieldSplit).ToList()).ToList();
+            table.UnMarsh(CSVHelper.linesConverter("txt", File.ReadAllBytes(Path.Combine(Tests.Game.StartTests.Repo, "001_garderel/data", table.GetType().Name + ".txt"))), 1);
         }
 
         [Fact]
         public void ShippedTablesLoadAndComeBackEqualThroughTheZip()
         {
-            CSVHelper.linesConverter = (type, bytes) =>
-                Encoding.UTF8.GetString(bytes).Split('\n').Select(l => l.TrimEnd('\r').Split(UserDefineFormatParser.FieldSplit).ToList()).ToList();
             var mgr = Fresh();
-            foreach (var t in mgr.tables)
-                ((Util.ICSVSerializer)t).UnMarsh(CSVHelper.linesConverter("txt", File.ReadAllBytes(Path.Combine(DataDir(), t.GetType().Name + ".txt"))), 1);
+            foreach (var t in mgr.tables) LoadShipped((Util.ICSVSerializer)t);
 
             Assert.All(mgr.tables, t => Assert.True(t.count > 0));
             Assert.Equal(10, item.Inst().Find(4001).levels.Count);
@@ -44,7 +42,7 @@ namespace Tests.Data
         }
 
         // The tables are singletons: drop the loaded ones so that others start empty.
-        static CSVTableManager Fresh()
+        internal static CSVTableManager Fresh()
         {
             var old = CSVTableManager.Inst();
             if (old != null)

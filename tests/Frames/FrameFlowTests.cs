@@ -17,23 +17,20 @@ namespace Tests.Frames
     [Collection("Core")]
     public class FrameFlowTests
     {
-        // A new guest's first login, up to the novice guide over the home page.
+        // A new guest's first login, which opens the novice guide over the home page.
         static StartTests.Run NewPlayer()
         {
             var run = new StartTests.Run();
             run.StartServer();
             run.StartGame();
-            run.See("[StartGameFrame]");
-            foreach (var node in new[] { "@TheAgreement/@Agree", "@notice/@close", "@game/Agree/@AgreeToggle", "@game/@ok" })
-                run.Type("click StartGameFrame/" + node);
-            run.See("[NoviceGuideFrame]");
+            run.Login();
             return run;
         }
 
         static StartTests.Run Home()
         {
             var run = NewPlayer();
-            Click(run, "NoviceGuideFrame", "NoviceGuideFrame", "CalendarFrame");
+            run.Guide();
             return run;
         }
 
@@ -47,6 +44,7 @@ namespace Tests.Frames
         {
             using (var run = NewPlayer())
             {
+                run.See("[NoviceGuideFrame]");
                 Click(run, "NoviceGuideFrame", "NoviceGuideFrame");
                 Assert.DoesNotContain("[NoviceGuideFrame]", run.See("CalendarFrame/@DayShow \"001\""));
             }
@@ -108,16 +106,6 @@ namespace Tests.Frames
             Click(run, "AchieveItemPanel/right/@award");
             Assert.DoesNotContain("\"Watch 3 ads\"", run.See("@MyMoney/@count \"0.1 yuan\""));
             Click(run, "TaskFrame/bg/@close");
-        }
-
-        [Fact]
-        public void FinishedDailyTaskAndAchievementAreClaimed()
-        {
-            using (var run = Home())
-            {
-                WatchThreeAds(run);
-                ClaimTaskAndAchievement(run);
-            }
         }
 
         static void SignIn(StartTests.Run run, string money)

@@ -1,13 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text;
-using config;
 using garderel;
 using garderel.LSharpScript;
 using garderel.pps;
 using garderel.tab;
 using Tests.Components;
+using Tests.Data;
+using Tests.Game;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Util;
@@ -20,30 +20,21 @@ namespace Tests.Frames
     [Collection("Core")]
     public class FrameTests : EngineTest
     {
-        static readonly string Repo = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
         readonly GuiManager m_gui;
 
         public FrameTests()
         {
             Fresh(() => new BundleManager());
             m_gui = Fresh(() => new GuiManager());
-            var roots = Resources.viewRoots;
-            var impl = ILSharpWrapper.impl;
-            var regular = ILSharpWrapper.regular;
+            Scripts(Path.Combine(StartTests.Repo, "004_garderel/Resources"));
             var load = ILSharpWrapper.load;
             Undo(() =>
             {
                 var root = EventSystem.Find("GuiManager");
                 m_gui.Uninitialize();
                 if (root) UnityEngine.Object.DestroyImmediate(root);
-                Resources.viewRoots = roots;
-                ILSharpWrapper.impl = impl;
-                ILSharpWrapper.regular = regular;
                 ILSharpWrapper.load = load;
             });
-            Resources.viewRoots = new[] { Path.Combine(Repo, "004_garderel/Resources") };
-            ILSharpWrapper.impl = () => new LSharpAPIImpl();
-            ILSharpWrapper.regular = LSharpAPIImpl.RegularType;
             ILSharpWrapper.load = name => Singleton<BundleManager>.Inst().LoadSync<GameObject>(name).GetComponent<LSharpItemPanel>();
         }
 
@@ -72,7 +63,9 @@ namespace Tests.Frames
         [Fact]
         public void ServerMessagesUpdateTheirModuleOrShowTheirBox()
         {
-            Tables();
+            ConfigDataTests.Fresh();
+            Undo(() => ConfigDataTests.Fresh());
+            ConfigDataTests.LoadShipped(messageTip.Inst());
             var msg = Module("ComMsgModule");
             Module("FriendModule");
             Fresh(() => new HttpNetwork());
@@ -99,25 +92,6 @@ namespace Tests.Frames
             var row = friends.Scr_control.transform.Cast<Transform>().First(t => t.gameObject.activeSelf);
             Assert.Equal("Ann", row.Find("@Name").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal("2024-5-6", row.Find("@Time").GetComponent<UnityEngine.UI.Text>().text);
-        }
-
-        // The messageTip table, from the shipped data.
-        void Tables()
-        {
-            var converter = CSVHelper.linesConverter;
-            Drop(CSVTableManager.Inst());
-            var mgr = new CSVTableManager();
-            Undo(() => { Drop(mgr); CSVHelper.linesConverter = converter; });
-            CSVHelper.linesConverter = (type, bytes) =>
-                Encoding.UTF8.GetString(bytes).Split('\n').Select(l => l.TrimEnd('\r').Split(UserDefineFormatParser.FieldSplit).ToList()).ToList();
-            ((ICSVSerializer)messageTip.Inst()).UnMarsh(CSVHelper.linesConverter("txt", File.ReadAllBytes(Path.Combine(Repo, "001_garderel/data/messageTip.txt"))), 1);
-        }
-
-        static void Drop(CSVTableManager mgr)
-        {
-            if (mgr == null) return;
-            foreach (var t in mgr.tables) t.GetType().GetMethod("Destroy").Invoke(t, null);
-            mgr.Destroy();
         }
 
         // A game module (internal to the game), made as HotcodeFramework makes it.

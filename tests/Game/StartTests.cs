@@ -16,7 +16,7 @@ namespace Tests.Game
     // the host driven by typed commands and read by the screen it prints.
     public class StartTests
     {
-        static readonly string Repo = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
+        internal static readonly string Repo = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
 
         internal sealed class Run : IDisposable
         {
@@ -78,6 +78,21 @@ namespace Tests.Game
                 m_game.StandardInput.WriteLine(command);
             }
 
+            // A guest login from the start frame, the agreement accepted first unless the account is saved.
+            public void Login(bool first = true)
+            {
+                See("[StartGameFrame]");
+                foreach (var node in new[] { "@TheAgreement/@Agree", "@notice/@close", "@game/Agree/@AgreeToggle", "@game/@ok" })
+                    if (first || node == "@game/@ok") Type("click StartGameFrame/" + node);
+            }
+
+            // Through the novice guide and the calendar to the home page.
+            public void Guide()
+            {
+                See("[NoviceGuideFrame]");
+                foreach (var frame in new[] { "NoviceGuideFrame", "NoviceGuideFrame", "CalendarFrame" }) Type("click " + frame);
+            }
+
             // Waits until the screen, printed after what was already seen, shows the text; returns that screen on.
             public string See(string text, int seconds = 30)
             {
@@ -124,16 +139,11 @@ namespace Tests.Game
             {
                 run.StartServer();
                 run.StartGame();
-                run.See("[StartGameFrame]");
+                run.Login();
                 byte[] zip = File.ReadAllBytes(Path.Combine(run.dir, "run/config.zip"));
                 var info = new AssetMetaInfo();
                 info.Read(new RawStream(new MemoryStream(File.ReadAllBytes(Path.Combine(run.dir, "run/cfg.assetInfo")))));
                 Assert.Equal(info.versionMD5, Crypt.GetMD5_32(zip, 0, zip.Length));
-
-                run.Type("click StartGameFrame/@TheAgreement/@Agree");
-                run.Type("click StartGameFrame/@notice/@close");
-                run.Type("click StartGameFrame/@game/Agree/@AgreeToggle");
-                run.Type("click StartGameFrame/@game/@ok");
                 string home = run.See("[HomePageFrame]");
                 Assert.Contains("HomePageFrame/top/@MyCoin/@count \"500\"", home);
                 Assert.Contains("HomePageFrame/buttom/@guide/Inside/@Text \"", home);
@@ -166,11 +176,7 @@ namespace Tests.Game
             {
                 run.StartServer(game: "");
                 run.StartGame();
-                run.See("[StartGameFrame]");
-                run.Type("click StartGameFrame/@TheAgreement/@Agree");
-                run.Type("click StartGameFrame/@notice/@close");
-                run.Type("click StartGameFrame/@game/Agree/@AgreeToggle");
-                run.Type("click StartGameFrame/@game/@ok");
+                run.Login();
                 Assert.DoesNotContain("[HomePageFrame]", run.See("MessageBoxFrame/@des \"No server\""));
             }
         }

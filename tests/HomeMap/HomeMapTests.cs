@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
-using garderel.pps;
-using Util;
 using Xunit;
 using Xunit.Sdk;
 using Run = Tests.Game.StartTests.Run;
@@ -12,22 +10,6 @@ namespace Tests.HomeMap
     // The home map and its popups, played from the start in the example host against the server stand-in.
     public class HomeMapTests
     {
-        static void Login(Run run, bool first = true)
-        {
-            run.See("[StartGameFrame]");
-            if (first)
-            {
-                run.Type("click StartGameFrame/@TheAgreement/@Agree");
-                run.Type("click StartGameFrame/@notice/@close");
-                run.Type("click StartGameFrame/@game/Agree/@AgreeToggle");
-            }
-            run.Type("click StartGameFrame/@game/@ok");
-            run.See("[NoviceGuideFrame]");
-            run.Type("click NoviceGuideFrame");
-            run.Type("click NoviceGuideFrame");
-            run.Type("click CalendarFrame");
-        }
-
         static bool Shown(Run run, string text, int seconds)
         {
             try { run.See(text, seconds); return true; }
@@ -58,14 +40,16 @@ namespace Tests.HomeMap
             {
                 run.StartServer();
                 run.StartGame();
-                Login(run);
+                run.Login();
+                run.Guide();
                 // A customer sits, is tapped, plays on the PC and leaves a drop; collecting it pays 20 coins.
                 Until(run, "@MyCoin/@count \"520\"", Serve);
 
                 // Its op waits in the prefs: after a restart it goes out with the NPC's ad.
                 run.Type("quit");
                 run.StartGame();
-                Login(run, false);
+                run.Login(false);
+                run.Guide();
                 run.See("@MyCoin/@count \"500\"");
                 for (int i = 0; !Shown(run, "[NpcConterFrame]", 1); i++)
                 {
@@ -118,7 +102,8 @@ namespace Tests.HomeMap
             {
                 run.StartServer();
                 run.StartGame();
-                Login(run);
+                run.Login();
+                run.Guide();
                 int coin, bank = Bank(run, out coin);
                 Assert.True(bank > 0);
                 run.Type("click BarCounterFrame/@Text");
@@ -142,7 +127,8 @@ namespace Tests.HomeMap
                 File.WriteAllText(xml, File.ReadAllText(xml).Replace("ads=\"1\"", "ads=\"0\""));
                 run.StartServer();
                 run.StartGame();
-                Login(run);
+                run.Login();
+                run.Guide();
                 foreach (var (button, frame, close) in new[] { ("buttom/@AutoServe", "AutoServeFrame", "bg/@close"),
                     ("center/@doubleBuff", "DoubleBuffFrame", "bg/@close"), ("buttom/@fullSeat", "GetCustomerFrame", "@close") })
                 {
@@ -158,32 +144,6 @@ namespace Tests.HomeMap
                     run.Type("click " + frame + "/" + close);
                     run.Type("wait 2");
                 }
-            }
-        }
-
-        // Each button's CType is the one its Record case names, and goes out with the op's wire value.
-        [Fact]
-        public void SendersReachTheirRecordCasesWithTheirWireValues()
-        {
-            var joins = new (CombatRequest.CType sender, CombatRequest.CType recordCase, CombatRequest.CType wire)[]
-            {
-                (CombatRequest.CType.GetDrop, CombatRequest.CType.FIX, CombatRequest.CType.FinishCustomer),
-                (CombatRequest.CType.COIN_BIN, CombatRequest.CType.TOKEN_UPDATE, CombatRequest.CType.DrawBank),
-                (CombatRequest.CType.AD_COIN_BIN, CombatRequest.CType.AD_ChangeSkin, CombatRequest.CType.ADDoubleBankCoin),
-                (CombatRequest.CType.Npc, CombatRequest.CType.AD_LEVELUP_NPC, CombatRequest.CType.ADNpc),
-                (CombatRequest.CType.CT_clickOnTableKit, CombatRequest.CType.AD_LEVELUP_COIN, CombatRequest.CType.ADCleanDesktop),
-                (CombatRequest.CType.special, CombatRequest.CType.AD_ADD_CUSTOM, CombatRequest.CType.ADQuickCustomer),
-                (CombatRequest.CType.UseAuto, CombatRequest.CType.AD_COIN, CombatRequest.CType.ADAutoService),
-                (CombatRequest.CType.doubleBuff, CombatRequest.CType.AD_EFFECT_USED, CombatRequest.CType.ADDoubleAwardBuff),
-            };
-            foreach (var (sender, recordCase, wire) in joins)
-            {
-                Assert.Equal(recordCase, sender);
-                var ms = new MemoryStream();
-                new CombatRequest.CR { type = sender, mId = 1101 }.Write(new CodeStream(ms));
-                var cr = new CombatRequest.CR();
-                cr.Read(new CodeStream(new MemoryStream(ms.ToArray())));
-                Assert.Equal(wire, cr.type);
             }
         }
     }

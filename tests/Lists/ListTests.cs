@@ -17,13 +17,7 @@ namespace Tests.Lists
     {
         public ListTests()
         {
-            var impl = ILSharpWrapper.impl;
-            var regular = ILSharpWrapper.regular;
-            var roots = Resources.viewRoots;
-            Undo(() => { ILSharpWrapper.impl = impl; ILSharpWrapper.regular = regular; Resources.viewRoots = roots; });
-            ILSharpWrapper.impl = () => new LSharpAPIImpl();
-            ILSharpWrapper.regular = LSharpAPIImpl.RegularType;
-            Resources.viewRoots = new[] { ViewsDir() };
+            Scripts(ViewsDir());
         }
 
         static object[] Money(int n) => Enumerable.Range(0, n).Select(i => (object)new wxdakuan { renminbi = 10 * i }).ToArray();

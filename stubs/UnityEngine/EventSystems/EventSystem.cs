@@ -12,15 +12,11 @@ namespace UnityEngine.EventSystems
         static PointerEventData s_ev;
 
         public static GameObject Press(Vector2 screenPoint) { return Down(Raycast(screenPoint), screenPoint); }
-        public static GameObject Press(string path) { return Press(Find(path)); }
         public static GameObject Press(GameObject go) { return go ? Down(go, Center(go)) : null; }
 
         public static GameObject Drag(Vector2 screenPoint) { return Move(Raycast(screenPoint), screenPoint); }
-        public static GameObject Drag(string path) { return Drag(Find(path)); }
-        public static GameObject Drag(GameObject go) { return go ? Move(go, Center(go)) : null; }
 
         public static GameObject Release(Vector2 screenPoint) { return Up(Raycast(screenPoint), screenPoint); }
-        public static GameObject Release(string path) { return Release(Find(path)); }
         public static GameObject Release(GameObject go) { return go ? Up(go, Center(go)) : null; }
 
         public static GameObject Click(Vector2 screenPoint) { Press(screenPoint); return Release(screenPoint); }

@@ -6,14 +6,12 @@ namespace UnityEngine.UI
 {
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
+        public enum MovementType { Unrestricted, Elastic }
 
         [SerializeField] RectTransform m_Content;
-        [SerializeField] RectTransform m_Viewport;
         [SerializeField] MovementType m_MovementType = MovementType.Elastic;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
         // Only Unrestricted movement is played: the content is never pulled back into the view.
         public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
         public Vector2 velocity { get; set; }
@@ -21,7 +19,7 @@ namespace UnityEngine.UI
         bool m_Dragging;
         Vector2 m_CursorStart, m_ContentStart, m_PrevPosition;
 
-        RectTransform viewRect { get { return m_Viewport ? m_Viewport : (RectTransform)transform; } }
+        RectTransform viewRect { get { return (RectTransform)transform; } }
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {

@@ -148,7 +148,8 @@ namespace garderel.LSharpScript
                       
                        if (it.lvs[idx].conds.Length == 1)
                         {
-                            progress = AchieveItemPanel.DoingProgress(it.lvs[idx], HSingleton<AchieveModule>.Inst().groups);
+                            var cond = it.lvs[idx].conds[0];
+                            progress = new RangeValue(HSingleton<AchieveModule>.Inst().FindAbility(cond.type, cond.id), cond.value);
                             status = progress.current < progress.max ? pps.ProtoStatus.UNAVAILABLE : pps.ProtoStatus.FINISHED;
                         }
                         else if ( it.lvs[idx].conds.Length > 1 )

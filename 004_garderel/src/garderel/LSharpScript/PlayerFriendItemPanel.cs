@@ -54,7 +54,7 @@ namespace garderel.LSharpScript
         public void SetValue(FriendsResponse.Friend friend)
         {
             Name.text = friend.name;
-            var time = TimerManager.twepoch.AddSeconds(friend.timeInvite);
+            var time = Helper.FromClock(friend.timeInvite);
             Time.text = CodeStr.StrValue(70010, time.Year, time.Month, time.Day);
         }
 
