@@ -25,10 +25,11 @@ namespace Tests.Game
             readonly StringBuilder m_out = new StringBuilder();
             readonly StringBuilder m_log = new StringBuilder();
             readonly List<Process> m_procs = new List<Process>();
-            Process m_game;
+            Process m_game, m_server;
             int m_seen;
 
-            public Run()
+            // noUpdateSrv: the client checks only config.zip, not its version, before the login.
+            public Run(bool noUpdateSrv = false)
             {
                 var l = new TcpListener(IPAddress.Loopback, 0);
                 l.Start();
@@ -36,7 +37,7 @@ namespace Tests.Game
                 l.Stop();
                 Directory.CreateDirectory(Path.Combine(dir, "StreamingAssets"));
                 File.WriteAllText(Path.Combine(dir, "StreamingAssets/GamePath.xml"),
-                    Regex.Replace(File.ReadAllText(Path.Combine(Repo, "004_garderel/StreamingAssets/GamePath.xml")), @"127\.0\.0\.1:\d+", "127.0.0.1:" + m_port));
+                    Regex.Replace(File.ReadAllText(Path.Combine(Repo, "004_garderel/StreamingAssets/GamePath.xml")), @"127\.0\.0\.1:\d+", "127.0.0.1:" + m_port).Replace("noUpdateSrv=\"0\"", "noUpdateSrv=\"" + (noUpdateSrv ? 1 : 0) + "\""));
                 File.Copy(Path.Combine(Repo, "stubs/GameServer/notice.xml"), Path.Combine(dir, "notice.xml"));
             }
 
@@ -44,11 +45,17 @@ namespace Tests.Game
             {
                 File.WriteAllText(Path.Combine(dir, "GameServer.json"), "{\"port\": " + m_port + ", \"data\": \"" + Path.Combine(Repo, "001_garderel/data")
                     + "\", \"version\": \"" + version + "\", \"clientUrl\": \"http://127.0.0.1/client\", \"game\": \"" + game + "\"}");
-                var server = Start("GameServer.dll", Path.Combine(dir, "GameServer.json"));
+                var server = m_server = Start("GameServer.dll", Path.Combine(dir, "GameServer.json"));
                 var up = new ManualResetEventSlim();
                 server.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.StartsWith("GameServer:")) up.Set(); };
                 server.BeginOutputReadLine();
                 Assert.True(up.Wait(30000), "the server stand-in did not start");
+            }
+
+            public void StopServer()
+            {
+                m_server.Kill();
+                m_server.WaitForExit();
             }
 
             public void StartGame(string platform = "WindowsEditor")
@@ -178,6 +185,30 @@ namespace Tests.Game
                 run.StartGame();
                 run.Login();
                 Assert.DoesNotContain("[HomePageFrame]", run.See("MessageBoxFrame/@des \"No server\""));
+            }
+            // Another client version, past an update check that skips it: the game server refuses the login (code 100).
+            using (var run = new Run(true))
+            {
+                run.StartServer("2.0.0");
+                run.StartGame();
+                run.Login();
+                Assert.DoesNotContain("[HomePageFrame]", run.See("MessageBoxFrame/@des \"This client version is out of date, please update\""));
+            }
+            // The server gone after login: a request fails, ReconnectFrame shows and sends the login again,
+            // which the restarted server, its players lost, refuses with an error box in its place.
+            using (var run = new Run())
+            {
+                run.StartServer();
+                run.StartGame();
+                run.Login();
+                run.Guide();
+                run.See("[HomePageFrame]");
+                run.StopServer();
+                run.Type("click HomePageFrame/center/@invite");
+                run.Type("click InviteFrame/@center");
+                run.See("[ReconnectFrame]");
+                run.StartServer();
+                Assert.DoesNotContain("[ReconnectFrame]", run.See("MessageBoxFrame/@des \"Your login has expired, please log in again\""));
             }
         }
     }
