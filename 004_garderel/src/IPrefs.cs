@@ -16,7 +16,8 @@ public abstract class IPrefs<T> where T : new()
             // A missing key or any read error falls back to a fresh default T.
             if (PlayerPrefs.HasKey(KEY))
             {
-                return Serializer.Read<T>(PlayerPrefs.GetString(KEY));
+                T value = Serializer.Read<T>(PlayerPrefs.GetString(KEY));
+                if (value != null) return value;
             }
         }
         catch

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 
 // A Tweener with one step, OnStep(factor); messageProcessed returning true replaces that step.
+// The step waits for the first Play, so the factor-0 sample at Awake leaves the pose that Begin reads.
 public class UITweener : Tweener
 {
     public bool useCurve;
@@ -19,9 +20,17 @@ public class UITweener : Tweener
         }
     }
 
+    Step m_step;
+
     public UITweener()
     {
-        Add(new Step { owner = this });
+        Add(m_step = new Step { owner = this, disable = true });
+    }
+
+    protected override void OnBegin()
+    {
+        m_step.disable = false;
+        base.OnBegin();
     }
 
     void Apply(float factor)

@@ -45,6 +45,10 @@ namespace Tests.Android
             Assert.Equal(7, note.count);
             Assert.Equal("seven", note.text);
             Assert.Null(PrefsManager.Load("Gone", typeof(Note)));
+
+            // An unreadable pref falls back to a fresh default.
+            PlayerPrefs.SetString("settingprefs", "oops");
+            Assert.Equal(new SettingPrefs().musicVolumn, IPrefs<SettingPrefs>.Load().musicVolumn);
         }
     }
 }

@@ -88,6 +88,10 @@ namespace Tests.Components
             to.transform.position = new Vector3(0, 8, 0);
             to.transform.localScale = Vector3.one * 2;
             var renderer = painted.GetComponent<MeshRenderer>();
+            // Each tween starts from the pose the object has when Begin is called.
+            ((RectTransform)ui.transform).anchoredPosition = new Vector2(4, 0);
+            painted.transform.localScale = Vector3.one * 2;
+            turned.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 30));
 
             TweenPosition.Begin(ui, 0.5f, new Vector3(10, 0, 0));
             TweenScale.Begin(painted, 0.5f, Vector3.one * 3);
@@ -95,10 +99,10 @@ namespace Tests.Components
             TweenRotation.Begin(turned, 0.5f, new Vector3(0, 0, 90));
             TweenTransform.Begin(moved, 0.5f, to.transform);
             Run(0.25f);
-            Near(5, ((RectTransform)ui.transform).anchoredPosition.x);
-            Near(2, painted.transform.localScale.x);
+            Near(7, ((RectTransform)ui.transform).anchoredPosition.x);
+            Near(2.5f, painted.transform.localScale.x);
             Near(0.5f, renderer.material.color.b);
-            Near(45, turned.transform.localRotation.eulerAngles.z, 0.5f);
+            Near(60, turned.transform.localRotation.eulerAngles.z, 0.5f);
             Near(4, moved.transform.position.y);
             Near(1.5f, moved.transform.localScale.x);
 

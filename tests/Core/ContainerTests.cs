@@ -88,6 +88,9 @@ namespace Tests.Core
             db.Add(1); db.Add(2);
             var got = db.GetAndSwap();
             Assert.Equal((2, 1, 2), (got.Count, got[0], got[1]));
+            var seen = new List<int>();
+            foreach (var x in got) seen.Add(x);
+            Assert.Equal(new[] { 1, 2 }, seen);
             db.Add(3);
             Assert.Equal(3, db.GetAndSwap()[0]);
         }

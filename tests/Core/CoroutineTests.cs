@@ -31,7 +31,7 @@ namespace Tests.Core
         }
 
         [Fact]
-        public void NestedWaitsParallelAndStop()
+        public void NestedWaitsParallelPauseAndStop()
         {
             Coroutine.custom = e => true;
             var log = new List<string>();
@@ -49,6 +49,11 @@ namespace Tests.Core
 
             log.Clear();
             co = helper.StartCoroutine(Main(log, w), () => finished++);
+            helper.PauseAll();
+            Coroutine.manager.Update();
+            Assert.Equal(Coroutine.State.Paused, co.state);
+            Assert.Equal(new[] { "m1" }, log);
+            helper.UnpauseAll();
             for (int i = 0; i < 4; i++) Coroutine.manager.Update();
             Assert.Equal(new[] { "m1", "c1", "c2", "m2" }, log);
             w.done = true;

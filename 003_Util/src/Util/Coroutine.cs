@@ -86,6 +86,15 @@ namespace Util
                 }
             }
 
+            internal void PauseAllWithOwner(object ow, bool flag)
+            {
+                for (var p = m_runers.First; p != null; p = p.Next)
+                {
+                    if (p.Value.m_owner == ow && p.Value.m_state == (flag ? State.Norm : State.Paused))
+                        p.Value.m_state = flag ? State.Paused : State.Norm;
+                }
+            }
+
             /// <summary>
             /// start a routeen
             /// </summary>
@@ -249,6 +258,7 @@ namespace Util
 
         void PauseFlagAll(bool flag)
         {
+            Coroutine.manager.PauseAllWithOwner(this, flag);
         }
 
         public bool HasRunning()

@@ -181,8 +181,8 @@ namespace Util{
 		public void ForEach(Action<ImplType> action) { for (int i = m_count - 1; i >=0; i--)  action((ImplType)m_buffer[i]);}
 		public void CopyTo(ImplType[] array, int arrayIndex) { for(int i = 0; i < m_count; i++) { array[arrayIndex + i] = (ImplType)m_buffer[i]; } }
 		public bool IsReadOnly { get { return false; } }
-		IEnumerator IEnumerable.GetEnumerator(){ return null;}
-		public IEnumerator<ImplType> GetEnumerator() { return null;}
+		IEnumerator IEnumerable.GetEnumerator(){ return GetEnumerator();}
+		public IEnumerator<ImplType> GetEnumerator() { for(int i = 0; i < m_count; i++) yield return (ImplType)m_buffer[i];}
 	}	
 	public sealed class CVector<T> : _List<T, T>{
 		public CVector() : this(CAPCITY_MIN){}
