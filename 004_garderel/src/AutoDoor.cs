@@ -80,8 +80,9 @@ public class AutoDoor : MonoBehaviour
                 // Zeroed so that, while closing, m_KeepOpen measures how long the doors have been
                 // moving shut, which the opening case then uses.
                 m_KeepOpen = 0;
-                door_r.transform.DOLocalMoveX(RightDoorX.x, m_DoorCloseAndOpenTime).OnComplete(() => { ChangeState(DoorState.closed); }); ;
-                door_l.transform.DOLocalMoveX(LeftDoorX.x, m_DoorCloseAndOpenTime).OnComplete(() => { ChangeState(DoorState.closed); }); ;
+                // A closing move that ends after the doors were sent open again leaves the state alone.
+                door_r.transform.DOLocalMoveX(RightDoorX.x, m_DoorCloseAndOpenTime).OnComplete(() => { if (m_TheDoorState == DoorState.closing) ChangeState(DoorState.closed); }); ;
+                door_l.transform.DOLocalMoveX(LeftDoorX.x, m_DoorCloseAndOpenTime).OnComplete(() => { if (m_TheDoorState == DoorState.closing) ChangeState(DoorState.closed); }); ;
                 break;
             case DoorState.opened:
                 break;

@@ -509,8 +509,8 @@ public class Tweener : MonoBehaviour
         protected override void OnBegin(Tweener tweener)
         {
             if (!transform) transform = tweener.transform;
-            m_tmpPos = transform.localPosition;
-            m_tmpRot = transform.localRotation;
+            m_tmpPos = transform.position;
+            m_tmpRot = transform.rotation;
             m_tmpScale = transform.localScale;
         }
 
@@ -724,9 +724,9 @@ public class Tweener : MonoBehaviour
         switch (style)
         {
             case Style.Loop:
-                // Loop only detects overshoot past 1 and keeps the fractional part, so 1.3 becomes
-                // 0.3. Progress below 0 is not wrapped here.
-                if (m_tweenFactor > 1f)
+                // Loop keeps the fractional part of an overshoot past either end, so 1.3 becomes
+                // 0.3 and -0.3 becomes 0.7.
+                if (m_tweenFactor > 1f || m_tweenFactor < 0f)
                 {
                     m_tweenFactor -= Mathf.Floor(m_tweenFactor);
                     onceOver = true;

@@ -134,9 +134,9 @@ public class Drag3DObj
         // 如果速度小于极限值
         if (Mathf.Abs(m_velocity) < m_extremum)
         {
-            // Below the threshold the glide continues at 2*delta per second, keeping the current
-            // sign.
-            m_velocity = Mathf.Sign(m_velocity) * delta * 2;
+            // Below the threshold the glide continues at 2*delta per second, heading for the
+            // target item.
+            m_velocity = Mathf.Sign(m_to * delta - offset) * delta * 2;
             m_clipState = ClipState.Smooth;
         }
         DoSmooth();

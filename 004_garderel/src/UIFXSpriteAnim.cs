@@ -53,6 +53,8 @@ public class UIFXSpriteAnim : BehaviorWrapper
 	{
 		this.isPlaying = true;
 		this.forward = forward;
+		// Past or at the last frame of this direction, play starts over from its first frame.
+		if (forward ? m_curFrame >= frameCount - 1 : m_curFrame <= 0) m_curFrame = forward ? -1 : frameCount;
 		timePass = 0;
 		this.time = time;
 	}

@@ -569,8 +569,9 @@ public class UIFXSystem : MaskableGraphic
             {
                 // Picks the cell from p.life.min / p.life.max times frame*cycle, wrapped to the
                 // frame count. With x=4, y=2, cycle 1 and a ratio of 0.3, RoundToInt(2.4+0.5)-1
-                // gives 2: column 2 of row 0, with uv running from (0.5, 0) to (0.75, 0.5).
-                int total = (Mathf.RoundToInt((frame * cycle * p.life.min) / p.life.max + 0.5f) - 1) % frame;
+                // gives 2: column 2 of row 0, with uv running from (0.5, 0) to (0.75, 0.5). A ratio
+                // of 0 rounds to cell -1, which is held at cell 0.
+                int total = Mathf.Max(Mathf.RoundToInt((frame * cycle * p.life.min) / p.life.max + 0.5f) - 1, 0) % frame;
                 // Cells are numbered row by row, with x cells to a row.
                 int tmpy = total / x;
                 int tmpx = total % x;

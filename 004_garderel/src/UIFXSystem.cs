@@ -186,6 +186,7 @@ public class UITrailer : AutoRelease
 			{
 				points.AddLast(point);
 			}
+			else PoolObj<Point>.Free(point);
 		}
 		else
 		{

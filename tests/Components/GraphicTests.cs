@@ -90,6 +90,14 @@ namespace Tests.Components
             Run(0.36f, 0.06f);
             Assert.False(anim.isPlaying);
             Assert.Same(anim.sprites[2], image.sprite);
+            // Played again at its end, or backward from the first frame, it starts from the first frame that way.
+            anim.Play();
+            Run(0.12f, 0.06f);
+            Assert.Same(anim.sprites[0], image.sprite);
+            anim.Stop();
+            anim.Play(false);
+            Run(0.12f, 0.06f);
+            Assert.Same(anim.sprites[2], image.sprite);
 
             anim.type = UIFXSpriteAnim.PlayType.Loop;
             anim.Rewind();

@@ -201,6 +201,14 @@ namespace Tests.Components
             Frames(1);
             Assert.Equal(100, carousel.offset);
             Assert.Equal(1, carousel.focus);
+
+            // A slow release short of the midpoint glides back onto the item it left.
+            drag.OnBeginDrag(Vector2.zero);
+            Frames(2);
+            drag.OnDrag(Vector2.zero, new Vector2(20, 0));
+            drag.OnEndDrag(Vector2.zero);
+            Frames(1);
+            Assert.Equal(100, carousel.offset);
         }
     }
 }

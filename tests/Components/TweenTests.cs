@@ -12,7 +12,10 @@ namespace Tests.Components
         public void TweenerDrivesItsImplsToTheEndAndStops()
         {
             var go = Make("tweened", typeof(RectTransform), typeof(Image));
-            var mover = Make("mover");
+            // The mover's parent is offset, so its local and world poses differ.
+            var holder = Make("holder");
+            holder.transform.position = new Vector3(0, 2, 0);
+            var mover = Child(holder, "mover");
             mover.transform.position = new Vector3(4, 0, 0);
             var target = Make("target");
             target.transform.position = new Vector3(0, 10, 0);
@@ -75,6 +78,10 @@ namespace Tests.Components
             tw.ContinuePlay(false, true);
             Run(0.25f);
             Near(0.75f, go.transform.localPosition.x);
+            // Backward, a loop wraps from 0 round to 1.
+            Run(1);
+            Near(0.75f, go.transform.localPosition.x);
+            Assert.Equal(3, cycles);
         }
 
         [Fact]
