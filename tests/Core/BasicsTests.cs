@@ -39,6 +39,9 @@ namespace Tests.Core
             var list = Enumerable.Range(0, 20).ToList();
             r.Shuffle(list);
             Assert.Equal(Enumerable.Range(0, 20), list.OrderBy(x => x));
+            var perms = Enumerable.Range(0, 27000).Select(_ => { var l = new List<int> { 0, 1, 2 }; r.Shuffle(l); return string.Concat(l); }).GroupBy(p => p).ToList();
+            Assert.Equal(6, perms.Count);
+            Assert.All(perms, g => Assert.InRange(g.Count(), 4300, 4700));
             Assert.Equal(1, r.Select(new[] { 0, 5, 0 }, x => x));
             var chosen = new List<int>();
             r.NoDuplicateSelect(chosen, 2, new[] { 1, 2, 3 }, x => 1);

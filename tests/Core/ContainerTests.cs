@@ -68,6 +68,12 @@ namespace Tests.Core
             var popped = new List<int>();
             while (heap.count > 0) popped.Add(heap.Pop());
             Assert.Equal(new[] { 1, 2, 3, 5, 7, 9 }, popped);
+            heap = new BinaryStack<int>((x, y) => x - y);
+            foreach (var x in new[] { 50, 10, 80, 30 }) heap.Add(x);
+            heap[heap.Find(x => x == 80)] = 5;
+            popped.Clear();
+            while (heap.count > 0) popped.Add(heap.Pop());
+            Assert.Equal(new[] { 5, 10, 30, 50 }, popped);
 
             var q = new LoopQueue<int>(2);
             q.Enqueue(1); q.Enqueue(2);

@@ -62,6 +62,12 @@ namespace Tests.Core
             Assert.Equal((Coroutine.State.Done, 2), (co.state, finished));
             Coroutine.manager.Update();
             Assert.False(helper.HasRunning());
+
+            Coroutine.custom = null;
+            log.Clear();
+            helper.StartCoroutine(Steps(log, "n", 2));
+            Coroutine.manager.Update();
+            Assert.Equal(new[] { "n1", "n2" }, log);
         }
     }
 }

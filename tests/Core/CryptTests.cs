@@ -18,6 +18,9 @@ namespace Tests.Core
             var enc = Crypt.Encrypt(data, des);
             Assert.NotEqual(data, enc);
             Assert.Equal(data, Crypt.Decrypt(enc, des));
+            if (Logger.Instance == null) new Logger(null);
+            var shortKey = Crypt.CreateDESKey(new byte[] { 1, 2, 3 });
+            Assert.Equal((null, null), (Crypt.Encrypt(data, shortKey), Crypt.Decrypt(enc, shortKey)));
 
             var keys = Crypt.CreateRSAKey(RSA.Create(1024));
             var rsa = Crypt.CreateRSA(1024, keys.privateKey);

@@ -70,6 +70,10 @@ namespace Tests.Core
             err.Position = 0;
             var back = (HttpProto)NetHelper.Decode(new CodeStream(err));
             Assert.Equal((3, 0), (back.code, back.protos.Count));
+            var zipped = new System.IO.MemoryStream();
+            NetHelper.Encode(new HttpProto { oper = HttpProto.COMPRESS, protos = { send.protos[0] } }, new CodeStream(zipped));
+            zipped.Position = 0;
+            Assert.Single(((HttpProto)NetHelper.Decode(new CodeStream(zipped))).protos);
         }
     }
 }

@@ -11,6 +11,7 @@ namespace Tests.Core
     {
         public enum Kind { A, B = 5 }
         public class Sub { public int x; public string s; }
+        public class Opt { public int? n, none; public char c; }
         public class Rec
         {
             public int i = -3;
@@ -49,6 +50,14 @@ namespace Tests.Core
             Assert.Equal(expected, DeJson.Serializer.Write(DeJson.Serializer.Read<Rec>(DeJson.Serializer.Write(Changed()))));
             Assert.Null(DeJson.Serializer.Read<Rec>("null"));
             Assert.Equal(Kind.B, DeJson.Serializer.Read<Rec>("{\"k\":\"B\"}").k);
+            ms = new MemoryStream();
+            DeBinary.Serializer.Write(new Rec { one = null, subs = new List<Sub> { null } }, new RawStream(ms));
+            ms.Position = 0;
+            rec = DeBinary.Serializer.Read<Rec>(new RawStream(ms));
+            Assert.Equal((0, 0), (rec.one.x, rec.subs[0].x));
+            Assert.Equal(("[null]", "{\"k\":null}"), (DeJson.Serializer.Write(new List<Sub> { null }), DeJson.Serializer.Write(new Dictionary<string, Sub> { { "k", null } })));
+            var opt = DeJson.Serializer.Read<Opt>(DeJson.Serializer.Write(new Opt { n = 5, c = 'a' }));
+            Assert.Equal((5, (int?)null, 'a'), (opt.n, opt.none, opt.c));
 
             foreach (var type in new object[] { typeof(Rec), env.GetType(typeof(Rec)) })
             {

@@ -85,6 +85,9 @@ namespace Tests.Core
             using (var f = new SafeFile()) Assert.Equal("first", f.Open(name, true).ReadString());
             using (var f = new SafeFile()) f.Open(name, false).WriteString("second");
             using (var f = new SafeFile()) Assert.Equal("second", f.Open(name, true).ReadString());
+            using (var f = new SafeFile()) { f.Open(name, false).WriteString("third"); f.Close(); }
+            new SafeFile().Dispose();
+            using (var f = new SafeFile()) Assert.Equal("third", f.Open(name, true).ReadString());
             Directory.Delete(dir, true);
         }
     }

@@ -146,7 +146,10 @@ namespace DeBinary {
             else {// object
                 // Fields are chosen from the runtime type here, while ReadValue uses the declared
                 // type, so a value in a field must be exactly the field's type for the stream to
-                // line up.
+                // line up. A null object is written as a default instance of the declared type,
+                // like a null array or list, and reads back as that instance.
+                if (obj == null)
+                    obj = Activator.CreateInstance(type);
                 type = obj.GetType();
                 var fields0 = type.GetFields(BindingFlags.Public | BindingFlags.Instance);
                 object[] fields = fields0;

@@ -73,6 +73,10 @@ namespace DeJson {
         /// <param name="type"></param>
         /// <returns></returns>
         static object ReadValue(object jsonValue, Type type) {
+            // A Nullable<T> is read as its T; JSON null gives null on the object branch.
+            if (jsonValue != null && Nullable.GetUnderlyingType(type) != null)
+                type = Nullable.GetUnderlyingType(type);
+
             // Branch order matters: exact scalar types come first, then enums, then byte[] before
             // the general array case, arrays before IList (arrays implement IList), then
             // IDictionary, and anything else is treated as an object with fields.
@@ -214,7 +218,12 @@ namespace DeJson {
                 return;
 
 
-            if (type == null)
+            // A Nullable<T> is written as its value, or as null when it has none.
+            if (obj == null && type != null && Nullable.GetUnderlyingType(type) != null) {
+                sb.Append("null");
+                return;
+            }
+            if (type == null || Nullable.GetUnderlyingType(type) != null)
                 type = obj.GetType();
 
             if (type == typeof(string)) {
@@ -225,7 +234,8 @@ namespace DeJson {
                      type == typeof(short) || type == typeof(ushort) ||
                      type == typeof(int) || type == typeof(uint) ||
                      type == typeof(long) || type == typeof(ulong)) {
-                sb.Append(obj);
+                // A char is written as its code, the number ReadValue converts back.
+                sb.Append(type == typeof(char) ? (int)(char)obj : obj);
             }
             else if (type == typeof(float)) {
                 // The "R" round-trip format with the invariant culture always uses '.' as the
@@ -257,7 +267,11 @@ namespace DeJson {
                             sb.Append(",");
                         }
 
-                        WriteValue(item, item != null ? item.GetType() : null, sb);
+                        // A null element is written as JSON null.
+                        if (item != null)
+                            WriteValue(item, item.GetType(), sb);
+                        else
+                            sb.Append("null");
 
                         first = false;
                     }
@@ -278,7 +292,10 @@ namespace DeJson {
                         // object keys are strings; ReadValue converts them back to the key type.
                         WriteString(dict.Key != null ? dict.Key.ToString() : null, sb);
                         sb.Append(":");
-                        WriteValue(dict.Value, dict.Value != null ? dict.Value.GetType() : null, sb);
+                        if (dict.Value != null)
+                            WriteValue(dict.Value, dict.Value.GetType(), sb);
+                        else
+                            sb.Append("null");
 
                         first = false;
                     }

@@ -73,14 +73,11 @@ namespace Net
                 size = os.ReadInt32();
                 if ((oper & COMPRESS) == COMPRESS)
                 {
-                    //只装配请求
+                    //只装配请求; Write尚未压缩, 协议仍按原样读取
                 }
-                else
+                for (int i = 0; i < size; i++)
                 {
-                    for (int i = 0; i < size; i++)
-                    {
-                        protos.Add(NetHelper.Decode(os));
-                    }
+                    protos.Add(NetHelper.Decode(os));
                 }
             }
         }

@@ -51,7 +51,7 @@ namespace Util{
 		public T this[int index]{
 			get { return m_nodes[index];}
 			set {
-				switch (m_comp.Compare(m_nodes[index], value))
+				switch (Math.Sign(m_comp.Compare(m_nodes[index], value)))
 				{
 				case 0: m_nodes[index]  = value; break;
 				case -1:m_nodes[index]  = value; FilterDown(index); break;
@@ -81,7 +81,7 @@ namespace Util{
 		private void FilterUp(int index){
 			int pi = ((index + 1) >> 1) - 1;
 			if (pi >= 0){
-				if (m_comp.Compare(m_nodes[index], m_nodes[pi]) == -1){
+				if (m_comp.Compare(m_nodes[index], m_nodes[pi]) < 0){
 					var val = m_nodes[index];
 					m_nodes[index] = m_nodes[pi];
 					m_nodes[pi] = val;
@@ -95,12 +95,12 @@ namespace Util{
 			int ri = ((index << 1) + 2);	// right child index
 			if (li < m_count) bi = li;
 			if (ri < m_count){
-				if (m_comp.Compare(m_nodes[ri], m_nodes[li]) == -1){
+				if (m_comp.Compare(m_nodes[ri], m_nodes[li]) < 0){
 					bi = ri;
 				}
 			}
 			if (bi > 0){
-				if (m_comp.Compare(m_nodes[bi], m_nodes[index]) == -1){
+				if (m_comp.Compare(m_nodes[bi], m_nodes[index]) < 0){
 					var val = m_nodes[index];
 					m_nodes[index] = m_nodes[bi];
 					m_nodes[bi] = val;

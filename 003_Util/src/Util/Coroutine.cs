@@ -210,7 +210,7 @@ namespace Util
             }
             else
             {
-                return false;
+                return e.MoveNext();
             }
         }      
 

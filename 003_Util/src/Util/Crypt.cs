@@ -64,7 +64,7 @@ namespace Util
             {
                 Logger.Instance.Error(exp.Message, exp);
             }
-            return src;
+            return null;
         }
 
         public static byte[] Decrypt(byte[] src, DESKey desKey)
@@ -83,7 +83,7 @@ namespace Util
             {
                 Logger.Instance.Error(exp.Message, exp);
             }
-            return src;
+            return null;
         }
 
         private static void FromJsonString(RSA rsa, string jsonString)

@@ -55,7 +55,8 @@ namespace Util
             
             finalFilePath = finalFilePath.Replace('\\', '/');
 
-            if (File.Exists(finalFilePath))
+            os.Seek(0, SeekOrigin.Begin);
+            if (File.Exists(finalFilePath) && (string.IsNullOrEmpty(md5) || md5 == Crypt.GetMD5_32(os)))
             {
                 File.Delete(finalFilePath);
             }

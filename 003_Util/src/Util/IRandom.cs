@@ -21,7 +21,7 @@ namespace Util
             for (int i=0; i<option.Count; i++)
             {
                 var t = option[i];
-                var n = this.Next(option.Count);
+                var n = i + this.Next(option.Count - i);
                 option[i] = option[n];
                 option[n] = t;
             }

@@ -168,6 +168,7 @@ namespace Util
                             while (len > 0)
                             {
                                 var block = ds.Read(bytes, 0, len < (int)bytes.Length ? len : (int)bytes.Length);
+                                if (block <= 0) throw new EndOfStreamException();
                                 fe.Write(bytes, 0, block);
                                 len -= block;
                             }
@@ -333,13 +334,15 @@ namespace Util
 
         public void Dispose()
         {
+            // Only a file opened for writing, and not yet closed, has a temp file to move in.
+            var opened = this.m_os != null;
             if (this.m_os != null)
             {
                 this.m_os.Close();
                 this.m_os = null;
             }
 
-            if (!this.m_readOnly)
+            if (opened && !this.m_readOnly)
             {
                 if (File.Exists(this.m_fileName))
                 {

@@ -65,7 +65,7 @@ namespace Util{
 				this.m_front = (++this.m_front)%m_capcity;
 				return  val;
 			} else {
-				throw new OutOfMemoryException("queue is empty");
+				throw new InvalidOperationException("queue is empty");
 			}
 		}
 		public T Peek(){
