@@ -13,7 +13,7 @@ namespace Tests.Components
     [Collection("Core")]
     public class HtmlTests : EngineTest
     {
-        // A device measuring text at 10 a letter and 20 a line, with rows 50 wide.
+        // A device measuring text at 10 a letter (or the style's size when set) and 20 a line, with rows 50 wide.
         class Device : IDevice
         {
             public readonly List<Chunk> rows = new List<Chunk>();
@@ -21,7 +21,7 @@ namespace Tests.Components
             public HTVec2D metricSize { get { return new HTVec2D(50, 20); } }
             public HTVec2D contentSize { get; set; }
             public HTVec2D CaculateSize(string name, ImagContent def) { return new HTVec2D(def.width, def.height); }
-            public HTVec2D CaculateSize(string text, TextContent def) { return new HTVec2D(text.Length * 10, 20); }
+            public HTVec2D CaculateSize(string text, TextContent def) { return new HTVec2D(text.Length * (def.size > 0 ? def.size : 10), 20); }
             public Chunk NewChunk(float y, HTHoriAlign halign)
             {
                 var chunk = PoolObj<Chunk>.Alloc();
@@ -57,7 +57,7 @@ namespace Tests.Components
         [Fact]
         public void LoadTurnsMarkupIntoStyledItems()
         {
-            var c = Parser.Load("<font face=\"Arial\" size=\"20\"><b>B</b><i><u>IU</u></i></font><color color=\"#FF000080\">R</color>"
+            var c = Parser.Load("<font face=\"Arial\" size=\"20\" color=\"#0000FF\"><b>B</b><i><u>IU</u></i></font><color color=\"#FF000080\">R</color>"
                 + "<effect name=\"outline\" color=\"#00FF00\">O</effect><h1>H</h1><img src=\"icon\" type=\"raw\" width=\"8\" height=\"9\" fps=\"5\" id=\"2\"/>"
                 + "<atlas src=\"ui\"></atlas>", null);
             var t = c.contents;
@@ -66,6 +66,7 @@ namespace Tests.Components
             Assert.True(b.Mask(HTFontStyle.Bold));
             Assert.Equal("Arial", b.face);
             Assert.Equal(20, b.size);
+            Assert.Equal(HTColor.RGBA(0, 0, 255, 255), b.color);
             var iu = (TextContent)t[1];
             Assert.True(iu.Mask(HTFontStyle.Italic | HTFontStyle.Underline));
             Assert.False(iu.Mask(HTFontStyle.Bold));
@@ -105,6 +106,12 @@ namespace Tests.Components
 
             Assert.Null(text.Draw(dev, null, TextWrapMode.Truncate));
             Assert.Equal("abcde", ((Item)dev.rows.Last().objs.Single()).text);
+
+            // Letters wider than a row take a row each.
+            var wide = Style(60);
+            wide.text = "ab";
+            wide.Draw(dev, null, TextWrapMode.MultiLine);
+            Assert.Equal(new[] { "a", "b" }, dev.rows.Skip(4).Select(r => ((Item)r.objs.Single()).text));
         }
 
         [Fact]

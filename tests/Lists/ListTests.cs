@@ -177,12 +177,19 @@ namespace Tests.Lists
             Run(0.05f);
             Assert.Equal(-300, Rt(list).anchoredPosition.x);
             Assert.Equal(new[] { "6:60", "7:70", "8:80", "9:90" }, Shown(list.listItems));
+
+            var auto = Super<LSharpListSuper>(new Vector2(250, 300), LayoutType.Hori);
+            auto.autoInterval = AlignSuper.AutoSize;
+            auto.displayRow = 2;
+            Show(auto).SetValues(Money(10));
+            Assert.Equal(new Vector2(500, 200), Rt(auto).rect.size);
         }
 
-        // Cells 100 wide in a 300 wide GuiClip: item k rests at the centre when the content is at 100 - 100k.
-        LSharpScrollSuper Pager()
+        // Cells 100 wide in a 300 wide GuiClip: item k rests at the centre when the content is at 100 - 100k
+        // (vertical: 100 high in a 300 high clip, at y -100 + 100k).
+        LSharpScrollSuper Pager(LayoutType layout = LayoutType.Hori)
         {
-            var list = Super<LSharpScrollSuper>(new Vector2(300, 100), LayoutType.Hori);
+            var list = Super<LSharpScrollSuper>(layout == LayoutType.Hori ? new Vector2(300, 100) : new Vector2(100, 300), layout);
             list.transform.parent.gameObject.AddComponent<GuiClip>().content = Rt(list);
             list.displayRow = 1;
             Show(list).SetValues(Money(10));
@@ -211,6 +218,28 @@ namespace Tests.Lists
             Assert.Equal(-200, Rt(list).anchoredPosition.x);
             Assert.Equal(3, focus.Last());
             Assert.Contains("3:30", Shown(list.listItems));
+
+            // A slow release short of half an item goes back to it.
+            EventSystem.Press(list.transform.parent.gameObject);
+            EventSystem.Drag(new Vector2(-20, 0));
+            Run(1);
+            EventSystem.Drag(new Vector2(-60, 0));
+            Run(1);
+            EventSystem.Release(new Vector2(-60, 0));
+            Run(2);
+            Assert.Equal(2, arrived);
+            Assert.Equal(-200, Rt(list).anchoredPosition.x);
+
+            // Dragged past the last item, the content stops there.
+            list.Goto(9);
+            EventSystem.Press(list.transform.parent.gameObject);
+            EventSystem.Drag(new Vector2(-20, 0));
+            Run(0.05f);
+            EventSystem.Drag(new Vector2(-120, 0));
+            Run(0.05f);
+            Assert.Equal(-800, Rt(list).anchoredPosition.x);
+            EventSystem.Release(new Vector2(-120, 0));
+            Run(1);
         }
 
         [Fact]
@@ -226,12 +255,26 @@ namespace Tests.Lists
             Run(1);
             Assert.Equal(-300, Rt(list).anchoredPosition.x);
             list.SlidePrev();
+            Run(0.1f);
+            Near(-250, Rt(list).anchoredPosition.x);
             Run(1);
             Assert.Equal(-200, Rt(list).anchoredPosition.x);
+            list.SlideTo(1);
+            Run(0.1f);
+            Near(-150, Rt(list).anchoredPosition.x);
+            Run(1);
+            Assert.Equal(0, Rt(list).anchoredPosition.x);
             list.SlideTo(20);
             Run(2);
             Assert.Equal(-800, Rt(list).anchoredPosition.x);
-            Assert.Equal(4, arrived);
+            Assert.Equal(5, arrived);
+
+            var vert = Pager(LayoutType.Vert);
+            vert.Goto(3);
+            Run(0.05f);
+            vert.SlideNext();
+            Run(1);
+            Assert.Equal(300, Rt(vert).anchoredPosition.y);
         }
 
         [Fact]

@@ -114,7 +114,10 @@ namespace html
                 var size = dev.CaculateSize(left, this); //采集文本块尺寸
                 // In Overflow the first test, the full text, always passes, so nothing is ever
                 // split.
-                if (wrapMode == TextWrapMode.Overflow || chunk.w + size.x <= dev.metricSize.x)
+                // In MultiLine a row still empty takes the first character even when it is too
+                // wide, so the rest moves on instead of the same text opening rows forever.
+                if (wrapMode == TextWrapMode.Overflow || chunk.w + size.x <= dev.metricSize.x
+                    || (wrapMode == TextWrapMode.MultiLine && i == 1 && chunk.w == 0))
                 {
                     if (!string.IsNullOrEmpty(left))
                     {

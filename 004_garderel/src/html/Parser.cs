@@ -247,11 +247,12 @@ namespace html
                 case "font":
                     {
                         var face = no.GetAttributeValue("face", string.Empty);
-                        // A missing face keeps the inherited face. Size is always overwritten, so
-                        // a font tag without a size sets it to 0.
+                        // A missing face or color keeps the inherited one. Size is always
+                        // overwritten, so a font tag without a size sets it to 0.
                         def.face = !string.IsNullOrEmpty(face) ? face : def.face;
                         def.size = Convert(no.GetAttributeValue("size", string.Empty));
                         face = no.GetAttributeValue("color", string.Empty);
+                        def.color = !string.IsNullOrEmpty(face) ? HTColor.Parse(face) : def.color;
                     }
                     break;
                 case "color":
