@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using garderel;
@@ -22,6 +23,14 @@ namespace Tests.Core
         {
             return rows.Select(r => r.Split('\t').ToList()).ToList();
         }
+
+        public class Row : ISerializable
+        {
+            public int v;
+            public void Write(IStream os) { os.WriteInt32(v); }
+            public void Read(IStream os) { v = os.ReadInt32(); }
+        }
+        public class NoKeyTable : config.ConfigTable<NoKeyTable, int, Row> { }
 
         [Fact]
         public void TabRowsToRecordsThroughZipAndBack()
@@ -60,6 +69,23 @@ namespace Tests.Core
             Assert.Equal(before, after);
             Assert.Equal("plain", CodeStr.StrValue(1002));
             Assert.Equal(0, task.Inst().count);
+
+            // A table with no primary key read from a stream; float and double lists with empty elements, on a comma-decimal culture.
+            var ms = new MemoryStream();
+            new RawStream(ms).WriteInt32(1);
+            new RawStream(ms).WriteInt32(7);
+            ms.Position = 0;
+            new NoKeyTable().Read(new RawStream(ms), null, true);
+            Assert.Equal(7, NoKeyTable.Inst().First().v);
+            NoKeyTable.Inst().Destroy();
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(new List<float> { 1.5f, 0f }, config.UserDefineFormatParser.ConvertToList(typeof(List<float>), "1.5|"));
+                Assert.Equal(new List<double> { 0d, 0.25 }, config.UserDefineFormatParser.ConvertToList(typeof(List<double>), "|0.25"));
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
     }
 }

@@ -68,6 +68,14 @@ namespace Tests.Core
                 Assert.Equal(expected, DeJson.Serializer.Write(CuaJson.Serializer.Read(type, CuaJson.Serializer.Write(Changed()))));
             }
             Assert.Equal(new List<int> { 3 }, CuaJson.Serializer.Read(typeof(List<int>), CuaJson.Serializer.Write(new List<int> { 3 })));
+            // Null values: JSON null for an element or map value, a default nested object in binary, an empty byte[] in JSON.
+            Assert.Equal(("[null]", "{\"k\":null}"), (CuaJson.Serializer.Write(new List<Sub> { null }), CuaJson.Serializer.Write(new Dictionary<string, Sub> { { "k", null } })));
+            Assert.Empty(((Rec)CuaJson.Serializer.Read(env.GetType(typeof(Rec)), CuaJson.Serializer.Write(new Rec { raw = null }))).raw);
+            ms = new MemoryStream();
+            CuaBinary.Serializer.Write(new Rec { one = null }, new RawStream(ms));
+            ms.Position = 0;
+            var one = ((Rec)CuaBinary.Serializer.Read(env.GetType(typeof(Rec)), new RawStream(ms))).one;
+            Assert.Equal((0, ""), (one.x, one.s));
         }
     }
 }

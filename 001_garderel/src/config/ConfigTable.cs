@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System;
 using System.Reflection;
 using System.Text;
+using System.Globalization;
 
 namespace config
 {
@@ -107,31 +108,31 @@ namespace config
             {
                 string val = lines[column++];
                 if (string.IsNullOrEmpty(val)) return (short)0;
-                return short.Parse(val);
+                return short.Parse(val, CultureInfo.InvariantCulture);
             }
             else if (type == typeof(int))
             {
                 string val = lines[column++];
                 if (string.IsNullOrEmpty(val)) return 0;
-                return int.Parse(val);
+                return int.Parse(val, CultureInfo.InvariantCulture);
             }
             else if (type == typeof(float))
             {
                 string val = lines[column++];
-                if (string.IsNullOrEmpty(val)) return 0;
-                return float.Parse(val);
+                if (string.IsNullOrEmpty(val)) return 0f;
+                return float.Parse(val, CultureInfo.InvariantCulture);
             }
             else if (type == typeof(double))
             {
                 string val = lines[column++];
-                if (string.IsNullOrEmpty(val)) return 0;
-                return double.Parse(val);
+                if (string.IsNullOrEmpty(val)) return 0d;
+                return double.Parse(val, CultureInfo.InvariantCulture);
             }
             else if (type == typeof(bool))
             {
                 string val = lines[column++];
                 if (string.IsNullOrEmpty(val)) return false;
-                return int.Parse(val) == 1 ? true : false;
+                return int.Parse(val, CultureInfo.InvariantCulture) == 1 ? true : false;
             }
             else if (type.IsEnum)
             {
@@ -146,7 +147,7 @@ namespace config
             {
                 string val = lines[column++];
                 if (string.IsNullOrEmpty(val)) return new DateTime();
-                return DateTime.Parse(val);
+                return DateTime.Parse(val, CultureInfo.InvariantCulture);
             }
             else if (type.IsArray || type == typeof(Array))
             {
@@ -562,6 +563,7 @@ namespace config
                     var tmp = new TValue();
                     (tmp as ISerializable).Read(m_os);
                     RecordList.Add(tmp);
+                    if (key == null) continue;
                     object o = key.GetValue(tmp);
                     RecordDict.Add((TKey)o, tmp);
                 }

@@ -167,6 +167,7 @@ namespace CuaBinary
                     }
                     else
                     {
+                        if (obj == null) obj = Activator.CreateInstance(type);
                         FieldInfo[] fs = type.GetFields(BindingFlags.Instance | BindingFlags.Public);
 
                         Array.Sort(fs, (x, y) => (x.Name.CompareTo(y.Name)));

@@ -165,6 +165,7 @@ namespace CuaJson
         {
             if (obj == null && type == null)
             {
+                sb.Append("null");
                 return;
             }
 
@@ -208,7 +209,7 @@ namespace CuaJson
             }
             else if (type == typeof(byte[]))
             {
-                WriteString(Convert.ToBase64String(obj as byte[]), sb);
+                WriteString(obj != null ? Convert.ToBase64String(obj as byte[]) : null, sb);
             }
             else if (type.IsArray || typeof(IList).IsAssignableFrom(type))
             {
