@@ -161,7 +161,7 @@ public class Crash : Singleton<Crash>, IPluginLib
     {
         // Example: with m_lastTime at 5.0, the refresh runs on the first frame after 15.0 s and
         // moves the window to start from that frame.
-        if (m_lastTime > 0 && Time.realtimeSinceStartup - m_lastTime > 10.0f)
+        if (Time.realtimeSinceStartup - m_lastTime > 10.0f)
         {
             m_lastTime = Time.realtimeSinceStartup;
             // power讀取比較重，因此每10秒更新一次即可

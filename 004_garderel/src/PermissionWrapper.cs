@@ -35,10 +35,10 @@ public class PermissionWrapper : Singleton<PermissionWrapper>, IPluginLib
     {
         if (Application.platform == RuntimePlatform.Android)
         {
-            var jsonResult = m_ajc.Call<string>("CheckPermissions", permissions);
+            var jsonResult = m_ajc.Call<string>("CheckPermissions", (object)permissions);
             var result = Serializer.Read<Dictionary<string, int>>(jsonResult);
 
-            foreach (var it in result)
+            foreach (var it in new Dictionary<string, int>(result))
             {
                 int permission = it.Value;
                 // A name with no saved state counts as ShouldAsk.
@@ -86,7 +86,7 @@ public class PermissionWrapper : Singleton<PermissionWrapper>, IPluginLib
 
             if (notGrantedList.Count > 0)
             {
-                m_ajc.Call("RequestPermissions", notGrantedList.ToArray());
+                m_ajc.Call("RequestPermissions", (object)notGrantedList.ToArray());
             }
         }
     }

@@ -101,6 +101,7 @@ public class StateManager : Singleton<StateManager>
 
     private void _Change(int type)
     {
+        while (m_stack.Count > 1) m_stack.Pop().Leave();
         _Push(type, false);
     }
 

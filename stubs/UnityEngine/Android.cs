@@ -45,7 +45,7 @@ namespace UnityEngine
 
 		internal static T Wrap<T>(object value) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(value.GetType(), value) : (T)value;
 
-		// A method whose one parameter is a Java varargs array takes all the arguments.
+		// As JNI, each argument is one Java argument: a Java array (or varargs) parameter takes one array argument.
 		internal static object Invoke(Type type, object obj, string name, object[] args)
 		{
 			var a = Unwrap(args);
@@ -53,12 +53,6 @@ namespace UnityEngine
 			{
 				var ps = m.GetParameters();
 				if (m.Name != name) continue;
-				if (ps.Length == 1 && ps[0].IsDefined(typeof(ParamArrayAttribute), false))
-				{
-					var rest = Array.CreateInstance(ps[0].ParameterType.GetElementType(), a.Length);
-					Array.Copy(a, rest, a.Length);
-					a = new object[] { rest };
-				}
 				if (ps.Length == a.Length) return m.Invoke(obj, a);
 			}
 			throw new Exception("java.lang.NoSuchMethodError: " + type.FullName + "." + name);

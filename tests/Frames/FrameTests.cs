@@ -92,6 +92,11 @@ namespace Tests.Frames
             var row = friends.Scr_control.transform.Cast<Transform>().First(t => t.gameObject.activeSelf);
             Assert.Equal("Ann", row.Find("@Name").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal("2024-5-6", row.Find("@Time").GetComponent<UnityEngine.UI.Text>().text);
+
+            // The player sync reaches PlayerModule: coins already in the bank count once, plus a minute's 60.
+            var player = Module("PlayerModule");
+            new PlayerNotifyImpl(new PlayerNotify { bankCur = 100, bankMax = 1000, bankCoinDelta = 60 }, 0L).Process("", "");
+            Assert.Equal(160, player.GetType().GetMethod("BankCoin").Invoke(player, new object[] { 60L }));
         }
 
         // A game module (internal to the game), made as HotcodeFramework makes it.

@@ -2,11 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Threading.Tasks;
 using Util;
 using Xunit;
 
@@ -156,6 +160,13 @@ namespace Tests.Game
                 Assert.Contains("HomePageFrame/buttom/@guide/Inside/@Text \"", home);
                 Assert.Contains("[scene s_home]", home);
             }
+            // A player build off Android and the editor starts too: the analytics set-up asks no ad plug-in for a channel.
+            using (var run = new Run())
+            {
+                run.StartServer();
+                run.StartGame("LinuxPlayer");
+                run.See("[StartGameFrame]");
+            }
         }
 
         [Fact]
@@ -210,6 +221,13 @@ namespace Tests.Game
                 run.StartServer();
                 Assert.DoesNotContain("[ReconnectFrame]", run.See("MessageBoxFrame/@des \"Your login has expired, please log in again\""));
             }
+            // A gzipped answer larger than the 4 MB buffer is cut to the buffer, not read forever.
+            var gz = new MemoryStream();
+            using (var z = new GZipStream(gz, CompressionLevel.Fastest, true)) z.Write(new byte[5 << 20]);
+            var unzip = Task.Run(() => typeof(garderel.HttpNetwork).GetMethod("UnZip", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(RuntimeHelpers.GetUninitializedObject(typeof(garderel.HttpNetwork)), new object[] { gz.ToArray(), new byte[1 << 22] }));
+            Assert.True(unzip.Wait(30000), "UnZip did not end");
+            Assert.Equal(1 << 22, unzip.Result);
         }
     }
 }

@@ -60,7 +60,7 @@ namespace garderel
         public HorseTips HorseQuery()
         {
             long nowMs = TimerManager.Inst().serverTimeMs;
-            while (m_msg.First != null)
+            for (int n = m_msg.Count; n > 0; --n)
             {
                 ComMsg msg = m_msg.First.Value;
                 m_msg.RemoveFirst();

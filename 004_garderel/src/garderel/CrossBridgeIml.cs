@@ -38,7 +38,7 @@ namespace garderel
         public void Process(string remoteAddr, string localAddr)
         {
             VM.IMethod invoker = cache.Find(inst.type, MethodBase.GetCurrentMethod());
-            inst.type.env.Call(invoker, inst, null);
+            inst.type.env.Call(invoker, inst, remoteAddr, localAddr);
         }
     }
     class _IProtoFactoryImpl : Net.IProtoFactory, VM.ICrosserBridge
@@ -177,49 +177,19 @@ namespace garderel
             }
             cache.Add(inst.type, m1, m1_m);
             {
-            MethodInfo m2 = this.GetType().GetMethod("SubEnter", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            MethodInfo m2 = this.GetType().GetMethod("Done", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             VM.MethodTypes t2 = new VM.MethodTypes
             {
                 returnType = null,
                 args = VM.Helper.MakeParameters(inst.type.env, m2),
                 gargs = VM.Helper.NullTypes,
             };
-            VM.IMethod m2_m = VM.CuaEntry.CuaMethod(inst.type, "SubEnter", t2);
+            VM.IMethod m2_m = VM.CuaEntry.CuaMethod(inst.type, "Done", t2);
             if (m2_m == null)
             {
-                m2_m = VM.CuaEntry.CuaMethod(inst.type, "IActionState.SubEnter", t2);
+                m2_m = VM.CuaEntry.CuaMethod(inst.type, "IActionState.Done", t2);
             }
             cache.Add(inst.type, m2, m2_m);
-            {
-            MethodInfo m3 = this.GetType().GetMethod("SubLeave", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            VM.MethodTypes t3 = new VM.MethodTypes
-            {
-                returnType = null,
-                args = VM.Helper.MakeParameters(inst.type.env, m3),
-                gargs = VM.Helper.NullTypes,
-            };
-            VM.IMethod m3_m = VM.CuaEntry.CuaMethod(inst.type, "SubLeave", t3);
-            if (m3_m == null)
-            {
-                m3_m = VM.CuaEntry.CuaMethod(inst.type, "IActionState.SubLeave", t3);
-            }
-            cache.Add(inst.type, m3, m3_m);
-            {
-            MethodInfo m4 = this.GetType().GetMethod("SubDone", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            VM.MethodTypes t4 = new VM.MethodTypes
-            {
-                returnType = null,
-                args = VM.Helper.MakeParameters(inst.type.env, m4),
-                gargs = VM.Helper.NullTypes,
-            };
-            VM.IMethod m4_m = VM.CuaEntry.CuaMethod(inst.type, "SubDone", t4);
-            if (m4_m == null)
-            {
-                m4_m = VM.CuaEntry.CuaMethod(inst.type, "IActionState.SubDone", t4);
-            }
-            cache.Add(inst.type, m4, m4_m);
-        }
-        }
         }
         }
         }

@@ -121,10 +121,10 @@ namespace garderel
         protected int UnZip(byte[] data, byte[] temp)
         {
             var gzis = new ICSharpCode.SharpZipLib.GZip.GZipInputStream(new MemoryStream(data));
-            int i = 0;
-            while (gzis.Available > 0)
+            int i = 0, n;
+            while (gzis.Available > 0 && (n = gzis.Read(temp, i, temp.Length - i)) > 0)
             {
-                i = i + gzis.Read(temp, i, temp.Length - i);
+                i = i + n;
             }
             return i;
         }

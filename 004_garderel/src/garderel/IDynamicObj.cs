@@ -105,7 +105,7 @@ namespace garderel
             for (int i = 0; i < points.Count; ++i)
             {
                 Vector2 t = points[i];
-                if ((t - m_pos).sqrMagnitude > 0.01f) m_alongs.Enqueue(t);
+                if ((t - m_pos).sqrMagnitude > 0.01f || i == points.Count - 1) m_alongs.Enqueue(t);
             }
             PrepareMove(m_alongs.Peek() - m_pos);
         }
