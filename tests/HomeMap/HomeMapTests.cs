@@ -51,6 +51,11 @@ namespace Tests.HomeMap
                 run.Login(false);
                 run.Guide();
                 run.See("@MyCoin/@count \"500\"");
+                // The NPCs visit again after a logout and a new login.
+                foreach (var c in new[] { "HomePageFrame/top/@touxiang", "PersonDetailFrame/scroll/content/center/content/@logOut/@Btn", "CommonUserSecondFrame/bg/@Sure" })
+                    run.Type("click " + c);
+                run.Login(false);
+                run.Guide();
                 for (int i = 0; !Shown(run, "[NpcConterFrame]", 1); i++)
                 {
                     Assert.True(i < 20);

@@ -154,8 +154,9 @@ namespace garderel
 
             public void OnClick()
             {
+                var drop = dropObj;
                 ClickDrop();
-                if (dropObj == null && customer != null)
+                if (drop == null && customer != null)
                 {
                     customer.OnClick();
                 }

@@ -108,6 +108,7 @@ public class HomeSceneManager : Singleton<HomeSceneManager>, IScene, IGameEvent
             objs[ii].UnInitialize();
         }
         objs.Clear();
+        npcObjs.Clear();
         TimerManager.Inst().onFrameUpdate.Rmv(OnFrameUpdate);
         TimerManager.Inst().Remove(OnTimer1000Ms);
         TimerManager.Inst().Remove(OnTimer200Ms);
@@ -203,6 +204,7 @@ public class HomeSceneManager : Singleton<HomeSceneManager>, IScene, IGameEvent
                 else
                 {
                     m_customers += (maxcstmrs - HSingleton<PlayerModule>.Inst().customerCounter);
+                    HSingleton<PlayerModule>.Inst().AddCustomer(maxcstmrs - HSingleton<PlayerModule>.Inst().customerCounter);
                 }
             }
         }

@@ -70,6 +70,7 @@ namespace garderel.LSharpScript
             if (m_dp != null)
             {
                 count.text = m_dp.count > 0 ? m_dp.count.ToString() : string.Empty;
+                icon.sprite = Singleton<SpritesManager>.Inst().Find(CSingleton<tab.item>.Inst().Find(m_dp.mId).levels[0].icon);
                
             }
             else

@@ -111,7 +111,7 @@ namespace garderel.LSharpScript
             top_task.text = task.des;
             top_progress.value = (continueSign.clue * 1f) / (task.cond.value * 1f);
             top_progress_Text.text = CodeStr.StrValue(30003, range.current, range.max);
-            top_day.text = PlayerModule.Inst().continueSign.continueDays.ToString();
+            top_day.text = PlayerModule.Inst().continueSign?.continueDays.ToString();
             ChangeTextRectTransform();
             DisplayCenter();
 

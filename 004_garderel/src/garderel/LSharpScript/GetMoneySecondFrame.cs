@@ -49,6 +49,7 @@ namespace garderel.LSharpScript
             if (OpenTime)
             {
                 this.bg_Show_TimeText.text = "00:00";
+                UnityHelper.Show(this.bg_Show_TimeText, false);
             }
             else
             {

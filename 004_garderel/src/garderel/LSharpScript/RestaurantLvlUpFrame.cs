@@ -111,7 +111,7 @@ namespace garderel.LSharpScript
                 
                 expShowList.Add(expShow);
             }
-            expShowList.Sort((x,y)=>x.m_proto==ProtoStatus.None? (y.m_proto==ProtoStatus.None?0:1):(y.m_proto==ProtoStatus.None?-1:0));
+            expShowList.Sort((x,y)=>x.m_proto==ProtoStatus.None? (y.m_proto==ProtoStatus.None?x.m_exp.lv.CompareTo(y.m_exp.lv):1):(y.m_proto==ProtoStatus.None?-1:x.m_exp.lv.CompareTo(y.m_exp.lv)));
             center_RestaurantLvlUp.SetValues(expShowList.ToArray());
         }
 
