@@ -56,7 +56,8 @@ namespace Util
             finalFilePath = finalFilePath.Replace('\\', '/');
 
             os.Seek(0, SeekOrigin.Begin);
-            if (File.Exists(finalFilePath) && (string.IsNullOrEmpty(md5) || md5 == Crypt.GetMD5_32(os)))
+            var md5Ok = string.IsNullOrEmpty(md5) || md5 == Crypt.GetMD5_32(os);
+            if (File.Exists(finalFilePath) && md5Ok)
             {
                 File.Delete(finalFilePath);
             }
@@ -73,7 +74,7 @@ namespace Util
             if (os.Length < (10 << 10))
             {
                 os.Seek(0, SeekOrigin.Begin);
-                if (string.IsNullOrEmpty(md5) || md5 == Crypt.GetMD5_32(os))
+                if (md5Ok)
                 {
                     os.Seek(0, SeekOrigin.Begin);
                     using (var fs = File.Open(finalFilePath, FileMode.CreateNew))
@@ -91,7 +92,7 @@ namespace Util
             else
             {
                 os.Seek(0, SeekOrigin.Begin);
-                if (string.IsNullOrEmpty(md5) || md5 == Crypt.GetMD5_32(os))
+                if (md5Ok)
                 {
                     os.Seek(0, SeekOrigin.Begin);
                     var saveFile = new SaveFile(os, finalFilePath);
