@@ -97,10 +97,9 @@ namespace garderel.LSharpScript
                 {
                     // Looks up the task with the first entry's tId in the entries of date 1.
                     // FINISHED sends an ActivityFinishRequest to the auth address, UNAVAILABLE
-                    // shows 10010 and TIMEOUT shows 10026. Any other status does nothing. A task not
-                    // yet sent counts as UNAVAILABLE.
+                    // shows 10010 and TIMEOUT shows 10026. Any other status does nothing.
                     var task = global::garderel.LSharpScript.Activity7daysItemPanel.FindTask(HSingleton<ActivityModule>.Inst().FindDate(1).entries, 
-                        m_activity7Day.Day.entries[0].tId) ?? new ProtoTask { status = ProtoStatus.Incomplete };
+                        m_activity7Day.Day.entries[0].tId);
                     switch (task.status)
                     {
                         case garderel.pps.ProtoStatus.FINISHED:

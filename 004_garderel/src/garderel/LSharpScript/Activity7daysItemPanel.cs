@@ -181,7 +181,7 @@ namespace garderel.LSharpScript
                 Now_bg_day.text = activity7Day.Day.name;
                 Now_bg_nowTask.text = activity7Day.Day.entries[0].name;
                 Now_bg_Image_Text.text = CodeStr.StrValue(20003,activity7Day.ShowNum);
-                var task = FindTask(date.entries,activity7Day.Day.entries[0].tId) ?? new ProtoTask { status = ProtoStatus.Incomplete };
+                var task = FindTask(date.entries,activity7Day.Day.entries[0].tId);
                 Now_progress_Text.text = CodeStr.StrValue("{0}/{1}",task.status == ProtoStatus.Finished? activity7Day.Day.entries[0].cond.value:task.clue, activity7Day.Day.entries[0].cond.value);
                 Now_progress.value = (task.status == ProtoStatus.Finished ? activity7Day.Day.entries[0].cond.value : task.clue) * 1.0f / activity7Day.Day.entries[0].cond.value;
 
@@ -208,7 +208,8 @@ namespace garderel.LSharpScript
                         return protoTasks[i];
                 }
 
-            return null;
+            // A task the server has not sent yet is not yet available.
+            return new ProtoTask { status = ProtoStatus.Incomplete };
         }
     }
 }
