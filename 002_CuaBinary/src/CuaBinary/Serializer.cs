@@ -78,11 +78,11 @@ namespace CuaBinary
             }
             else
             {
-                var _obj = CuaInstance.RetriveSpecifyValue(obj);
-                if (obj != _obj)
+                var unwrapped = CuaInstance.RetriveSpecifyValue(obj);
+                if (obj != unwrapped)
                 {
-                    obj = _obj;
-                    type = _obj.GetType();
+                    obj = unwrapped;
+                    type = unwrapped.GetType();
                 }
 
                 if (type.IsArray)
@@ -111,10 +111,10 @@ namespace CuaBinary
                         os.WriteInt32(list.Count);
 
                                              
-                        Type[] type2Args = type.GetGenericArguments();
+                        Type[] argTypes = type.GetGenericArguments();
                         for (int i = 0; i < list.Count; i++)
                         {
-                            WriteValue(list[i], type2Args[0], os);
+                            WriteValue(list[i], argTypes[0], os);
                         }
                     }
                     else
@@ -129,11 +129,11 @@ namespace CuaBinary
                         IDictionary dictionary = (IDictionary)obj;
                         os.WriteInt32(dictionary.Count);
 
-                        Type[] type2Args = type.GetGenericArguments();
+                        Type[] argTypes = type.GetGenericArguments();
                         foreach (DictionaryEntry de in dictionary)
                         {
-                            WriteValue(de.Key, type2Args[0], os);
-                            WriteValue(de.Value, type2Args[1], os);
+                            WriteValue(de.Key, argTypes[0], os);
+                            WriteValue(de.Value, argTypes[1], os);
                         }
                     }
                     else
@@ -143,14 +143,14 @@ namespace CuaBinary
                 }
                 else
                 {
-                    CuaInstance cFinsObj = obj as CuaInstance;
-                    if (cFinsObj!=null)
+                    CuaInstance scriptObj = obj as CuaInstance;
+                    if (scriptObj!=null)
                     {
                         List<IField> fs = new List<IField>();
-                        IField[] members = cFinsObj.type.GetFields(BindingFlags.Instance | BindingFlags.Public);
+                        IField[] members = scriptObj.type.GetFields(BindingFlags.Instance | BindingFlags.Public);
                         foreach (var item in members)
                         {
-                            if (item.IsDefined(cFinsObj.type.env.GetType(typeof(IgnoreAttribute)), true))
+                            if (item.IsDefined(scriptObj.type.env.GetType(typeof(IgnoreAttribute)), true))
                                 continue;
                             fs.Add(item);
                         }
@@ -242,10 +242,10 @@ namespace CuaBinary
             }
             else
             {
-                object tval = t.InitObj();
+                object result = t.InitObj();
 
              
-                var   tv = CuaInstance.RetriveSpecifyValue(tval);
+                var   unwrapped = CuaInstance.RetriveSpecifyValue(result);
                 
 
                 if (typeof(IList).IsAssignableFrom(t.type))
@@ -254,7 +254,7 @@ namespace CuaBinary
 
                     for (int i = 0; i < size; i++)
                     {
-                        (tv as IList).Add(ReadValue(t.gargs[0], os));
+                        (unwrapped as IList).Add(ReadValue(t.gargs[0], os));
                     }
 
                 }
@@ -266,7 +266,7 @@ namespace CuaBinary
                     {
                         object key = ReadValue(t.gargs[0], os);
                         object value = ReadValue(t.gargs[1], os);
-                        (tv as IDictionary).Add(key, value);
+                        (unwrapped as IDictionary).Add(key, value);
                     }
                 }
                 else
@@ -283,10 +283,10 @@ namespace CuaBinary
                     {
                         IField f = cache.fs[i];
                         object value = ReadValue(f.fieldType, os);
-                        f.SetValue(tv, value);
+                        f.SetValue(unwrapped, value);
                     }
                 }
-                return tval;
+                return result;
             }
         }
         class Cache
