@@ -38,7 +38,7 @@ namespace CuaBinary
             if (type ==  typeof(string))
             {
                 string str = obj as string;
-                os.WriteString(str != null ? (string)obj : string.Empty);
+                os.WriteString(str != null ? str : string.Empty);
             }
             else if (type == typeof(System.Char))
             {
