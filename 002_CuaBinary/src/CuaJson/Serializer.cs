@@ -111,9 +111,9 @@ namespace CuaJson
                     return t.IsValueType ? t.InitObj() : null;
                 }
 
-                object tval = t.InitObj();
+                object result = t.InitObj();
                                
-                object tv = CuaInstance.RetriveSpecifyValue(tval);
+                object unwrapped = CuaInstance.RetriveSpecifyValue(result);
 
 
 
@@ -124,7 +124,7 @@ namespace CuaJson
                     for (int i = 0; i < value.Count; i++)
                     {
                         var val = value[i];
-                        (tv as IList).Add(ReadValue(t.gargs[0], val));
+                        (unwrapped as IList).Add(ReadValue(t.gargs[0], val));
                     }
                 }
                 else if (typeof(IDictionary).IsAssignableFrom(t.type))
@@ -133,11 +133,11 @@ namespace CuaJson
                     foreach (var k in value.Keys)
                     {
 
-                        object kk = ReadValue(t.gargs[0], k);
+                        object key = ReadValue(t.gargs[0], k);
                         object v = ReadValue(t.gargs[1], value[k]);
 
 
-                        (tv as IDictionary).Add(kk, v);
+                        (unwrapped as IDictionary).Add(key, v);
                     }
                 }
                 else
@@ -152,12 +152,12 @@ namespace CuaJson
                         if (values.ContainsKey(f.name))
                         {
                             object v = ReadValue(f.fieldType,values[f.name]);
-                            f.SetValue(tv, v);
+                            f.SetValue(unwrapped, v);
                         }
                     }
                 }
                 
-                return tval;
+                return result;
             }
         }
 
@@ -255,12 +255,12 @@ namespace CuaJson
             else
             {
                 obj = CuaInstance.RetriveSpecifyValue(obj);
-                CuaInstance cFinsObj = obj as CuaInstance;
-                if (cFinsObj!=null)
+                CuaInstance scriptObj = obj as CuaInstance;
+                if (scriptObj!=null)
                 {
                     sb.Append("{");
-                    var ignoreAttr = cFinsObj.type.env.GetType(typeof(IgnoreAttribute));
-                    IField[] members = cFinsObj.type.GetFields(BindingFlags.Instance | BindingFlags.Public);
+                    var ignoreAttr = scriptObj.type.env.GetType(typeof(IgnoreAttribute));
+                    IField[] members = scriptObj.type.GetFields(BindingFlags.Instance | BindingFlags.Public);
  
                     bool comma = true;
                     for (int i = 0; i < members.Length; i++)
