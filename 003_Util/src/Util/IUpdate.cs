@@ -167,7 +167,7 @@ namespace Util
                             var len = ds.ReadInt32();
                             while (len > 0)
                             {
-                                var block = ds.Read(bytes, 0, len < (int)bytes.Length ? len : (int)bytes.Length);
+                                var block = ds.Read(bytes, 0, len < bytes.Length ? len : bytes.Length);
                                 if (block <= 0) throw new EndOfStreamException();
                                 fe.Write(bytes, 0, block);
                                 len -= block;
