@@ -60,8 +60,8 @@ namespace Util
                 for (int i=0; i<objNow.Count; i++)
                 {
                     var p = objNow[i];
-                    var idx = old.hashs.Find(it => it.name == p.name);
-                    if (idx == null || idx.versionMD5 != p.versionMD5 || idx.size != p.size)
+                    var oldInfo = old.hashs.Find(it => it.name == p.name);
+                    if (oldInfo == null || oldInfo.versionMD5 != p.versionMD5 || oldInfo.size != p.size)
                     {
                         objUpdated.Add(p);
                     }
