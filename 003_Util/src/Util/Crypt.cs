@@ -212,7 +212,6 @@ namespace Util
                 using (var ms = new MemoryStream())
                 {
                     int p = 0;
-                    int oldLen = data.Length;
                     byte[] buffer = null;
                     while (p < data.Length)
                     {
