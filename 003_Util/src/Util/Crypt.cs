@@ -324,10 +324,10 @@ namespace Util
         public static string GetMD5_16(string ConvertString)
         {
             //转换成字符串，并取9到25位
-            string t2 = BitConverter.ToString(MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(ConvertString)), 4, 8);
+            string md5 = BitConverter.ToString(MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(ConvertString)), 4, 8);
             //BitConverter转换出来的字符串会在每个字符中间产生一个分隔符，需要去除掉
-            t2 = t2.Replace("-", "");
-            return t2;
+            md5 = md5.Replace("-", "");
+            return md5;
         }
     }
 }
