@@ -26,7 +26,7 @@ namespace Util{
 		}
 		public T[] Alloc(int size){
 			if (size < MinSize){
-				size = 1;
+				size = MinSize;
 			}
 			if (size > MaxSize){
 				return new T[size]; 
@@ -37,7 +37,7 @@ namespace Util{
 		}
 
 		public void Free(T[] buffer){
-			if (buffer.Length > MaxSize || buffer.Length < 1)
+			if (buffer.Length > MaxSize || buffer.Length < MinSize)
 				return;
 			int i = PowerOf2(buffer.Length);
 			memories[i].FreeBuffer(buffer);
