@@ -17,14 +17,14 @@ namespace Util{
 			return v;
 		}
 		public bool TryGetValue(K k, out V v){
-			LinkedListNode<CacheNode>  vlt;
-			if (m_caches.TryGetValue(k, out vlt)){
+			LinkedListNode<CacheNode>  node;
+			if (m_caches.TryGetValue(k, out node)){
 				//move to head
-				m_nodes.Remove(vlt);
-				m_nodes.AddFirst(vlt);
+				m_nodes.Remove(node);
+				m_nodes.AddFirst(node);
 
 				//caculate the result
-				v = vlt.Value.value;
+				v = node.Value.value;
 				return true;
 			} else {
 				v = default(V);

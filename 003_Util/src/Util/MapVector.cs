@@ -19,9 +19,9 @@ namespace Util{
 			return v;
 		}
 		public bool TryGetValue(K k, out V v){
-			Node vlt;
-			if (m_caches.TryGetValue(k, out vlt)){
-				v = vlt.Value;
+			Node node;
+			if (m_caches.TryGetValue(k, out node)){
+				v = node.Value;
 				return true;
 			} else {
 				v = default(V);
@@ -53,10 +53,10 @@ namespace Util{
 			return false;
 		}
 		public V Remove(K k){
-			Node vlt;
-			if (m_caches.TryGetValue(k, out vlt)){
-				V v = vlt.Value;
-				Remove(vlt);
+			Node node;
+			if (m_caches.TryGetValue(k, out node)){
+				V v = node.Value;
+				Remove(node);
 				return v;
 			}
 			return default(V);
