@@ -138,9 +138,9 @@ namespace Util
             versionCount = os.ReadInt32();
             for (int i=0; i<versionCount; i++)
             {
-                var p = os.ReadString();
-                var n = os.ReadString();
-                this.m_assetMapping.Add(p, n);
+                var assetPath = os.ReadString();
+                var assetBundleName = os.ReadString();
+                this.m_assetMapping.Add(assetPath, assetBundleName);
             }
         }
 
