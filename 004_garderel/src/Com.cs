@@ -368,24 +368,18 @@ public class Tweener : MonoBehaviour
             else if (val < 0.727272f)	// 0.727272 = (2/ 2.75)
             {
 
-                float tmpVal = 7.5625f;
-                float _val = val - 0.545454f;	// 0.545454f = (1.5f / 2.75f)
-                val = _val;
-                val = tmpVal * _val * val + 0.75f;
+                val -= 0.545454f;	// 0.545454f = (1.5f / 2.75f)
+                val = 7.5625f * val * val + 0.75f;
             }
             else if (val < 0.90909f)	// 0.90909 = (2.5/ 2.75)
             {
-                float tmpVal = 7.5625f;
-                float _val = val - 0.818181f;  // 0.818181 = (2.25 / 2.75)
-                val = _val;
-                val = tmpVal * _val * val + 0.9375f;
+                val -= 0.818181f;  // 0.818181 = (2.25 / 2.75)
+                val = 7.5625f * val * val + 0.9375f;
             }
             else
             {
-                float tmpVal = 7.5625f;
-                float _val = val - 0.9545454f; // 0.9545454 = (2.625f / 2.75f)
-                val = _val;
-                val = tmpVal * _val * val + 0.984375f;
+                val -= 0.9545454f; // 0.9545454 = (2.625f / 2.75f)
+                val = 7.5625f * val * val + 0.984375f;
             }
             return val;
         }
