@@ -40,7 +40,7 @@ public class CoinAnimation : MonoBehaviour
     private System.Collections.IEnumerator ShowCoinAnim(int coinValue)
     {
         // 当前的金币数
-        int temp2 = int.Parse(currency.text);
+        int newCoin = int.Parse(currency.text);
         // 增加之前的金币数
         int basevalue = int.Parse(currency.text) - coinValue;
         // The text must already hold the new total. The start value is that total minus coinValue,
@@ -53,7 +53,7 @@ public class CoinAnimation : MonoBehaviour
         // Each of the ChangeCount steps adds an equal float share, truncated for display. Going
         // from 100 to 150 in 10 steps shows 105, 110 and so on up to 150, one step every spaceTime
         // seconds after WaitTime.
-        float onceAddCount = 1.0f / ChangeCount * (float) (temp2 - lastGoldCount);
+        float onceAddCount = 1.0f / ChangeCount * (float) (newCoin - lastGoldCount);
 
         for (int i = 0; i < ChangeCount; ++i)
         {
@@ -61,6 +61,6 @@ public class CoinAnimation : MonoBehaviour
             currency.text = ((int) (lastGoldCount += onceAddCount)).ToString();
         }
         // Setting the exact total at the end covers any float drift in the steps.
-        currency.text = temp2.ToString();
+        currency.text = newCoin.ToString();
     }
 }
