@@ -53,7 +53,7 @@ public class CoinAnimation : MonoBehaviour
         // Each of the ChangeCount steps adds an equal float share, truncated for display. Going
         // from 100 to 150 in 10 steps shows 105, 110 and so on up to 150, one step every spaceTime
         // seconds after WaitTime.
-        float onceAddCount = 1.0f / ChangeCount * (float) (newCoin - lastGoldCount);
+        float onceAddCount = 1.0f / ChangeCount * (newCoin - lastGoldCount);
 
         for (int i = 0; i < ChangeCount; ++i)
         {
