@@ -24,8 +24,7 @@ public class Gradients : BaseMeshEffect
         // every triangle is recoloured.
         vh.GetUIVertexStream(vertexList);
 
-        int count = vertexList.Count;
-        ApplyGradient(vertexList, 0, count);
+        ApplyGradient(vertexList, 0, vertexList.Count);
 
         vh.Clear();
         vh.AddUIVertexTriangleStream(vertexList);
