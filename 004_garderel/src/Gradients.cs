@@ -53,14 +53,14 @@ public class Gradients : BaseMeshEffect
             }
         }
 
-        var yPos = topY - bottomY;
+        var height = topY - bottomY;
 
         for (int i = start; i < end; ++i)
         {
             UIVertex uiVertex = vertexList[i];
             // Each vertex is blended by its share of the height: with bottom -10 and top 30, a
             // vertex at y 10 gets t = 0.5, halfway between the two colours.
-            uiVertex.color = Color32.Lerp(bottomColor, topColor, (uiVertex.position.y - bottomY)/yPos);
+            uiVertex.color = Color32.Lerp(bottomColor, topColor, (uiVertex.position.y - bottomY)/height);
             vertexList[i] = uiVertex;
         }
     }
