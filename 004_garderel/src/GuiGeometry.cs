@@ -61,8 +61,6 @@ public class GuiGeometry : MaskableGraphic
 
         if (m_mesh != null)
         {
-            var texSize = this.mainTexture;
-
             var vs = m_mesh.vertices;
             var uvs = m_mesh.uv;
 
