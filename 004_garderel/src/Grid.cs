@@ -25,10 +25,10 @@ public struct Grid
     /// </summary>
     public int y;
 
-    public Grid(int _x, int _z)
+    public Grid(int _x, int _y)
     {
         x = _x;
-        y = _z;
+        y = _y;
     }
 
     public Grid(Grid other)
