@@ -100,10 +100,10 @@ public class DownloadManager : IDownloader
         {
             os.WriteString(m_versionMD5);
             os.WriteInt32(mapping.Count);
-            foreach (KeyValuePair<string, string> __pair in mapping)
+            foreach (KeyValuePair<string, string> pair in mapping)
             {
-                os.WriteString(__pair.Key);
-                os.WriteString(__pair.Value);
+                os.WriteString(pair.Key);
+                os.WriteString(pair.Value);
             }
         }
     }
