@@ -32,8 +32,8 @@ public class GuiScrollParent : GuiScroll, IBeginDragHandler, IEndDragHandler, ID
         if (!IsActive())
             return;
 
-        var dt = Mathf.Abs(eventData.delta.x) > Mathf.Abs(eventData.delta.y) ? MoveType.Hori : MoveType.Vert;
-        m_processor = m_checkInner(eventData, dt);
+        var dragType = Mathf.Abs(eventData.delta.x) > Mathf.Abs(eventData.delta.y) ? MoveType.Hori : MoveType.Vert;
+        m_processor = m_checkInner(eventData, dragType);
         if (m_processor == null)
             m_processor = this;
         m_processor.BeginDrag(eventData);
