@@ -110,8 +110,8 @@ public class GuiScrollListSuper<TItem, TItemDef, TValue> : GuiBasicListSuper<TIt
         v = (m_cachedRc.anchoredPosition - lastPos) / (Time.time - t);
         // A speed decaying by exp(-dec * t) still covers v / dec in total, so the release point is
         // pushed forward by that amount and converted to item units along the layout axis.
-        var tmp = Div(Mul(m_cachedRc.anchoredPosition - center + v / dec, sign), logic.size);
-        m_goto = Mathf.RoundToInt(_GetPos(tmp));
+        var itemPos = Div(Mul(m_cachedRc.anchoredPosition - center + v / dec, sign), logic.size);
+        m_goto = Mathf.RoundToInt(_GetPos(itemPos));
         // Example: focus 2, MaxInpulse 5 and a projection of 10 give a target of 7, which is then
         // clamped to the list; Max keeps the upper bound at 0 for an empty list.
         if (m_goto - m_curFocus > MaxInpulse)
@@ -240,9 +240,9 @@ public class GuiScrollListSuper<TItem, TItemDef, TValue> : GuiBasicListSuper<TIt
             m_cachedRc.anchoredPosition = pos;
         }
 
-        var tmp = Div(Mul(pos - center, sign), logic.size);
+        var itemPos = Div(Mul(pos - center, sign), logic.size);
         // Rounds the layout-axis component half up to the nearest index; 2.5 gives 3 and 2.4 gives 2.
-        m_curFocus = Mathf.FloorToInt(_GetPos(tmp) + 0.5f);
+        m_curFocus = Mathf.FloorToInt(_GetPos(itemPos) + 0.5f);
     }
 
     float _GetPos(Vector2 pos)
