@@ -41,10 +41,10 @@ public class GuiToggleGroup : MonoBehaviour
         // Walks backwards so that entries whose toggle was destroyed can be removed in place; the
         // sender itself is skipped.
         for (int itr = listers.Count - 1; itr >= 0; --itr) {
-            GuiToggle same = listers[itr] as GuiToggle;
-            if (!same) {
+            GuiToggle toggle = listers[itr] as GuiToggle;
+            if (!toggle) {
                 listers.RemoveAt(itr);
-            } else if (same != listener) {
+            } else if (toggle != listener) {
                 listers[itr].OnToggle(listener);
             }
         }
