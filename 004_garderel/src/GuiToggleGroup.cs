@@ -18,18 +18,14 @@ public class GuiToggleGroup : MonoBehaviour
     public void Add(GuiToggle listener)
     {
         if (listener) {
-            IEvent evt = listener as IEvent;
-            if (evt != null)
-                listers.Add(evt);
+            listers.Add(listener);
         }
     }
 
     public void Rmv(GuiToggle listener)
     {
         if (listener) {
-            IEvent evt = listener as IEvent;
-            if (evt != null)
-                listers.Remove(evt);
+            listers.Remove(listener);
         }
     }
 
