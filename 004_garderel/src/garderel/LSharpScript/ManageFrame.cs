@@ -104,7 +104,7 @@ center_menu_list.listItem = ILSharpWrapper.load(typeof(ManageMenuItemPanel).Name
             base.OnInitialize(api);
             center_decorate.checkInner = (ev, dir) =>
             {
-                if (m_page == 2)
+                if (m_page == ManagePageType.decorate)
                 {
                     for (int i = 0; i < center_decorate_list.count; i++)
                     {
@@ -116,19 +116,19 @@ center_menu_list.listItem = ILSharpWrapper.load(typeof(ManageMenuItemPanel).Name
             };
             top_managePage_decorate.onValueChanged.AddListener((bool ison) =>
             {
-                m_page = 2;
+                m_page = ManagePageType.decorate;
                 PageShowHide();
                 SwitchPage();
             });
             top_managePage_menu.onValueChanged.AddListener((bool ison) =>
             {
-                m_page = 3;
+                m_page = ManagePageType.menu;
                 PageShowHide();
                 SwitchPage();
             });
             top_managePage_girl.onValueChanged.AddListener((bool ison) =>
             {
-                m_page = 4;
+                m_page = ManagePageType.girls;
                 PageShowHide();
                 GirlDisplay();
             });
@@ -205,7 +205,7 @@ center_menu_list.listItem = ILSharpWrapper.load(typeof(ManageMenuItemPanel).Name
             HSingleton<EstateModule>.Inst().onEstateSync.Rmv(GirlDisplay);
         }
 
-        private int m_page = 2;
+        private int m_page = ManagePageType.decorate;
         private void SwitchPage()
         {
             List<item> mainType = CSingleton<tab.item>.Inst().RecordList;
@@ -244,11 +244,11 @@ center_menu_list.listItem = ILSharpWrapper.load(typeof(ManageMenuItemPanel).Name
             }
             switch (m_page)
             {
-                case 2:
+                case ManagePageType.decorate:
                     center_decorate_list.SetValues(decorates.ToArray());
                     tip_Text.text = CodeStr.StrValue(10002);
                     break;
-                case 3:
+                case ManagePageType.menu:
                     center_menu_list.SetValues(menus.ToArray());
                     tip_Text.text = CodeStr.StrValue(10003);
                     break;
@@ -287,16 +287,16 @@ center_menu_list.listItem = ILSharpWrapper.load(typeof(ManageMenuItemPanel).Name
                 center_girls_lvUp_name.text = girl.levels[StepIndex + 1].cost.ToString();
             }
 
-            UnityHelper.ShowHide(center_girls_center_lvlMax, StepIndex == 9);
-            UnityHelper.ShowHide(center_girls_center_des, StepIndex != 9);
+            UnityHelper.ShowHide(center_girls_center_lvlMax, StepIndex == maxLevelIndex);
+            UnityHelper.ShowHide(center_girls_center_des, StepIndex != maxLevelIndex);
             
         }
         
         public void PageShowHide()
         {
-            UnityHelper.ShowHide(center_decorate, m_page == 2);
-            UnityHelper.ShowHide(center_menu, m_page == 3);
-            UnityHelper.ShowHide(center_girls, m_page == 4);
+            UnityHelper.ShowHide(center_decorate, m_page == ManagePageType.decorate);
+            UnityHelper.ShowHide(center_menu, m_page == ManagePageType.menu);
+            UnityHelper.ShowHide(center_girls, m_page == ManagePageType.girls);
         }
         
         
