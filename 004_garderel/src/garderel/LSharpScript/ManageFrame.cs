@@ -208,37 +208,37 @@ center_menu_list.listItem = ILSharpWrapper.load(typeof(ManageMenuItemPanel).Name
         private int m_page = ManagePageType.decorate;
         private void SwitchPage()
         {
-            List<item> mainType = CSingleton<tab.item>.Inst().RecordList;
+            List<item> records = CSingleton<tab.item>.Inst().RecordList;
             List<DecoratePage> decorates = new List<DecoratePage>();
             List<item> menus = new List<item>();
-            string[] times = CSingleton<tab.messageTip>.Inst().Find(10001).des.Split('|');
-            for (int i = 0; i < mainType.Count; i++)
+            string[] typeNames = CSingleton<tab.messageTip>.Inst().Find(10001).des.Split('|');
+            for (int i = 0; i < records.Count; i++)
             {
-                int type = mainType[i].type.main;
-                int subType = mainType[i].type.subs;
+                int type = records[i].type.main;
+                int subType = records[i].type.subs;
                 switch (type)
                 {
                     case 2:
                         DecoratePage page = new DecoratePage();
                         if (subType == 2)
                         {
-                            var dex = mainType[i].id % 1100;
-                            page.items = mainType[i].levels;
-                            page.type = times[dex];
-                            page.mId = mainType[i].id;
+                            var dex = records[i].id % 1100;
+                            page.items = records[i].levels;
+                            page.type = typeNames[dex];
+                            page.mId = records[i].id;
                         }
                         else
                         {
                             int index = FindTrueIndex(subType);
-                            page.items = mainType[i].levels;
-                            page.type = times[index];
-                            page.mId = mainType[i].id;
+                            page.items = records[i].levels;
+                            page.type = typeNames[index];
+                            page.mId = records[i].id;
                            
                         }
                         decorates.Add(page);
                         break;
                     case 3:
-                        menus.Add(mainType[i]);
+                        menus.Add(records[i]);
                         break;
                 }
             }
@@ -271,18 +271,18 @@ center_menu_list.listItem = ILSharpWrapper.load(typeof(ManageMenuItemPanel).Name
             int StepIndex = HSingleton<EstateModule>.Inst().girls.
                 Find(it => it.mId / 1000 == 4).stepIdx;
             item girl = CSingleton<tab.item>.Inst().Find((it => it.type.main == 4));
-            var times = StepIndex < maxLevelIndex ? StepIndex + 1 : maxLevelIndex;
-            UnityHelper.ShowHide(center_girls_lvUp, times != StepIndex);
-            UnityHelper.ShowHide(center_girls_LvMax, times == StepIndex);
+            var nextIndex = StepIndex < maxLevelIndex ? StepIndex + 1 : maxLevelIndex;
+            UnityHelper.ShowHide(center_girls_lvUp, nextIndex != StepIndex);
+            UnityHelper.ShowHide(center_girls_LvMax, nextIndex == StepIndex);
             center_girls_top_name.text = girl.levels[StepIndex].name;
             center_girls_top_lv.text = CodeStr.StrValue(10008, StepIndex + 1);
             center_girls_top_des.text = girl.levels[StepIndex].des;
-            center_girls_center_des_Tip1_Text.text = girl.levels[times].upAwardMoney.ToString();
+            center_girls_center_des_Tip1_Text.text = girl.levels[nextIndex].upAwardMoney.ToString();
             center_girls_center_des_Tip2_Text.text =
-                CodeStr.StrValue(10007, girl.levels[times].attr[0].value / 100);
-            center_girls_center_des_lv.text = CodeStr.StrValue(10006, times + 1);
+                CodeStr.StrValue(10007, girl.levels[nextIndex].attr[0].value / 100);
+            center_girls_center_des_lv.text = CodeStr.StrValue(10006, nextIndex + 1);
             tip_Text.text = CodeStr.StrValue(10004);
-            if (times != StepIndex)
+            if (nextIndex != StepIndex)
             {
                 center_girls_lvUp_name.text = girl.levels[StepIndex + 1].cost.ToString();
             }
