@@ -14,10 +14,10 @@ namespace garderel.LSharpScript
 
         void __LoadComponet(UnityEngine.Transform transform)
         {
-            bg_close   = (UnityEngine.UI.Button)transform.Find("bg/@close").GetComponent<UnityEngine.UI.Button>();
-            tip   = (UnityEngine.UI.Image)transform.Find("@tip").GetComponent<UnityEngine.UI.Image>();
-            top_newPlayerPage   = (LSharpListContainer)transform.Find("top/@newPlayerPage").GetComponent<LSharpListContainer>();
-            center_clip_list   = (LSharpListSuper)transform.Find("center/clip/@list").GetComponent<LSharpListSuper>();
+            bg_close   = transform.Find("bg/@close").GetComponent<UnityEngine.UI.Button>();
+            tip   = transform.Find("@tip").GetComponent<UnityEngine.UI.Image>();
+            top_newPlayerPage   = transform.Find("top/@newPlayerPage").GetComponent<LSharpListContainer>();
+            center_clip_list   = transform.Find("center/clip/@list").GetComponent<LSharpListSuper>();
         }
         
         void __DoInit()

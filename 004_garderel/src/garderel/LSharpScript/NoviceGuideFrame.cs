@@ -15,7 +15,7 @@ namespace garderel.LSharpScript
 
         void __LoadComponet(UnityEngine.Transform transform)
         {
-            NoviceGuide   = (RectTransform)transform.Find("@NoviceGuide").GetComponent<RectTransform>();
+            NoviceGuide   = transform.Find("@NoviceGuide").GetComponent<RectTransform>();
         }
 
         void __DoInit()

@@ -20,13 +20,13 @@ namespace garderel.LSharpScript{
 
         void __LoadComponet(UnityEngine.Transform transform)
         {
-            bg_title   = (UnityEngine.UI.Text)transform.Find("bg/@title").GetComponent<UnityEngine.UI.Text>();
-            bg_close   = (UnityEngine.UI.Button)transform.Find("bg/@close").GetComponent<UnityEngine.UI.Button>();
-            ad   = (UnityEngine.UI.Button)transform.Find("@ad").GetComponent<UnityEngine.UI.Button>();
-            ad_Text   = (UnityEngine.UI.Text )transform.Find("@ad/@Text").GetComponent<UnityEngine.UI.Text >();
-            CaishenShow   = (UnityEngine.UI.Text)transform.Find("@CaishenShow").GetComponent<UnityEngine.UI.Text>();
-            caishen   = (UnityEngine.UI.Image)transform.Find("@caishen").GetComponent<UnityEngine.UI.Image>();
-            zhoujie   = (UnityEngine.UI.Image)transform.Find("@zhoujie").GetComponent<UnityEngine.UI.Image>();
+            bg_title   = transform.Find("bg/@title").GetComponent<UnityEngine.UI.Text>();
+            bg_close   = transform.Find("bg/@close").GetComponent<UnityEngine.UI.Button>();
+            ad   = transform.Find("@ad").GetComponent<UnityEngine.UI.Button>();
+            ad_Text   = transform.Find("@ad/@Text").GetComponent<UnityEngine.UI.Text >();
+            CaishenShow   = transform.Find("@CaishenShow").GetComponent<UnityEngine.UI.Text>();
+            caishen   = transform.Find("@caishen").GetComponent<UnityEngine.UI.Image>();
+            zhoujie   = transform.Find("@zhoujie").GetComponent<UnityEngine.UI.Image>();
         }
         
         void __DoInit()

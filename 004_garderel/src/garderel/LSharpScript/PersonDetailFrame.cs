@@ -42,82 +42,82 @@ namespace garderel.LSharpScript
 
         void __LoadComponet(UnityEngine.Transform transform)
         {
-            scroll_content_bg_close = (UnityEngine.UI.Button)transform.Find("scroll/content/bg/@close")
+            scroll_content_bg_close = transform.Find("scroll/content/bg/@close")
                 .GetComponent<UnityEngine.UI.Button>();
-            scroll_content_bg_WXtitle = (UnityEngine.UI.Text)transform.Find("scroll/content/bg/@WXtitle")
+            scroll_content_bg_WXtitle = transform.Find("scroll/content/bg/@WXtitle")
                 .GetComponent<UnityEngine.UI.Text>();
             scroll_content_bg_playerInviteId =
-                (UnityEngine.UI.Text)transform.Find("scroll/content/bg/@playerInviteId")
+                transform.Find("scroll/content/bg/@playerInviteId")
                     .GetComponent<UnityEngine.UI.Text>();
-            scroll_content_bg_CopyBtn = (UnityEngine.UI.Button)transform.Find("scroll/content/bg/@CopyBtn")
+            scroll_content_bg_CopyBtn = transform.Find("scroll/content/bg/@CopyBtn")
                 .GetComponent<UnityEngine.UI.Button>();
-            scroll_content_top_Text = (UnityEngine.UI.Text)transform.Find("scroll/content/top/@Text")
+            scroll_content_top_Text = transform.Find("scroll/content/top/@Text")
                 .GetComponent<UnityEngine.UI.Text>();
-            scroll_content_top_get = (UnityEngine.UI.Button)transform.Find("scroll/content/top/@get")
+            scroll_content_top_get = transform.Find("scroll/content/top/@get")
                 .GetComponent<UnityEngine.UI.Button>();
-            scroll_content_top_get_Text = (UnityEngine.UI.Text)transform.Find("scroll/content/top/@get/@Text")
+            scroll_content_top_get_Text = transform.Find("scroll/content/top/@get/@Text")
                 .GetComponent<UnityEngine.UI.Text>();
-            scroll_content_top_touxiang = (UnityEngine.UI.Image)transform.Find("scroll/content/top/@touxiang")
+            scroll_content_top_touxiang = transform.Find("scroll/content/top/@touxiang")
                 .GetComponent<UnityEngine.UI.Image>();
             scroll_content_top_touxiang_WXHeadShow =
-                (UnityEngine.UI.Image)transform.Find("scroll/content/top/@touxiang/@WXHeadShow")
+                transform.Find("scroll/content/top/@touxiang/@WXHeadShow")
                     .GetComponent<UnityEngine.UI.Image>();
             scroll_content_center_content_invite =
-                (UnityEngine.UI.Image)transform.Find("scroll/content/center/content/@invite")
+                transform.Find("scroll/content/center/content/@invite")
                     .GetComponent<UnityEngine.UI.Image>();
             scroll_content_center_content_invite_Btn =
-                (UnityEngine.UI.Button)transform.Find("scroll/content/center/content/@invite/@Btn")
+                transform.Find("scroll/content/center/content/@invite/@Btn")
                     .GetComponent<UnityEngine.UI.Button>();
-            scroll_content_center_content_help = (UnityEngine.UI.Image)transform
+            scroll_content_center_content_help = transform
                 .Find("scroll/content/center/content/@help")
                 .GetComponent<UnityEngine.UI.Image>();
             scroll_content_center_content_help_showQQText =
-                (UnityEngine.UI.Text)transform.Find("scroll/content/center/content/@help/@showQQText")
+                transform.Find("scroll/content/center/content/@help/@showQQText")
                     .GetComponent<UnityEngine.UI.Text>();
             scroll_content_center_content_help_Btn =
-                (UnityEngine.UI.Button)transform.Find("scroll/content/center/content/@help/@Btn")
+                transform.Find("scroll/content/center/content/@help/@Btn")
                     .GetComponent<UnityEngine.UI.Button>();
-            scroll_content_center_content_kefu = (UnityEngine.UI.Image)transform
+            scroll_content_center_content_kefu = transform
                 .Find("scroll/content/center/content/@kefu")
                 .GetComponent<UnityEngine.UI.Image>();
-            scroll_content_center_content_clean = (UnityEngine.UI.Image)transform
+            scroll_content_center_content_clean = transform
                 .Find("scroll/content/center/content/@clean")
                 .GetComponent<UnityEngine.UI.Image>();
             scroll_content_center_content_clean_Btn =
-                (UnityEngine.UI.Button)transform.Find("scroll/content/center/content/@clean/@Btn")
+                transform.Find("scroll/content/center/content/@clean/@Btn")
                     .GetComponent<UnityEngine.UI.Button>();
-            scroll_content_center_content_update = (UnityEngine.UI.Image)transform
+            scroll_content_center_content_update = transform
                 .Find("scroll/content/center/content/@update")
                 .GetComponent<UnityEngine.UI.Image>();
             scroll_content_center_content_update_Btn =
-                (UnityEngine.UI.Button)transform.Find("scroll/content/center/content/@update/@Btn")
+                transform.Find("scroll/content/center/content/@update/@Btn")
                     .GetComponent<UnityEngine.UI.Button>();
-            scroll_content_center_content_proto = (UnityEngine.UI.Image)transform
+            scroll_content_center_content_proto = transform
                 .Find("scroll/content/center/content/@proto")
                 .GetComponent<UnityEngine.UI.Image>();
             scroll_content_center_content_proto_Btn =
-                (UnityEngine.UI.Button)transform.Find("scroll/content/center/content/@proto/@Btn")
+                transform.Find("scroll/content/center/content/@proto/@Btn")
                     .GetComponent<UnityEngine.UI.Button>();
             scroll_content_center_content_private =
-                (UnityEngine.UI.Image)transform.Find("scroll/content/center/content/@private")
+                transform.Find("scroll/content/center/content/@private")
                     .GetComponent<UnityEngine.UI.Image>();
             scroll_content_center_content_private_Btn =
-                (UnityEngine.UI.Button)transform.Find("scroll/content/center/content/@private/@Btn")
+                transform.Find("scroll/content/center/content/@private/@Btn")
                     .GetComponent<UnityEngine.UI.Button>();
             scroll_content_center_content_aboutUs =
-                (UnityEngine.UI.Image)transform.Find("scroll/content/center/content/@aboutUs")
+                transform.Find("scroll/content/center/content/@aboutUs")
                     .GetComponent<UnityEngine.UI.Image>();
             scroll_content_center_content_aboutUs_Btn =
-                (UnityEngine.UI.Button)transform.Find("scroll/content/center/content/@aboutUs/@Btn")
+                transform.Find("scroll/content/center/content/@aboutUs/@Btn")
                     .GetComponent<UnityEngine.UI.Button>();
-            scroll_content_center_content_logOff = (UnityEngine.UI.Image)transform
+            scroll_content_center_content_logOff = transform
                 .Find("scroll/content/center/content/@logOff")
                 .GetComponent<UnityEngine.UI.Image>();
-            scroll_content_center_content_logOut = (UnityEngine.UI.Image)transform
+            scroll_content_center_content_logOut = transform
                 .Find("scroll/content/center/content/@logOut")
                 .GetComponent<UnityEngine.UI.Image>();
             scroll_content_center_content_logOut_Btn =
-                (UnityEngine.UI.Button)transform.Find("scroll/content/center/content/@logOut/@Btn")
+                transform.Find("scroll/content/center/content/@logOut/@Btn")
                     .GetComponent<UnityEngine.UI.Button>();
         }
 

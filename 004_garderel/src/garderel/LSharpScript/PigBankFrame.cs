@@ -13,12 +13,12 @@ namespace garderel.LSharpScript
 
         void __LoadComponet(UnityEngine.Transform transform)
         {
-            bg_close   = (UnityEngine.UI.Button)transform.Find("bg/@close").GetComponent<UnityEngine.UI.Button>();
-            center_Text   = (UnityEngine.UI.Text)transform.Find("center/@Text").GetComponent<UnityEngine.UI.Text>();
-            center_Image_Text   = (UnityEngine.UI.Text)transform.Find("center/Image/@Text").GetComponent<UnityEngine.UI.Text>();
-            bottom_pigBank   = (LSharpListContainer)transform.Find("bottom/@pigBank").GetComponent<LSharpListContainer>();
-            bottom_button   = (UnityEngine.UI.Button)transform.Find("bottom/@button").GetComponent<UnityEngine.UI.Button>();
-            bottom_button_Text   = (UnityEngine.UI.Text)transform.Find("bottom/@button/@Text").GetComponent<UnityEngine.UI.Text>();
+            bg_close   = transform.Find("bg/@close").GetComponent<UnityEngine.UI.Button>();
+            center_Text   = transform.Find("center/@Text").GetComponent<UnityEngine.UI.Text>();
+            center_Image_Text   = transform.Find("center/Image/@Text").GetComponent<UnityEngine.UI.Text>();
+            bottom_pigBank   = transform.Find("bottom/@pigBank").GetComponent<LSharpListContainer>();
+            bottom_button   = transform.Find("bottom/@button").GetComponent<UnityEngine.UI.Button>();
+            bottom_button_Text   = transform.Find("bottom/@button/@Text").GetComponent<UnityEngine.UI.Text>();
         }
         
         void __DoInit()

@@ -12,9 +12,9 @@ namespace garderel.LSharpScript
 
         void __LoadComponet(UnityEngine.Transform transform)
         {
-            bg_title   = (UnityEngine.UI.Text)transform.Find("bg/@title").GetComponent<UnityEngine.UI.Text>();
-            Scr_control   = (LSharpListSuper)transform.Find("Scr/@control").GetComponent<LSharpListSuper>();
-            close   = (UnityEngine.UI.Button)transform.Find("@close").GetComponent<UnityEngine.UI.Button>();
+            bg_title   = transform.Find("bg/@title").GetComponent<UnityEngine.UI.Text>();
+            Scr_control   = transform.Find("Scr/@control").GetComponent<LSharpListSuper>();
+            close   = transform.Find("@close").GetComponent<UnityEngine.UI.Button>();
         }
         
         void __DoInit()

@@ -11,7 +11,7 @@ namespace garderel.LSharpScript
 
         void __LoadComponet(UnityEngine.Transform transform)
         {
-            Image_des   = (UnityEngine.UI.Text)transform.Find("Image/@des").GetComponent<UnityEngine.UI.Text>();
+            Image_des   = transform.Find("Image/@des").GetComponent<UnityEngine.UI.Text>();
         }
         
         void __DoInit()

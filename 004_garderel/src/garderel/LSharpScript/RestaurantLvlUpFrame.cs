@@ -15,9 +15,9 @@ namespace garderel.LSharpScript
 
         void __LoadComponet(UnityEngine.Transform transform)
         {
-            bg_close   = (UnityEngine.UI.Button)transform.Find("bg/@close")
+            bg_close   = transform.Find("bg/@close")
             .GetComponent<UnityEngine.UI.Button>();
-            center_RestaurantLvlUp   = (LSharpListContainer)transform.Find("center/@RestaurantLvlUp")
+            center_RestaurantLvlUp   = transform.Find("center/@RestaurantLvlUp")
             .GetComponent<LSharpListContainer>();
             
         }
