@@ -54,7 +54,7 @@ namespace garderel.LSharpScript
 
         public override void OnInitialize(BehaviorWrapper api)
         {
-            __LoadComponet((api as Component).transform);
+            __LoadComponet(api.transform);
             __DoInit();
             base.OnInitialize(api);
 
@@ -66,7 +66,7 @@ namespace garderel.LSharpScript
                 HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10005), 0);
             });
 
-            (api as Component).GetComponent<Button>().onClick.AddListener(() =>
+            api.GetComponent<Button>().onClick.AddListener(() =>
             {
                 T.AsUI<DecorateDetailFrame>().Display(m_equipType);
             });

@@ -44,7 +44,7 @@ namespace garderel.LSharpScript
 
         public override void OnInitialize(BehaviorWrapper api)
         {
-            __LoadComponet((api as Component).transform);
+            __LoadComponet(api.transform);
             __DoInit();
             base.OnInitialize(api);
             this.Btn.onClick.AddListener(() =>

@@ -49,7 +49,7 @@ namespace garderel.LSharpScript
 
         public override void OnInitialize(BehaviorWrapper api)
         {
-            this.__LoadComponet(((Component) api).transform);
+            this.__LoadComponet(api.transform);
             this.__DoInit();
             base.OnInitialize(api);
             this.bg_close.onClick.AddListener(()=> {

@@ -47,7 +47,7 @@ namespace garderel.LSharpScript
 
         public override void OnInitialize(BehaviorWrapper api)
         {
-            __LoadComponet((api as Component).transform);
+            __LoadComponet(api.transform);
             bg_clip_list.listItem = ILSharpWrapper.load(typeof(DecorateEquipItemPanel).Name);
             __DoInit();
             base.OnInitialize(api);

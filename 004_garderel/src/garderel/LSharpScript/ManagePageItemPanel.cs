@@ -41,11 +41,11 @@ namespace garderel.LSharpScript
 
         public override void OnInitialize(BehaviorWrapper api)
         {
-            __LoadComponet((api as Component).transform);
+            __LoadComponet(api.transform);
             __DoInit();
             base.OnInitialize(api);
 
-            (api as Component).GetComponent<Button>().onClick.AddListener(() =>
+            api.GetComponent<Button>().onClick.AddListener(() =>
             {
                 (api as LSharpItemPanel).Select();
             });
