@@ -85,7 +85,6 @@ namespace garderel.LSharpScript
 
 		public void Display()
 		{
-			var buffs = HSingleton<PlayerModule>.Inst().buffs;
 			var temp = CSingleton<tab.special>.Inst().Find(1);
 			var max = temp.count - HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.DOUBLE);
 			Text.text = CodeStr.StrValue(40001,max);

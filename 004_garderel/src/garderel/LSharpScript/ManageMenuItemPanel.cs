@@ -102,7 +102,6 @@ namespace garderel.LSharpScript
         public void SetValue(item item)
         {
             m_item = item;
-            var data = HSingleton<EstateModule>.Inst().games.Find(it => { return it.mId == item.id; });
             var games = HSingleton<EstateModule>.Inst().GetMenuState(item);
             icon.sprite = Singleton<SpritesManager>.Inst().Find(item.levels[0].icon);
             this.name.text = item.levels[0].name;

@@ -103,7 +103,6 @@ namespace garderel.LSharpScript
         {
             m_task = task;
             m_taskCfg = CSingleton<tab.task>.Inst().Find(task.mId);
-            int c1 = HSingleton<TaskModule>.Inst().dailys.Count;
             RangeValue r = new RangeValue(task.clue, m_taskCfg.cond.value);
 
             // Drop id 1 shows the coin icon, 2 shows the money icon, and any other id hides both.
