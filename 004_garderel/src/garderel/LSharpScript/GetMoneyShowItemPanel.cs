@@ -56,8 +56,7 @@ namespace garderel.LSharpScript
         private void SetValue(ExchangeRMBRecordsNotify.Record record)
         {
             var wxdaKuan = CSingleton<garderel.tab.wxdakuan>.Inst().Find(record.mId);
-            DateTime timetest = TimerManager.twepoch.AddSeconds(record.time);
-            this.TimeText.text = timetest.ToString();
+            this.TimeText.text = TimerManager.twepoch.AddSeconds(record.time).ToString();
             this.NumText.text = CodeStr.StrValue(20003, wxdaKuan.renminbi * 1.000f / 10000);
         }
 

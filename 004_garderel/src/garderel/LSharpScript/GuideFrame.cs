@@ -67,10 +67,9 @@ namespace garderel.LSharpScript
                 }
             });
             this.Get.onClick.AddListener(()=> {
-                TaskFinishRequest request = new TaskFinishRequest {
+                Singleton<HomeSceneManager>.Inst().CombatSync(new TaskFinishRequest {
                     id = this.m_task.id
-                };
-                Singleton<HomeSceneManager>.Inst().CombatSync(request);
+                });
             });
         }
 

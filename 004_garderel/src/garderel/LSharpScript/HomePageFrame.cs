@@ -330,10 +330,9 @@ namespace garderel.LSharpScript
 
         PlayerNotify.Buff WayGetBuffTime(EffectType effectType)
         {
-            PlayerNotify.Buff buff = HSingleton<PlayerModule>.Inst().buffs.Find(delegate(PlayerNotify.Buff it){
+            return HSingleton<PlayerModule>.Inst().buffs.Find(delegate(PlayerNotify.Buff it){
                 return it.type == (int)effectType;
             });
-            return buff;
         }
         
         void OnPlayerSync()
