@@ -105,8 +105,8 @@ namespace garderel.LSharpScript{
              
             m_item =  CSingleton<garderel.tab.item>.Inst().Find(mId);
             
-            Util.UnityHelper.ShowHide(caishen,mId == 5001);
-            Util.UnityHelper.ShowHide(zhoujie,mId == 5002);
+            Util.UnityHelper.ShowHide(caishen,mId == (int)NpcId.chaishen);
+            Util.UnityHelper.ShowHide(zhoujie,mId == (int)NpcId.zhoujie);
             
             switch ((NpcId)mId) {
                 case NpcId.chaishen:
