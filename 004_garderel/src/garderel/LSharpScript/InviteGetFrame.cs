@@ -79,7 +79,7 @@ namespace garderel.LSharpScript
             {
                 // Bounds are exclusive: ids 1001 through 1999 are kept, while 1000 and 2000 are
                 // skipped.
-                if ( tab.wxdakuan.Inst().RecordList[i].id > 1000 && tab.wxdakuan.Inst().RecordList[i].id < 2000 )
+                if ( tab.wxdakuan.Inst().RecordList[i].id > GetMoney.PublicGetMoneyIdMax && tab.wxdakuan.Inst().RecordList[i].id < GetMoney.InviteGetMoneyIdMax )
                 {
                     m_wxdakuans.Add ( tab.wxdakuan.Inst().RecordList[i] );
                 }

@@ -182,7 +182,7 @@ namespace garderel.LSharpScript
             List<wxdakuan> p = new List<wxdakuan>();
             for (int i = 0; i < temp.Count; i++)
             {
-                if (temp[i].id < 1000)
+                if (temp[i].id < GetMoney.PublicGetMoneyIdMax)
                 {
                     var value = HSingleton<ExchangeRMBMoudle>.Inst().ExchangeRmbRecords.FindAll((it =>
                         it.mId == temp[i].id));
