@@ -371,9 +371,9 @@ namespace garderel.LSharpScript
             var specialT = CSingleton<garderel.tab.special>.Inst().Find((int)garderel.cfg.special.Type.custom_clear);
             buttom_fullSeat_SomeCustomer_Image_GameObject_Show_HINT_CustomerNum.text =
                 (specialT.count - HSingleton<PlayerModule>.Inst().GetSpecicalCount(garderel.cfg.special.Type.custom_clear)) .ToString();
-            bool dataIsNull = HSingleton<ActivityModule>.Inst().dates != null &&
+            bool hasDates = HSingleton<ActivityModule>.Inst().dates != null &&
                 HSingleton<ActivityModule>.Inst().dates.Count != 0;
-            UnityHelper.ShowHide(center_newPlayer.transform, dataIsNull);
+            UnityHelper.ShowHide(center_newPlayer.transform, hasDates);
             UnityHelper.ShowHide(center_sign_point, HSingleton<HighLightModule>.Inst().GetTip(1));
             UnityHelper.ShowHide(center_doubleBuff_Icon_icon_icon_point, HSingleton<HighLightModule>.Inst().GetTip(3));
             center_LvlUp_GameObject_Show_HINT_NowLv.text = HSingleton<PlayerModule>.Inst().GetLvlUpNum().ToString();
@@ -402,17 +402,17 @@ namespace garderel.LSharpScript
             money.Play(top_MyMoney.transform);
             var coin = FXControl.Create("Vfx_Test_money");
             coin.Play(top_MyCoin.transform);
-            var temp = CodeStr.StrValue(10020).Split('|');
-            Singleton<MusicManager>.Inst().PlaySound(temp[1]);
+            var sounds = CodeStr.StrValue(10020).Split('|');
+            Singleton<MusicManager>.Inst().PlaySound(sounds[1]);
             coin.transform.position = dropRoot!=null ? (Vector3)MyWorldToScreen(dropRoot) : Vector3.zero;
 
-            var moneyTemp = money.GetComponent<FlyCoin>();
-            var c = coin.GetComponent<FlyCoin>();        
-            moneyTemp.PlayAnmition(dropRoot!=null ? (Vector3)MyWorldToScreen(dropRoot) : Vector3.zero, top_MyMoney_flyplace.position);
-            c.PlayAnmition(dropRoot!=null ? (Vector3)MyWorldToScreen(dropRoot) : Vector3.zero, top_MyCoin_flyplace.position);
-            yield return WaitSeconds.Delay(moneyTemp.timeToBoom + moneyTemp.timeToCollect + moneyTemp.timeToStop, TimeType.Time);
-            Singleton<MusicManager>.Inst().PlaySound(temp[2]);
-            yield return WaitSeconds.Delay(moneyTemp.timeToCollect + moneyTemp.timeFlyOffset, TimeType.Time);
+            var moneyFly = money.GetComponent<FlyCoin>();
+            var coinFly = coin.GetComponent<FlyCoin>();        
+            moneyFly.PlayAnmition(dropRoot!=null ? (Vector3)MyWorldToScreen(dropRoot) : Vector3.zero, top_MyMoney_flyplace.position);
+            coinFly.PlayAnmition(dropRoot!=null ? (Vector3)MyWorldToScreen(dropRoot) : Vector3.zero, top_MyCoin_flyplace.position);
+            yield return WaitSeconds.Delay(moneyFly.timeToBoom + moneyFly.timeToCollect + moneyFly.timeToStop, TimeType.Time);
+            Singleton<MusicManager>.Inst().PlaySound(sounds[2]);
+            yield return WaitSeconds.Delay(moneyFly.timeToCollect + moneyFly.timeFlyOffset, TimeType.Time);
 
             FXControl.Destroy(money);
             FXControl.Destroy(coin);
