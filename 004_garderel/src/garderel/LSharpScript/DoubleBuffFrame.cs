@@ -47,9 +47,9 @@ namespace garderel.LSharpScript
 			});
 			ad.onClick.AddListener(()=>
 			{
-				var temp = CSingleton<tab.special>.Inst().Find(1);
-				var max = temp.count - HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.DOUBLE);
-				if(max > 0)
+				var special = CSingleton<tab.special>.Inst().Find(1);
+				var remaining = special.count - HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.DOUBLE);
+				if(remaining > 0)
 				{
 					HomeSceneManager.Inst().Record(pps.CombatRequest.CType.doubleBuff, 0);
 				}
@@ -85,9 +85,9 @@ namespace garderel.LSharpScript
 
 		public void Display()
 		{
-			var temp = CSingleton<tab.special>.Inst().Find(1);
-			var max = temp.count - HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.DOUBLE);
-			Text.text = CodeStr.StrValue(40001,max);
+			var special = CSingleton<tab.special>.Inst().Find(1);
+			var remaining = special.count - HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.DOUBLE);
+			Text.text = CodeStr.StrValue(40001,remaining);
 		}
 	}
 }

@@ -51,10 +51,10 @@ namespace garderel.LSharpScript
 			
 			ad.onClick.AddListener(()=>
 			{
-				var temp = CSingleton<tab.special>.Inst().Find(4);
-				if(HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.ADD_CUSTOMER) < temp.count)
+				var special = CSingleton<tab.special>.Inst().Find(4);
+				if(HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.ADD_CUSTOMER) < special.count)
 				{
-					HomeSceneManager.Inst().Record(pps.CombatRequest.CType.special, temp.id);
+					HomeSceneManager.Inst().Record(pps.CombatRequest.CType.special, special.id);
 				}
 				else
 				{
@@ -85,13 +85,13 @@ namespace garderel.LSharpScript
 		private void OnDisplay()
 		{
 			var str = CodeStr.StrValue(10017).Split('|');
-			var temp = CSingleton<tab.special>.Inst().Find(3);
-			UnityHelper.ShowHide(GetOneCustomer, HSingleton<PlayerModule>.Inst().customerCounter <temp.count);
-			UnityHelper.ShowHide(GetMuchCustomer, HSingleton<PlayerModule>.Inst().customerCounter >= temp.count);
+			var limit = CSingleton<tab.special>.Inst().Find(3);
+			UnityHelper.ShowHide(GetOneCustomer, HSingleton<PlayerModule>.Inst().customerCounter <limit.count);
+			UnityHelper.ShowHide(GetMuchCustomer, HSingleton<PlayerModule>.Inst().customerCounter >= limit.count);
 			title.text = str[1];
-			var temp2 = CSingleton<tab.special>.Inst().Find(4);
-			var max = temp2.count - HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.ADD_CUSTOMER);
-			Text.text = CodeStr.StrValue(40001,max);
+			var special = CSingleton<tab.special>.Inst().Find(4);
+			var remaining = special.count - HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.ADD_CUSTOMER);
+			Text.text = CodeStr.StrValue(40001,remaining);
 		}
 		public override void OnHide()
 		{
