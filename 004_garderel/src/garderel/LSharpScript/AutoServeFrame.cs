@@ -52,7 +52,7 @@ namespace garderel.LSharpScript
             ad.onClick.AddListener(() =>
             {
                 //检查次数是够大于0
-                if (CSingleton<tab.special>.Inst().Find(2).count  - HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.Auto) >0)
+                if (CSingleton<tab.special>.Inst().Find((int)cfg.special.Type.Auto).count  - HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.Auto) >0)
                 {
                     Singleton<HomeSceneManager>.Inst().Record(pps.CombatRequest.CType.UseAuto, 0);
                 }
@@ -95,7 +95,7 @@ namespace garderel.LSharpScript
       
         void OnDisplay()
         {
-            var spe = CSingleton<tab.special>.Inst().Find(2);
+            var spe = CSingleton<tab.special>.Inst().Find((int)cfg.special.Type.Auto);
             // Uses the same count-minus-used formula as the ad button's check.
             Text.text = CodeStr.StrValue(40001,spe.count- HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.Auto));
         }

@@ -47,7 +47,7 @@ namespace garderel.LSharpScript
 			});
 			ad.onClick.AddListener(()=>
 			{
-				var special = CSingleton<tab.special>.Inst().Find(1);
+				var special = CSingleton<tab.special>.Inst().Find((int)cfg.special.Type.DOUBLE);
 				var remaining = special.count - HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.DOUBLE);
 				if(remaining > 0)
 				{
@@ -85,7 +85,7 @@ namespace garderel.LSharpScript
 
 		public void Display()
 		{
-			var special = CSingleton<tab.special>.Inst().Find(1);
+			var special = CSingleton<tab.special>.Inst().Find((int)cfg.special.Type.DOUBLE);
 			var remaining = special.count - HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.DOUBLE);
 			Text.text = CodeStr.StrValue(40001,remaining);
 		}

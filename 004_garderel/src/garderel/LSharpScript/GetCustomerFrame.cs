@@ -51,7 +51,7 @@ namespace garderel.LSharpScript
 			
 			ad.onClick.AddListener(()=>
 			{
-				var special = CSingleton<tab.special>.Inst().Find(4);
+				var special = CSingleton<tab.special>.Inst().Find((int)cfg.special.Type.ADD_CUSTOMER);
 				if(HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.ADD_CUSTOMER) < special.count)
 				{
 					HomeSceneManager.Inst().Record(pps.CombatRequest.CType.special, special.id);
@@ -85,11 +85,11 @@ namespace garderel.LSharpScript
 		private void OnDisplay()
 		{
 			var str = CodeStr.StrValue(10017).Split('|');
-			var limit = CSingleton<tab.special>.Inst().Find(3);
+			var limit = CSingleton<tab.special>.Inst().Find((int)cfg.special.Type.custom_limit);
 			UnityHelper.ShowHide(GetOneCustomer, HSingleton<PlayerModule>.Inst().customerCounter <limit.count);
 			UnityHelper.ShowHide(GetMuchCustomer, HSingleton<PlayerModule>.Inst().customerCounter >= limit.count);
 			title.text = str[1];
-			var special = CSingleton<tab.special>.Inst().Find(4);
+			var special = CSingleton<tab.special>.Inst().Find((int)cfg.special.Type.ADD_CUSTOMER);
 			var remaining = special.count - HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.ADD_CUSTOMER);
 			Text.text = CodeStr.StrValue(40001,remaining);
 		}
