@@ -74,10 +74,10 @@ namespace garderel.LSharpScript
             });
             bg_scroll_control_center_GetNewMoney.selectListener.Add(() =>
             {
-                var temp = bg_scroll_control_center_GetNewMoney.itemSelected.First;
-                if (temp != null)
+                var first = bg_scroll_control_center_GetNewMoney.itemSelected.First;
+                if (first != null)
                 {
-                    ChangeShow((wxdakuan)bg_scroll_control_center_GetNewMoney.values[temp.Value]);
+                    ChangeShow((wxdakuan)bg_scroll_control_center_GetNewMoney.values[first.Value]);
                 }
             });
             bg_scroll_control_bottom_des.text = CodeStr.StrValue(80001);
@@ -87,8 +87,8 @@ namespace garderel.LSharpScript
                 {
                     if (HSingleton<PlayerModule>.Inst().money < m_wxdakuan.renminbi)
                     {
-                        var temp = CodeStr.StrValue(80005).Split('|');
-                        T.AsUI<GetMoneySecondFrame>().Display(temp[0], temp[1], temp[2]);
+                        var desc = CodeStr.StrValue(80005).Split('|');
+                        T.AsUI<GetMoneySecondFrame>().Display(desc[0], desc[1], desc[2]);
                         return;
                     }
 
@@ -106,14 +106,14 @@ namespace garderel.LSharpScript
                     }
                     else
                     {
-                        var temp = CodeStr.StrValue(80008).Split('|');
-                        T.AsUI<GetMoneySecondFrame>().Display(temp[0], temp[1], temp[2]);
+                        var desc = CodeStr.StrValue(80008).Split('|');
+                        T.AsUI<GetMoneySecondFrame>().Display(desc[0], desc[1], desc[2]);
                     }
                 }
                 else
                 {
-                    var temp = CodeStr.StrValue(80006).Split('|');
-                    T.AsUI<GetMoneySecondFrame>().Display(temp[0], temp[1], temp[2]);
+                    var desc = CodeStr.StrValue(80006).Split('|');
+                    T.AsUI<GetMoneySecondFrame>().Display(desc[0], desc[1], desc[2]);
                 }
             }));
         }
@@ -178,50 +178,50 @@ namespace garderel.LSharpScript
             bg_scroll_control_top_MoneyShow_Text.text = HSingleton<PlayerModule>.Inst().money.ToString();
             bg_scroll_control_top_MoneyExchangeShow_Text.text =
                 Math.Round(HSingleton<PlayerModule>.Inst().money * 1.0f / 10000, 2).ToString();
-            var temp = CSingleton<tab.wxdakuan>.Inst().RecordList;
-            List<wxdakuan> p = new List<wxdakuan>();
-            for (int i = 0; i < temp.Count; i++)
+            var records = CSingleton<tab.wxdakuan>.Inst().RecordList;
+            List<wxdakuan> shown = new List<wxdakuan>();
+            for (int i = 0; i < records.Count; i++)
             {
-                if (temp[i].id < GetMoney.PublicGetMoneyIdMax)
+                if (records[i].id < GetMoney.PublicGetMoneyIdMax)
                 {
                     var value = HSingleton<ExchangeRMBMoudle>.Inst().ExchangeRmbRecords.FindAll((it =>
-                        it.mId == temp[i].id));
+                        it.mId == records[i].id));
                     if ((value == null) || (value.Count == 0))
                     {
-                        p.Add(temp[i]);
+                        shown.Add(records[i]);
                         continue;
                     }
-                    switch (temp[i].limit.type)
+                    switch (records[i].limit.type)
                     {
                         case wxdakuan.LimitType.VALUE_MAX:
-                            if(value.Count<temp[i].limit.value)
-                                p.Add(temp[i]);
+                            if(value.Count<records[i].limit.value)
+                                shown.Add(records[i]);
                             break;
                         case wxdakuan.LimitType.DAILY_MAX:
-                            long _now = 0;
+                            long lastTime = 0;
                             for (int j = 0; j < value.Count; j++)
                             {
-                                if(_now<value[j].time)
-                                    _now = value[j].time;
+                                if(lastTime<value[j].time)
+                                    lastTime = value[j].time;
                             }
                             DateTime time = TimerManager.twepoch;
-                            time = time.AddSeconds(_now);
+                            time = time.AddSeconds(lastTime);
                             DateTime day = time.Date;
                             time = TimerManager.Inst().Now();
                             if (day < time.Date)
-                                p.Add(temp[i]);
+                                shown.Add(records[i]);
                             
                             break;
                     }
                 }
             }
             
-            if (p.Count > 0)
+            if (shown.Count > 0)
             {
-                SortWXDakuan(p);
-                bg_scroll_control_center_GetNewMoney.SetValues(p.ToArray());
-                var keyExchange = m_wxdakuan == null ? -1 : p.IndexOf(m_wxdakuan);
-                ChangeShow(keyExchange >= 0 ? m_wxdakuan : p[0]);
+                SortWXDakuan(shown);
+                bg_scroll_control_center_GetNewMoney.SetValues(shown.ToArray());
+                var keyExchange = m_wxdakuan == null ? -1 : shown.IndexOf(m_wxdakuan);
+                ChangeShow(keyExchange >= 0 ? m_wxdakuan : shown[0]);
                 bg_scroll_control_center_GetNewMoney.SelectIndex(keyExchange >= 0 ? keyExchange:0);
             }
 
@@ -232,18 +232,17 @@ namespace garderel.LSharpScript
         {
             for (int i = 0; i < wxdakuans.Count; i++)
             {
-                bool judge = true;
-                var temp = wxdakuans[i].conds;
-                foreach (var cond in temp)
+                bool allMet = true;
+                foreach (var cond in wxdakuans[i].conds)
                 {
                     if (ConditionValue(cond.type) < cond.value)
                     {
-                        judge = false;    
+                        allMet = false;    
                         break;
                     }
                 }
 
-                if (judge)
+                if (allMet)
                 {
                     var mObject = wxdakuans[i];
                     wxdakuans.RemoveAt(i);
@@ -301,20 +300,20 @@ namespace garderel.LSharpScript
 
         private bool CheckTime()
         {
-            int day = 0;
-            var tempData = HSingleton<ExchangeRMBMoudle>.Inst().ExchangeRmbRecords;
-            for (int i = 0; i < tempData.Count; i++)
+            int todayCount = 0;
+            var records = HSingleton<ExchangeRMBMoudle>.Inst().ExchangeRmbRecords;
+            for (int i = 0; i < records.Count; i++)
             {
                 DateTime time = TimerManager.twepoch;
-                time = time.AddSeconds(tempData[i].time);
+                time = time.AddSeconds(records[i].time);
                 DateTime dayTime = time.Date;time = TimerManager.Inst().Now();
                 if (dayTime == time.Date)
                 {
-                    day++;
+                    todayCount++;
                 }
             }
 
-            return day < 2;
+            return todayCount < 2;
         }
         public void OpenTheFinger(bool IsOpen)
         {
