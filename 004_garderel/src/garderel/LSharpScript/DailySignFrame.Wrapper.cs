@@ -119,30 +119,30 @@ namespace garderel.LSharpScript
         void DisplayCenter()
         {
             var continueSign = PlayerModule.Inst().continueSign;
-            var byteArray = CodeStr.StrValue(20005).Split('|');
+            var moneyShows = CodeStr.StrValue(20005).Split('|');
             if (continueSign != null)
             {
                 var records = garderel.tab.sign.Inst().RecordList;
                 var mysign = new List<MySign>();
                 for (int i = 0; i < records.Count; i++)
                 {
-                    var temp = new MySign();
-                    temp.sign = records[i];
-                    temp.GetMoneyNumShow = byteArray[i];
+                    var entry = new MySign();
+                    entry.sign = records[i];
+                    entry.GetMoneyNumShow = moneyShows[i];
                     
                     var doneIndex = FindInList(continueSign.dones, records[i].id);
                     var awardIndex = FindInList(continueSign.awards, records[i].id);
                     if (doneIndex >= 0)
-                        temp.nowTask = MySign.NowTask.Done;
+                        entry.nowTask = MySign.NowTask.Done;
                     else if(awardIndex >= 0)
-                        temp.nowTask = MySign.NowTask.Award;
+                        entry.nowTask = MySign.NowTask.Award;
                     else if(i > 0 && records[i - 1].dayContinue < continueSign.continueDays && continueSign.continueDays <= records[i].dayContinue)
-                        temp.nowTask = MySign.NowTask.Doing;
+                        entry.nowTask = MySign.NowTask.Doing;
                     else if (i ==0 && continueSign.continueDays <= records[i].dayContinue)
-                        temp.nowTask = MySign.NowTask.Doing;
+                        entry.nowTask = MySign.NowTask.Doing;
                     else
-                        temp.nowTask = MySign.NowTask.IsLock;
-                    mysign.Add(temp);
+                        entry.nowTask = MySign.NowTask.IsLock;
+                    mysign.Add(entry);
                 }
 
                 center_dailySign.SetValues(mysign.ToArray());
@@ -153,11 +153,11 @@ namespace garderel.LSharpScript
             var mysignNull = new List<MySign>();
             for (int i = 0; i < recordsNull.Count; i++)
             {
-                var temp = new MySign();
-                temp.sign = recordsNull[i];
-                temp.nowTask = MySign.NowTask.Done;
-                temp.GetMoneyNumShow = byteArray[i];
-                mysignNull.Add(temp);
+                var entry = new MySign();
+                entry.sign = recordsNull[i];
+                entry.nowTask = MySign.NowTask.Done;
+                entry.GetMoneyNumShow = moneyShows[i];
+                mysignNull.Add(entry);
             }
 
             center_dailySign.SetValues(mysignNull.ToArray());

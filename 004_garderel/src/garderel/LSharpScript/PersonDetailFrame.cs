@@ -199,10 +199,10 @@ namespace garderel.LSharpScript
 
         IEnumerator CheckVersion()
         {
-            string[] temp = CodeStr.StrValue(70005).Split('|');
-            HSingleton<ComMsgModule>.Inst().Display(temp[0], 0f);
+            string[] texts = CodeStr.StrValue(70005).Split('|');
+            HSingleton<ComMsgModule>.Inst().Display(texts[0], 0f);
             yield return WaitSeconds.Delay(1f);
-            HSingleton<ComMsgModule>.Inst().Display(temp[1], 0f);
+            HSingleton<ComMsgModule>.Inst().Display(texts[1], 0f);
         }
         public override void OnUnInitialize()
         {

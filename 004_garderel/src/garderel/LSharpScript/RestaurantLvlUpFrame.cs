@@ -96,17 +96,17 @@ namespace garderel.LSharpScript
                 }
                 else
                 {
-                    int temp = -1;
+                    int doneLv = -1;
                     for (int j = 0; j < expList.Count; j++)
                     {
                         if (expList[j] == expCfgList[i].lv)
                         {
-                            temp = expList[j];
+                            doneLv = expList[j];
                             break;
                         }
                     }
 
-                    expShow.m_proto = temp < 0 ? ProtoStatus.Advance : ProtoStatus.None;
+                    expShow.m_proto = doneLv < 0 ? ProtoStatus.Advance : ProtoStatus.None;
                 }
                 
                 expShowList.Add(expShow);

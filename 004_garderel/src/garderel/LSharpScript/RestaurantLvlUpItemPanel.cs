@@ -92,21 +92,21 @@ namespace garderel.LSharpScript
         public void SetValue(RestaurantLvlUpFrame.ExpShow exp)
         {
             m_exp = exp.m_exp;
-            var lvl = HSingleton<PlayerModule>.Inst().totalExp;
-            int progress = (exp.m_exp.totalExp - lvl) > 0 ? lvl : exp.m_exp.totalExp;
+            var playerExp = HSingleton<PlayerModule>.Inst().totalExp;
+            int progress = (exp.m_exp.totalExp - playerExp) > 0 ? playerExp : exp.m_exp.totalExp;
             UnityHelper.ShowHide(right_done, exp.m_proto == ProtoStatus.Done);
             UnityHelper.ShowHide(right_award, exp.m_proto == ProtoStatus.Award);
             UnityHelper.ShowHide(right_doing, exp.m_proto == ProtoStatus.Doing);
             this.left_Image_Text.text = CodeStr.StrValue(20001, exp.m_exp.lv);
             this.center_Text.text = CodeStr.StrValue(20002, exp.m_exp.totalExp - progress);
 
-            if (lvl == 0 && exp.m_exp.totalExp == 0)
+            if (playerExp == 0 && exp.m_exp.totalExp == 0)
             {
                 this.center_progress.value = 1;
             }
             else
             {
-                this.center_progress.value = lvl * 1.000000f / exp.m_exp.totalExp;
+                this.center_progress.value = playerExp * 1.000000f / exp.m_exp.totalExp;
             }
             
             this.center_progress_Text.text = CodeStr.StrValue(30003, progress, exp.m_exp.totalExp);
