@@ -115,17 +115,17 @@ namespace garderel.LSharpScript
             }
             else
             {
-                var jump = true;
+                var allMet = true;
                 for (int i = 0; i < lv.conds.Length; i++)
                 {
                     var finishValue = lv.conds[i];
                     var ability = FindAbility(finishValue.type, finishValue.id, typeValues);
                     if (ability >= finishValue.value) continue;
-                    jump = false;
+                    allMet = false;
                     break;
                 }
 
-                return new RangeValue(jump ? 1 : 0, 1);
+                return new RangeValue(allMet ? 1 : 0, 1);
             }
         }
 

@@ -52,10 +52,10 @@ namespace garderel.LSharpScript
         {
             base.OnInitialize(api);
             __LoadComponet(api.transform);
-            var cache = ILSharpWrapper.load(typeof(ComMsgPanel).Name);
+            var template = ILSharpWrapper.load(typeof(ComMsgPanel).Name);
             for (int i = 0; i < m_cache.Length; i++)
             {
-                var clone = UnityHelper.CloneGameObject(cache.gameObject, cache.name);
+                var clone = UnityHelper.CloneGameObject(template.gameObject, template.name);
                 UnityHelper.Show(clone.transform, award);
                 UnityHelper.Hide(clone.transform, false);
                 m_cache[i] = clone.GetComponent<LSharpItemPanel>().As<ComMsgPanel>();

@@ -102,14 +102,14 @@ namespace garderel.LSharpScript
         public void SetValue(item item)
         {
             m_item = item;
-            var games = HSingleton<EstateModule>.Inst().GetMenuState(item);
+            var state = HSingleton<EstateModule>.Inst().GetMenuState(item);
             icon.sprite = Singleton<SpritesManager>.Inst().Find(item.levels[0].icon);
             this.name.text = item.levels[0].name;
             this.buy_cost.text = item.levels[0].cost.ToString();
-            UnityHelper.ShowHide(buy, games == MenuState.buy);
-            UnityHelper.ShowHide(isLock, games == MenuState.isLock);
-            UnityHelper.ShowHide(have, games == MenuState.get);
-            UnityHelper.ShowHide(lvlUp, games == MenuState.lvlUp);
+            UnityHelper.ShowHide(buy, state == MenuState.buy);
+            UnityHelper.ShowHide(isLock, state == MenuState.isLock);
+            UnityHelper.ShowHide(have, state == MenuState.get);
+            UnityHelper.ShowHide(lvlUp, state == MenuState.lvlUp);
         }
 
     }

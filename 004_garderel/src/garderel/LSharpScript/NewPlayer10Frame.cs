@@ -55,10 +55,10 @@ namespace garderel.LSharpScript
             base.OnInitialize(api);
             top_newPlayerPage.selectListener.Add( () => 
             {
-                var t = top_newPlayerPage.itemSelected.First;
-                if(null!=t)
+                var first = top_newPlayerPage.itemSelected.First;
+                if(null!=first)
                 {
-                    m_page = (int)top_newPlayerPage.values[t.Value];
+                    m_page = (int)top_newPlayerPage.values[first.Value];
                     SwitchPage();
                 }
             });
