@@ -83,13 +83,13 @@ namespace garderel.LSharpScript
         {
             this.__DoShow();
             base.OnShow();
-            HSingleton<TaskModule>.Inst().onTaskSync.Add(new Action(this.OnGuideSync));
+            HSingleton<TaskModule>.Inst().onTaskSync.Add(this.OnGuideSync);
             this.OnGuideSync();
         }
 
         public override void OnHide()
         {
-            HSingleton<TaskModule>.Inst().onTaskSync.Rmv(new Action(this.OnGuideSync));
+            HSingleton<TaskModule>.Inst().onTaskSync.Rmv(this.OnGuideSync);
             this.__DoHide();
             base.OnHide();
         }
@@ -97,7 +97,7 @@ namespace garderel.LSharpScript
         private void OnGuideSync()
         {
             this.m_task = CSingleton<tab.task>.Inst().Find(HSingleton<TaskModule>.Inst().main.mId);
-            this.center_text_progressText.text = CodeStr.StrValue(30003, new object[] { HSingleton<TaskModule>.Inst().main.clue, this.m_task.cond.value });
+            this.center_text_progressText.text = CodeStr.StrValue(30003, HSingleton<TaskModule>.Inst().main.clue, this.m_task.cond.value);
             this.center_des.text = this.m_task.name;
             this.bottom_Text.text = this.m_task.drop.count.ToString();
             UnityHelper.ShowHide(this.Get, HSingleton<TaskModule>.Inst().main.status == ProtoStatus.PROTO_STATUS_FINISH, false);
