@@ -98,7 +98,7 @@ namespace garderel.LSharpScript
                     // Looks up the task with the first entry's tId in the entries of date 1.
                     // FINISHED sends an ActivityFinishRequest to the auth address, UNAVAILABLE
                     // shows 10010 and TIMEOUT shows 10026. Any other status does nothing.
-                    var task = global::garderel.LSharpScript.Activity7daysItemPanel.FindTask(HSingleton<ActivityModule>.Inst().FindDate(1).entries, 
+                    var task = Activity7daysItemPanel.FindTask(HSingleton<ActivityModule>.Inst().FindDate(1).entries, 
                         m_activity7Day.Day.entries[0].tId);
                     switch (task.status)
                     {
