@@ -312,7 +312,7 @@ public class VersionCheckFrame : IDownloadFrame
                     rawStream.Close();
                 }
             }
-            // The art record is refreshed with its current MD5 and the mapping, which A later
+            // The art record is refreshed with its current MD5 and the mapping, which PreloadAndInit later
             // passes to BundleManager.
             artVersion.Update(artVersion.versionMD5, assetMapping);
 
@@ -328,19 +328,19 @@ public class VersionCheckFrame : IDownloadFrame
             Preload();
         }
         /// <summary>
-        /// Bundles, login music and framework setup finish in that order inside A before EnterGame
+        /// Bundles, login music and framework setup finish in that order inside PreloadAndInit before EnterGame
         /// is called.
         /// </summary>
         public void Preload()
         {
-            coroutineHelper.StartCoroutine(A(GamePath.asset.preload), () =>
+            coroutineHelper.StartCoroutine(PreloadAndInit(GamePath.asset.preload), () =>
                 HotcodeEntry.EnterGame(), true);
         }
         /// <summary>
         /// GamePath.asset.preload supplies the bundle names, and artVersion.mapping must already
         /// hold the mapping set in GetNotice.
         /// </summary>
-        private IEnumerator A(string[] abs)
+        private IEnumerator PreloadAndInit(string[] abs)
         {
             yield return Singleton<BundleManager>.Inst().Initialize(abs, artVersion.mapping);
             yield return Singleton<MusicManager>.Inst().CrossFade(GamePath.music.login);
