@@ -102,8 +102,8 @@ namespace garderel.LSharpScript
         public void SetValue(AchieveEntry value)
         {
             m_value = value;
-            var lvPage = value.idx >= value.entry.lvs.Count;
-            var lv = value.entry.lvs[lvPage ? value.entry.lvs.Count - 1 : value.idx];
+            var pastLast = value.idx >= value.entry.lvs.Count;
+            var lv = value.entry.lvs[pastLast ? value.entry.lvs.Count - 1 : value.idx];
             name.text = lv.name;
             des.text = lv.des;
             var count_max = value.progress.max == 0 ? 1 : value.progress.max; //预防除0

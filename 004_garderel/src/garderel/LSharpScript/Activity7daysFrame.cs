@@ -156,8 +156,8 @@ namespace garderel.LSharpScript
             top1_Text_time.text = CodeStr.StrValue(60003, continueDays - Today);
             top1_progress.value = (Today+1) * 1.0f / continueDays;
             top1_progress_Text.text = CodeStr.StrValue(30003, Today+1, continueDays);
-            var table = HSingleton<ActivityModule>.Inst().dates;
-            var activity = HSingleton<ActivityModule>.Inst().Find(table, (int)cfg.activity.Type.SevenRank);
+            var dates = HSingleton<ActivityModule>.Inst().dates;
+            var activity = HSingleton<ActivityModule>.Inst().Find(dates, (int)cfg.activity.Type.SevenRank);
             // Without a SevenRank activity only the header changes and the day list keeps its
             // previous rows.
             if (activity != null)
@@ -178,7 +178,7 @@ namespace garderel.LSharpScript
             // One row per config day, labelled with the i-th piece of string 60002 split on '|'.
             // When the config has no days, the list is left untouched.
             List<Activity7day> localDate = new List<Activity7day>();
-            var data = CodeStr.StrValue(60002).Split('|');
+            var labels = CodeStr.StrValue(60002).Split('|');
             if (activityCfg.days.Count > 0)
             {
                 for (int i = 0; i < activityCfg.days.Count; i++)
@@ -186,7 +186,7 @@ namespace garderel.LSharpScript
                     var A7d = new Activity7day();
                     A7d.Day = activityCfg.days[i];
                     A7d.today = Today;
-                    A7d.ShowNum =data[i];
+                    A7d.ShowNum =labels[i];
                     if (activityCfg.days[i].mId == Today)
                     {
                         m_activity7Day = A7d;

@@ -104,14 +104,14 @@ namespace garderel.LSharpScript
                 if (m_horseTips != null)
                 {
                     notice_mask_tweener_des.text = m_horseTips.result;
-                    var sizeDelta = notice_mask_tweener_des.preferredWidth + 1;
-                    notice_mask_tweener_des.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, sizeDelta);
+                    var width = notice_mask_tweener_des.preferredWidth + 1;
+                    notice_mask_tweener_des.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width);
                     var tweener = notice_mask_tweener.GetImpl<Tweener.TweenerPosition>();
                     tweener.from = Vector3.zero;
-                    if (sizeDelta > m_clipWidth)
+                    if (width > m_clipWidth)
                     {
-                        tweener.to = new Vector3(m_clipWidth - sizeDelta, 0, 0);
-                        notice_mask_tweener.duration = (sizeDelta - m_clipWidth) * 0.01f + 3;
+                        tweener.to = new Vector3(m_clipWidth - width, 0, 0);
+                        notice_mask_tweener.duration = (width - m_clipWidth) * 0.01f + 3;
                     }
                     else
                     {

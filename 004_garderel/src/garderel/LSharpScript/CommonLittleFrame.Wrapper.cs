@@ -55,9 +55,9 @@ namespace garderel.LSharpScript
         {
             bg_title.text = TitleStr;
             Open_UseText.text = ClickStr;
-            var isresidue = string.IsNullOrEmpty(iconName);
-            UnityHelper.ShowHide(Open_ShowLittleIcon, !(isresidue), false);
-            if (!isresidue)
+            var noIcon = string.IsNullOrEmpty(iconName);
+            UnityHelper.ShowHide(Open_ShowLittleIcon, !(noIcon), false);
+            if (!noIcon)
                 Open_ShowLittleIcon.sprite = SpritesManager.Inst().Find(iconName);
             m_action = ActOfClick;
         }
