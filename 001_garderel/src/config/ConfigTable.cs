@@ -273,10 +273,10 @@ namespace config
 			for (int i = 0; i < eleValues.Length; i++)
 			{
 				string[] kvs = eleValues[i].Split('|');
-				int column = 0;
-				int column1 = 1;
-				object key = ConvertToType(constructedTypes[0], kvs, ref column);
-				object value = ConvertToType(constructedTypes[1], kvs, ref column1);
+				int keyColumn = 0;
+				int valueColumn = 1;
+				object key = ConvertToType(constructedTypes[0], kvs, ref keyColumn);
+				object value = ConvertToType(constructedTypes[1], kvs, ref valueColumn);
 				dictInstance.Add(key, value);
 			}
 			return dictInstance;
@@ -557,15 +557,14 @@ namespace config
                 m_lists = new List<TValue>(size);
                 m_dicts = new Dictionary<TKey, TValue>(size);
 
-                FieldInfo key = Array.Find(typeof(TValue).GetFields(BindingFlags.Instance | BindingFlags.Public), it => it.IsDefined(typeof(PrimaryKeyAttribute)));
+                FieldInfo primaryField = Array.Find(typeof(TValue).GetFields(BindingFlags.Instance | BindingFlags.Public), it => it.IsDefined(typeof(PrimaryKeyAttribute)));
                 for ( int i=0; i<size; ++i )
                 {
-                    var tmp = new TValue();
-                    (tmp as ISerializable).Read(m_os);
-                    RecordList.Add(tmp);
-                    if (key == null) continue;
-                    object o = key.GetValue(tmp);
-                    RecordDict.Add((TKey)o, tmp);
+                    var record = new TValue();
+                    (record as ISerializable).Read(m_os);
+                    RecordList.Add(record);
+                    if (primaryField == null) continue;
+                    RecordDict.Add((TKey)primaryField.GetValue(record), record);
                 }
             }
             else
