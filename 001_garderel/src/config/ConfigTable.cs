@@ -95,8 +95,7 @@ namespace config
         {
             if (type == typeof(string))
             {
-                string val = lines[column++];
-                return val;
+                return lines[column++];
             }
             else if (type == typeof(char))
             {
