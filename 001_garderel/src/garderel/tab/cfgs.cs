@@ -109,8 +109,8 @@ namespace garderel.tab
 		}
 		public config.ITableBase GetTable(string name)
 		{
-            var tmp = name.Split('.')[0];
-            var idx = tables.FindIndex(it => it.GetType().Name == tmp);
+            var tableName = name.Split('.')[0];
+            var idx = tables.FindIndex(it => it.GetType().Name == tableName);
             
 			if( idx >= 0 )
 				return tables[idx];
