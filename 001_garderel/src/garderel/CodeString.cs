@@ -24,12 +24,12 @@ namespace garderel
 		{
 			if (param.Length > 0)
 			{
-				StringBuilder tmp = new StringBuilder(desc);
+				StringBuilder text = new StringBuilder(desc);
 				for (int i = 0; i < param.Length; ++i)
 				{
-					tmp = tmp.Replace("{" + i + "}", param[i].ToString());
+					text = text.Replace("{" + i + "}", param[i].ToString());
 				}
-				return tmp.ToString();
+				return text.ToString();
 			}
 			else
 				return desc;
