@@ -80,16 +80,16 @@ namespace garderel
 
         public static _VP New(int valueType, int value)
         {
-            var tmp = new _VP();
+            var vp = new _VP();
             if( valueType == _VP.TypeValue)
             {
-                tmp.value = value;
+                vp.value = value;
             }
             else
             {
-                tmp.percent = value;
+                vp.percent = value;
             }
-            return tmp;
+            return vp;
         }
 
         // 获取基础属性值
