@@ -61,12 +61,12 @@ namespace html
                 return chunk;
             }
 
-            public IDraw Draw(HTVec2D rc, string text, TextContent def)
+            public IDraw Draw(HTVec2D pos, string text, TextContent def)
             {
                 return null;
             }
 
-            public IDraw Draw(HTVec2D rc, string text, ImagContent def)
+            public IDraw Draw(HTVec2D pos, string text, ImagContent def)
             {
                 return null;
             }
@@ -78,7 +78,7 @@ namespace html
         private static readonly Regex m_image;
         private static readonly Regex m_rich;
         private static readonly Regex[] m_riches;
-        private static IDevice m_ht;
+        private static IDevice m_defaultDevice;
         static Parser()
         {
             // Each rule pairs a pattern with the parser for its tag. The index ties m_riches[i] to
@@ -91,7 +91,7 @@ namespace html
                 new PR(){pattern = UnderlineRegex.regex.ToString(), regex = new UnderlineRegex()},
                 new PR(){pattern = FontSizeRegex.regex.ToString(), regex = new FontSizeRegex()},
             };
-            m_ht = new DefaultDeviceImpl();
+            m_defaultDevice = new DefaultDeviceImpl();
             m_riches = new Regex[m_pr.Length];
             var sb = new StringBuilder();
             // Joins all patterns into one alternation, such as "(p0|p1|...|p5)", so m_rich finds
@@ -110,21 +110,21 @@ namespace html
             // not read.
             m_image = new Regex("<e (.*?)/>", RegexOptions.IgnoreCase);
         }
-        public static HtmlContent Load(string url, TextContent def, IDevice dev = null)
+        public static HtmlContent Load(string markup, TextContent def, IDevice dev = null)
         {
             var content = new HtmlContent();
             // The string is markup text that is parsed directly. An empty one returns an empty
             // content.
-            if (!string.IsNullOrEmpty(url))
+            if (!string.IsNullOrEmpty(markup))
             {
                 var document = new HtmlDocument();
-                document.LoadHtml(url);
+                document.LoadHtml(markup);
                 if (def == null)
                 {
                     def = new TextContent();
                 }
                 // Without a device, the zero-size device above is used.
-                if (dev == null) dev = m_ht;
+                if (dev == null) dev = m_defaultDevice;
                 Parse(document.DocumentNode, def, dev, content);
             }
             return content;
@@ -268,8 +268,8 @@ namespace html
                     break;
                 case "img":
                     {
-                        var raw = no.GetAttributeValue("src", string.Empty);
-                        if(!string.IsNullOrEmpty(raw))
+                        var src = no.GetAttributeValue("src", string.Empty);
+                        if(!string.IsNullOrEmpty(src))
                         {
                             var img = PoolObj<ImagContent>.Alloc();
                             img.name = no.GetAttributeValue("src", string.Empty);
@@ -288,11 +288,11 @@ namespace html
             }
         }
 
-        static int Convert(string tmp)
+        static int Convert(string value)
         {
             // An empty string gives 0. Non-numeric text makes int.Parse throw a FormatException,
             // which propagates out of Load.
-            return !string.IsNullOrEmpty(tmp) ? int.Parse(tmp) : 0;
+            return !string.IsNullOrEmpty(value) ? int.Parse(value) : 0;
         }
 
         static void ExctractAligns(TextContent def, HtmlNode no)
@@ -372,9 +372,9 @@ namespace html
                     {
                         ma = maCollects[i];
                         Make(txt.Substring(idx, ma.Index - idx), def.Clone(), contents);
-                        var obj = PoolObj<ImagContent>.Alloc();
-                        obj.width = 20;
-                        contents.Add(obj);
+                        var img = PoolObj<ImagContent>.Alloc();
+                        img.width = 20;
+                        contents.Add(img);
                         idx = ma.Index + ma.Length;
                     }
                     // Text after the last image is made only if some remains.
