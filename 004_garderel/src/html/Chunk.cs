@@ -68,8 +68,7 @@ namespace html
         public void Relay(HTVec2D window, HTVec2D offset)
         {
             HTVec2D pivot = new HTVec2D();
-            HTHoriAlign hAlign = m_halign;
-            switch (hAlign)
+            switch (m_halign)
             {
                 case HTHoriAlign.Left: 
                     pivot.x = 0; break;
