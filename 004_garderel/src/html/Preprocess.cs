@@ -80,33 +80,33 @@ namespace html
         /// </summary>
         static string PhoneticMap(string src)
         {
-            var tmp = src.ToCharArray();
-            for(int i = 0; i < tmp.Length; ++i)
+            var chars = src.ToCharArray();
+            for(int i = 0; i < chars.Length; ++i)
             {
-                switch (tmp[i])
+                switch (chars[i])
                 {
-                    case '^': tmp[i] = 'ɡ'; break;
-                    case '5': tmp[i] = 'ˈ'; break;
-                    case '7': tmp[i] = 'ˌ'; break;
-                    case '9': tmp[i] = 'ˌ'; break;
-                    case '\\': tmp[i] = 'ɜ'; break;
-                    case 'A': tmp[i] = 'æ'; break;
-                    case 'B': tmp[i] = 'ɑ'; break;
-                    case 'C': tmp[i] = 'ɔ'; break;
-                    case 'E': tmp[i] = 'ə'; break;
-                    case 'F': tmp[i] = 'ʃ'; break;
-                    case 'I': tmp[i] = 'ɪ'; break;
-                    case 'J': tmp[i] = 'ʊ'; break;
-                    case 'N': tmp[i] = 'ŋ'; break;
-                    case 'Q': tmp[i] = 'ʌ'; break;
-                    case 'R': tmp[i] = 'ɔ'; break;
-                    case 'T': tmp[i] = 'ð'; break;
-                    case 'U': tmp[i] = 'u'; break;
-                    case 'V': tmp[i] = 'ʒ'; break;
-                    case 'W': tmp[i] = 'θ'; break;
+                    case '^': chars[i] = 'ɡ'; break;
+                    case '5': chars[i] = 'ˈ'; break;
+                    case '7': chars[i] = 'ˌ'; break;
+                    case '9': chars[i] = 'ˌ'; break;
+                    case '\\': chars[i] = 'ɜ'; break;
+                    case 'A': chars[i] = 'æ'; break;
+                    case 'B': chars[i] = 'ɑ'; break;
+                    case 'C': chars[i] = 'ɔ'; break;
+                    case 'E': chars[i] = 'ə'; break;
+                    case 'F': chars[i] = 'ʃ'; break;
+                    case 'I': chars[i] = 'ɪ'; break;
+                    case 'J': chars[i] = 'ʊ'; break;
+                    case 'N': chars[i] = 'ŋ'; break;
+                    case 'Q': chars[i] = 'ʌ'; break;
+                    case 'R': chars[i] = 'ɔ'; break;
+                    case 'T': chars[i] = 'ð'; break;
+                    case 'U': chars[i] = 'u'; break;
+                    case 'V': chars[i] = 'ʒ'; break;
+                    case 'W': chars[i] = 'θ'; break;
                 }
             }
-            return new string(tmp);
+            return new string(chars);
         }
     }
 }
