@@ -128,7 +128,7 @@ public class UIFXSystem : MaskableGraphic
     /// </summary>
     [HideInInspector] [SerializeField] public float duration = 10f;
     /// <summary>
-    /// G checks this cap before each spawn, and particles past it in a batch are dropped, not
+    /// Emit checks this cap before each spawn, and particles past it in a batch are dropped, not
     /// deferred.
     /// </summary>
     [HideInInspector] [SerializeField] public int maxParticleCount = 100;
@@ -213,7 +213,7 @@ public class UIFXSystem : MaskableGraphic
     public MapVector<int, UITrailer> trailers = new MapVector<int, UITrailer>();
 
     /// <summary>
-    /// Last particle id handed out; G pre-increments it, so ids start at 1 after OnEnable resets
+    /// Last particle id handed out; Emit pre-increments it, so ids start at 1 after OnEnable resets
     /// it.
     /// </summary>
     [System.NonSerialized]
@@ -409,7 +409,7 @@ public class UIFXSystem : MaskableGraphic
     /// with 98 alive, a cap of 100 and a batch of 5, only 2 are made. Each gets a fresh id, a start
     /// colour sampled at a random point of startColor, and the burst's matrix.
     /// </summary>
-    internal void G(BurstParam param, int batchCount)
+    internal void Emit(BurstParam param, int batchCount)
     {
         for (int i = 0; i < batchCount; i++)
         {

@@ -1,7 +1,7 @@
 /*
  * Per-object data of a UI particle effect. UIParticle simulates one particle from its owning
  * UIFXSystem's settings. UITrailer keeps a timed trail of points behind a particle. BurstParam
- * times emission for one emitter instance and calls sys.G with the number of particles to spawn.
+ * times emission for one emitter instance and calls sys.Emit with the number of particles to spawn.
  * All are AutoRelease objects whose UnInitialize clears state for reuse, and trail points are
  * drawn from and returned to PoolObj<Point>. Sub-emitters fire through subfx.Burst with a
  * transform whose up axis follows the particle's velocity, either at birth or at death.
@@ -264,7 +264,7 @@ public class BurstParam : AutoRelease
 				// goes 0.48, 0.96, 1.44; the third frame spawns 1 and keeps 0.44.
 				accum += dt * sys.countPerSec;
 				int count = (int)accum;
-				sys.G(this , count);
+				sys.Emit(this , count);
 				accum -= count;
 			}
 			break;
@@ -274,7 +274,7 @@ public class BurstParam : AutoRelease
 			if(!alreadyBurst && timepassed >= sys.startDelay)
 			{
 				alreadyBurst = true;
-				sys.G(this , sys.countPerSec);
+				sys.Emit(this , sys.countPerSec);
 			}
 			break;
 		}
