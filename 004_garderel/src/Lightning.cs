@@ -98,9 +98,9 @@ public class Lightning : MonoBehaviour
             float midY = (startPos.y + destPos.y) / 2f;
             float midZ = (startPos.z + destPos.z) / 2f;
             // Add a random offset
-            midX += (float)(UnityEngine.Random.value - 0.5f) * displace;
-            midY += (float)(UnityEngine.Random.value - 0.5f) * displace;
-            midZ += (float)(UnityEngine.Random.value - 0.5f) * displace;
+            midX += (UnityEngine.Random.value - 0.5f) * displace;
+            midY += (UnityEngine.Random.value - 0.5f) * displace;
+            midZ += (UnityEngine.Random.value - 0.5f) * displace;
             Vector3 midPos = new Vector3(midX, midY, midZ);
             // Divide the segment into two and call recursively
             CollectLinPos(startPos, midPos, displace / 2);
