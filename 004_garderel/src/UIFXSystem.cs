@@ -571,12 +571,12 @@ public class UIFXSystem : MaskableGraphic
                 // frame count. With x=4, y=2, cycle 1 and a ratio of 0.3, RoundToInt(2.4+0.5)-1
                 // gives 2: column 2 of row 0, with uv running from (0.5, 0) to (0.75, 0.5). A ratio
                 // of 0 rounds to cell -1, which is held at cell 0.
-                int total = Mathf.Max(Mathf.RoundToInt((frame * cycle * p.life.min) / p.life.max + 0.5f) - 1, 0) % frame;
+                int cell = Mathf.Max(Mathf.RoundToInt((frame * cycle * p.life.min) / p.life.max + 0.5f) - 1, 0) % frame;
                 // Cells are numbered row by row, with x cells to a row.
-                int tmpy = total / x;
-                int tmpx = total % x;
-                uv0 = new Vector2(tmpx * 1.0f / x, tmpy * 1.0f / y);
-                uv2 = new Vector2((tmpx + 1) * 1.0f / x, (tmpy + 1) * 1.0f / y);
+                int cellY = cell / x;
+                int cellX = cell % x;
+                uv0 = new Vector2(cellX * 1.0f / x, cellY * 1.0f / y);
+                uv2 = new Vector2((cellX + 1) * 1.0f / x, (cellY + 1) * 1.0f / y);
                 uv1 = new Vector2(uv2.x, uv0.y);
                 uv3 = new Vector2(uv0.x, uv2.y);
                 vh.AddVert(vd1, p.color, uv0);
