@@ -48,11 +48,11 @@ internal class HoriontalSuperDisplayImpl<TItem, TValue> : ISuperDisplayImpl<TIte
 	public void Goto(int index, bool center = false)
 	{
 		index = Mathf.Clamp(index, 0, logic.values.Count - 1);
-		int js = index / row;
-		// js is the column that holds the item, and the negative offset slides the content left.
-		// Centering adds half the spare width: with width 500, size.x 100, row 2 and index 7, js
+		int col = index / row;
+		// col is the column that holds the item, and the negative offset slides the content left.
+		// Centering adds half the spare width: with width 500, size.x 100, row 2 and index 7, col
 		// is 3 and xoff is 200 - 300 = -100.
-		float xoff = (center ? (logic.cliper.rect.width - logic.size.x) * 0.5f : 0) - js * logic.size.x;
+		float xoff = (center ? (logic.cliper.rect.width - logic.size.x) * 0.5f : 0) - col * logic.size.x;
 		logic.lister.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Left, xoff, logic.lister.rect.width);
 	}
 
