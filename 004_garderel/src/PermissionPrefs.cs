@@ -12,10 +12,10 @@ public class PermissionPrefs : IPrefs<PermissionPrefs>
     /// </summary>
     public int GetPermission(string key, int defaultValue)
     {
-        int r;
-        if (permissions.TryGetValue(key, out r))
+        int value;
+        if (permissions.TryGetValue(key, out value))
         {
-            return r;
+            return value;
         }
         return defaultValue;
     }
@@ -27,7 +27,7 @@ public class PermissionPrefs : IPrefs<PermissionPrefs>
     {
         // Merges ups in: keys are added or overwritten, and keys absent from ups stay. E.g. stored
         // {a:1} with ups {a:1,b:2} adds b and returns true.
-        bool r = false;
+        bool changed = false;
         foreach(KeyValuePair<string,int> kp in ups)
         {
             int old;
@@ -36,15 +36,15 @@ public class PermissionPrefs : IPrefs<PermissionPrefs>
                 if (old != kp.Value)
                 {
                     permissions[kp.Key] = kp.Value;
-                    r = true;
+                    changed = true;
                 }
             }
             else
             {
                 permissions[kp.Key] = kp.Value;
-                r = true;
+                changed = true;
             }
         }
-        return r;
+        return changed;
     }
 }
