@@ -52,7 +52,6 @@ public class PrefsManager
         try
         {
             key = key.ToLower();
-            string v = PlayerPrefs.GetString(key);
             if (PlayerPrefs.HasKey(key))
             {
                 return CuaJson.Serializer.Read(type, PlayerPrefs.GetString(key));
