@@ -30,10 +30,10 @@ public class PrefsManager
     {
         // Uses the lowercase type name, the same key IPrefs uses, and falls back to new T() when
         // nothing can be read.
-        object t = Load(typeof(T).Name, typeof(T));
-        if (t != null)
+        object value = Load(typeof(T).Name, typeof(T));
+        if (value != null)
         {
-            return (T)t;
+            return (T)value;
         }
         return new T();
     }
