@@ -23,9 +23,9 @@ public class SplineAnimatorClosestPoint : MonoBehaviour
 
         // Loop or Default turns 0.9 + 0.3 = 1.2 into 0.2, PingPong turns 1.2 into 0.8, and Clamp
         // gives 1.
-        float a = WrapValue(spline.GetClosestPointParam(target.position, iterations) + offset, 0, 1, wMode);
-        transform.position = spline.GetPositionOnSpline(a);
-        transform.rotation = spline.GetOrientationOnSpline(a);
+        float t = WrapValue(spline.GetClosestPointParam(target.position, iterations) + offset, 0, 1, wMode);
+        transform.position = spline.GetPositionOnSpline(t);
+        transform.rotation = spline.GetOrientationOnSpline(t);
     }
 
     private float WrapValue(float v, float start, float end, WrapMode wMode)
