@@ -1,7 +1,7 @@
 /*
  * Fades a given sprite in, holds it for WaitTime seconds and fades it out, with CloseGo shown for
  * the whole sequence. ShowPlayTheGame resets the counters and starts the sequence. Update then
- * moves the alpha, kept in color, by Speed per second until it falls back to zero.
+ * moves the alpha by Speed per second until it falls back to zero.
  */
 using UnityEngine;
 
@@ -11,7 +11,7 @@ public class PlayGame : MonoBehaviour
     public GameObject CloseGo;
     public float Speed = 1f;
     public float WaitTime;
-    float color;
+    float alpha;
     float m_waitTime;
     bool m_openShow;
     // Start is called before the first frame update
@@ -21,7 +21,7 @@ public class PlayGame : MonoBehaviour
 
     public void ShowPlayTheGame(Sprite sprite)
     {
-        color = 0;
+        alpha = 0;
         m_waitTime = 0;
         m_openShow = true;
         CloseGo.SetActive(true);
@@ -57,7 +57,7 @@ public class PlayGame : MonoBehaviour
                     m_waitTime += Time.deltaTime;
                 }
                 ChangeSpriteColor(-Time.deltaTime * Speed);
-                if (color <= 0)
+                if (alpha <= 0)
                 {
                     m_openShow = false;
                     CloseGo.SetActive(false);
@@ -66,9 +66,9 @@ public class PlayGame : MonoBehaviour
         }
     }
 
-    void ChangeSpriteColor(float InColor)
+    void ChangeSpriteColor(float deltaAlpha)
     {
-        color += InColor;
-        m_Sprite.color = new Vector4(1, 1, 1, color);
+        alpha += deltaAlpha;
+        m_Sprite.color = new Vector4(1, 1, 1, alpha);
     }
 }
