@@ -40,8 +40,6 @@ public class NewFactory<TItem, TDef, TValue> : IPrefabFactory<TItem, TDef>
         if (!obj.gameObject.activeSelf)
             obj.gameObject.SetActive(true);
 
-        TDef def = obj.GetComponent<TDef>();
-
         TItem control = obj.GetComponent<TItem>();
         if (control == null)
             control = obj.AddComponent<TItem>();
