@@ -69,7 +69,7 @@ public abstract class ILSharpWrapper : BehaviorWrapper, IInvokable
     {
         try
         {
-            return ((IInvokable)m_api).CarefullyInvoke(methodName, objs);
+            return m_api.CarefullyInvoke(methodName, objs);
         }
         catch (Exception e)
         {
@@ -80,7 +80,7 @@ public abstract class ILSharpWrapper : BehaviorWrapper, IInvokable
 
     public object GetMethod(string methodName, params Type[] types)
     {
-        return ((IInvokable)m_api).GetMethod(methodName, types);
+        return m_api.GetMethod(methodName, types);
     }
 
     public object Invoke(object method, params object[] objs)
@@ -89,7 +89,7 @@ public abstract class ILSharpWrapper : BehaviorWrapper, IInvokable
         {
             return null;
         }
-        return ((IInvokable)m_api).Invoke(method , objs);
+        return m_api.Invoke(method , objs);
     }
 }
 
