@@ -17,7 +17,7 @@ namespace Tests.Data
         {
             CSVHelper.linesConverter = (type, bytes) =>
                 Encoding.UTF8.GetString(bytes).Split('\n').Select(l => l.TrimEnd('\r').Split(UserDefineFormatParser.FieldSplit).ToList()).ToList();
-            table.UnMarsh(CSVHelper.linesConverter("txt", File.ReadAllBytes(Path.Combine(Tests.Game.StartTests.Repo, "001_garderel/data", table.GetType().Name + ".txt"))), 1);
+            table.UnMarsh(CSVHelper.linesConverter("txt", File.ReadAllBytes(Path.Combine(Tests.Game.StartTests.Repo, "garderel.config/data", table.GetType().Name + ".txt"))), 1);
         }
 
         [Fact]

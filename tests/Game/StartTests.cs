@@ -47,7 +47,7 @@ namespace Tests.Game
 
             public void StartServer(string version = "1.0.0", string game = "/game")
             {
-                File.WriteAllText(Path.Combine(dir, "GameServer.json"), "{\"port\": " + m_port + ", \"data\": \"" + Path.Combine(Repo, "001_garderel/data")
+                File.WriteAllText(Path.Combine(dir, "GameServer.json"), "{\"port\": " + m_port + ", \"data\": \"" + Path.Combine(Repo, "garderel.config/data")
                     + "\", \"version\": \"" + version + "\", \"clientUrl\": \"http://127.0.0.1/client\", \"game\": \"" + game + "\"}");
                 var server = m_server = Start("GameServer.dll", Path.Combine(dir, "GameServer.json"));
                 var up = new ManualResetEventSlim();
