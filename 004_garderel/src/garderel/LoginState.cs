@@ -9,7 +9,7 @@ namespace garderel
     {
         public int type
         {
-            get { return 1; }
+            get { return StateType.Login; }
         }
 
         public void Enter()

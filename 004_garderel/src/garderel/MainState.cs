@@ -5,7 +5,7 @@ namespace garderel
 {
     public class MainState : IActionState
     {
-        public int type { get { return 2; } }
+        public int type { get { return StateType.Main; } }
 
         public void Enter()
         {
