@@ -12,16 +12,9 @@ namespace garderel
             ModuleManager.Inst().MainEnter();
             GuiManager.Inst().Initialize();
 
-            string music = "";
-            string homeScene = "";
-            bool jumpLoad = true;
-
-            music = GamePath.music.main;
-            homeScene = "s_home";
-
-            MusicManager.Inst().ReplaceMusic(music);
+            MusicManager.Inst().ReplaceMusic(GamePath.music.main);
             HomeSceneManager.Inst().Enter();
-            StateManager.Inst().Load(homeScene, HomeSceneManager.Inst().PreLoad, jumpLoad);
+            StateManager.Inst().Load("s_home", HomeSceneManager.Inst().PreLoad, true);
         }
 
         public static bool first = true;
