@@ -157,14 +157,14 @@ namespace garderel
         {
             switch (myTip)
             {
-                case ActivityModule.NewLogin7:
+                case MyTip.DailySign:
                     PlayerNotify.ContinueSign cs = PlayerModule.Inst().continueSign;
                     if (cs.awards != null && cs.awards.Count > 0)
                     {
                         return true;
                     }
                     break;
-                case 2:
+                case MyTip.Activity7Day:
                     int day = ActivityModule.Inst().GetToday();
                     ActivityModule.Date date = ActivityModule.Inst().Find(ActivityModule.Inst().dates, ActivityModule.NewLogin7);
                     if (date != null && date.entries.Count > 0)
@@ -178,11 +178,11 @@ namespace garderel
                         }
                     }
                     break;
-                case 3:
+                case MyTip.DoubleBuff:
                     var itemCfgT = tab.special.Inst().Find(it => it.id == 1);
                     return PlayerModule.Inst().GetSpecicalCount(cfg.special.Type.VipExp) < itemCfgT.count;
 
-                case 4:
+                case MyTip.TaskOfDailyAndAchieve:
                     {
                         List<ProtoTask> dailys = TaskModule.Inst().dailys;
                         for (int i = 0; i < dailys.Count; i++)
