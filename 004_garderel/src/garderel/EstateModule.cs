@@ -80,7 +80,7 @@ namespace garderel
                     (EstateNotify.Item it) =>
                     {
                         cfg.item itCfg = tab.item.Inst().Find(it.mId);
-                        return itCfg.type.main == 2 && itCfg.type.subs == 5;
+                        return itCfg.type.main == (int)cfg.item.MainType.Decorate && itCfg.type.subs == (int)cfg.item.SubsType.PC;
                     }
                 );
         }
