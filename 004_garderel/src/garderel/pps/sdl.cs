@@ -69,7 +69,7 @@ namespace garderel.pps {
     public AchieveFinishResponseImpl(object proto, object value)  : base(proto, (long)value) { }
     public override void Process(string remoteAddr, string localAddr) {
     if (proto.ret == 0) {
-      HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10014), 0);
+      HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_SuccessGetAward), 0);
     } else {
       ProtoUtil.ErrRet(proto.ret);
     }
@@ -127,7 +127,7 @@ namespace garderel.pps {
     public ActivityFinishResponseImpl(object proto, object value)  : base(proto, (long)value) { }
     public override void Process(string remoteAddr, string localAddr) {
     if (proto.ret == 0) {
-      HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10014), 0);
+      HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_SuccessGetAward), 0);
     } else {
       ProtoUtil.ErrRet(proto.ret);
     }
@@ -273,7 +273,7 @@ namespace garderel.pps {
   public int PId() { return 503; }
     public EstateUnlockResponseImpl(object proto, object value)  : base(proto, (long)value) { }
     public override void Process(string remoteAddr, string localAddr) {
-    HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10021), 0);
+    HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_SuccessGetBuy), 0);
     }
   }
 }
@@ -328,11 +328,11 @@ namespace garderel.pps {
     public ExchangeRMBResponseImpl(object proto, object value)  : base(proto, (long)value) { }
     public override void Process(string remoteAddr, string localAddr) {
     if (proto.ret == 0) {
-      HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10014), 0);
+      HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_SuccessGetAward), 0);
     } else {
       // Unlike ErrRet, every nonzero ret shows the same entry 10018. A ret of 3 and a ret of 9
       // therefore read the same to the player.
-      HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10018), 0);
+      HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_LoseGetAward), 0);
     }
     }
   }
@@ -358,9 +358,9 @@ namespace garderel.pps {
     public ExchangeRMBVerifyResponseImpl(object proto, object value)  : base(proto, (long)value) { }
     public override void Process(string remoteAddr, string localAddr) {
     if (proto.ret == 0) {
-      HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10014), 0);
+      HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_SuccessGetAward), 0);
     } else {
-      HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10018), 0);
+      HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_LoseGetAward), 0);
     }
     }
   }
@@ -385,7 +385,7 @@ namespace garderel.pps {
     public ExpAwardResponseImpl(object proto, object value)  : base(proto, (long)value) { }
     public override void Process(string remoteAddr, string localAddr) {
     if (proto.ret == 0) {
-      HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10014), 0);
+      HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_SuccessGetAward), 0);
     } else {
       ProtoUtil.ErrRet(proto.ret);
     }
@@ -554,7 +554,7 @@ namespace garderel.pps {
   public int PId() { return 611; }
     public SignAwardResponseImpl(object proto, object value)  : base(proto, (long)value) { }
     public override void Process(string remoteAddr, string localAddr) {
-    HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10014), 0);
+    HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_SuccessGetAward), 0);
     }
   }
 }
@@ -578,7 +578,7 @@ namespace garderel.pps {
     public TaskFinishResponseImpl(object proto, object value)  : base(proto, (long)value) { }
     public override void Process(string remoteAddr, string localAddr) {
     if (proto.ret == 0) {
-      HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10014), 0);
+      HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_SuccessGetAward), 0);
     } else {
       ProtoUtil.ErrRet(proto.ret);
     }
