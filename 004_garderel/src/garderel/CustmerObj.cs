@@ -143,7 +143,7 @@ namespace garderel
                     seat.Key.PlayScreen(this, game);
                     break;
                 case State.Leave:
-                    string[] talkProb = CodeStr.StrValue(10024).Split('|');
+                    string[] talkProb = CodeStr.StrValue(ClientErrorCode.Manage_CustomerSpeak).Split('|');
                     if(UnityEngine.Random.Range(0, int.Parse(talkProb[1])) >= int.Parse(talkProb[0]))
                     {
                         
@@ -187,7 +187,7 @@ namespace garderel
         private static IEnumerator CustomerShowTalk(Transform tran, SpriteRenderer sprite, float time)
         {
             UnityHelper.Show(tran, true);
-            string[] talkIcon = CodeStr.StrValue(50002).Split('|');
+            string[] talkIcon = CodeStr.StrValue(ClientErrorCode.Customer_TalkShow).Split('|');
             sprite.sprite = SpritesManager.Inst().Find(talkIcon[UnityEngine.Random.Range(0, talkIcon.Length)]);
             yield return WaitSeconds.Delay(time, Util.TimeType.Time);
             UnityHelper.Hide(tran, true);

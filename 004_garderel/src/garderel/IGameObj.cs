@@ -91,7 +91,7 @@ namespace garderel
             m_objRes = CSingleton<tab.item>.Instance.Find(m_mId);
 
             // create the object
-            m_obj = GameObjPool.Instance.CreateObjSync(m_stepIdx < 0 ? CodeStr.StrValue(10029) : m_objRes.levels[m_stepIdx].model); 
+            m_obj = GameObjPool.Instance.CreateObjSync(m_stepIdx < 0 ? CodeStr.StrValue(ClientErrorCode.Manage_StartLockTablePrefab) : m_objRes.levels[m_stepIdx].model); 
             UnityHelper.Show(m_obj.transform, transform, true, false);
             UnityHelper.SetLayerRecursively(m_transform, tagLayer);
 
