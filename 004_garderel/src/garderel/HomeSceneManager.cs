@@ -213,7 +213,7 @@ public class HomeSceneManager : Singleton<HomeSceneManager>, IScene, IGameEvent
     void GetCustomerData()
     {
         m_customerOutTime = TimerManager.Inst().serverTimeMs;
-        string numstr = CodeStr.StrValue(10025);
+        string numstr = CodeStr.StrValue(ClientErrorCode.Manage_CustomerOut);
         string[] num = numstr.Split('|');
         m_customerOutNum[0] = int.Parse(num[0]);
         m_customerOutNum[1] = int.Parse(num[1]);
@@ -388,18 +388,18 @@ public class HomeSceneManager : Singleton<HomeSceneManager>, IScene, IGameEvent
     public void SummonNextNpc(bool IsStart)
     {
         NpcObj temp = npcObjs.Dequeue();
-        temp.ChangeState(0);
+        temp.ChangeState(NpcObj.State.Reset);
         if (IsStart)
         {
             temp.HideObj();
         }
         npcObjs.Enqueue(temp);
-        npcObjs.Peek().ChangeState(1);
+        npcObjs.Peek().ChangeState(NpcObj.State.Enter);
     }
 
     public void LevelNpc()
     {
-        npcObjs.Peek().ChangeState(3);
+        npcObjs.Peek().ChangeState(NpcObj.State.Leave);
     }
 
     public void SummonCustomer(int count)
