@@ -36,9 +36,9 @@ namespace garderel
 
         void OnTimer()
         {
-            int anim = HSingleton<PlayerModule>.Inst().BankCoin(Singleton<TimerManager>.Inst().serverTimeMs / 1000);
-            UnityHelper.ShowHide(m_coinRoot, anim > 0);
-            m_textShow.text = anim.ToString();
+            int coin = HSingleton<PlayerModule>.Inst().BankCoin(Singleton<TimerManager>.Inst().serverTimeMs / 1000);
+            UnityHelper.ShowHide(m_coinRoot, coin > 0);
+            m_textShow.text = coin.ToString();
         }
     }
 }
