@@ -46,9 +46,9 @@ namespace garderel
             return x.type != y.type || x.uniqueId != y.uniqueId;
         }
 
-        public static implicit operator bool(EntityId foo)
+        public static implicit operator bool(EntityId id)
         {
-            return foo.type != Obj3DType.None;
+            return id.type != Obj3DType.None;
         }
     }
 }
