@@ -195,10 +195,10 @@ namespace garderel
             {
                 if (dropObj != null)
                 {
-                    int uid = dropObj.mId;
+                    int dropId = dropObj.mId;
                     HomeSceneManager.Inst().DestroyObj(dropObj);
                     dropObj = null;
-                    HomeSceneManager.Inst().Record(garderel.pps.CombatRequest.CType.GetDrop, uid);
+                    HomeSceneManager.Inst().Record(garderel.pps.CombatRequest.CType.GetDrop, dropId);
                     MusicManager.Inst().PlaySound(dropClickMusic);
                     UnityHelper.ShowHide(dropRoot, false);
                     HomeSceneManager.Inst().PlayGetMoneyShow(dropRoot, 50);
