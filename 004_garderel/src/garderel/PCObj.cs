@@ -39,10 +39,10 @@ namespace garderel
         {
             UnityHelper.Hide(screen);
         }
-        public void PCToGrayOrWhite(bool IsGood)// true=gray false=white
+        public void PCToGrayOrWhite(bool isBroken)// true=gray false=white
         {
-            PCShow.color = IsGood ? Color.gray : Color.white;
-            UnityHelper.ShowHide(screenBreak, IsGood);
+            PCShow.color = isBroken ? Color.gray : Color.white;
+            UnityHelper.ShowHide(screenBreak, isBroken);
         }
 
     }
