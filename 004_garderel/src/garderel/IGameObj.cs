@@ -41,17 +41,17 @@ namespace garderel
 
         public void SetOrder(int order)
         {
-            int orderLimit = 0;
+            int baseOrder = 0;
             switch (type)
             {
                 case Obj3DType.Drop:
-                    orderLimit = 3000;
+                    baseOrder = 3000;
                     break;
                 default:
-                    orderLimit = 1000;
+                    baseOrder = 1000;
                     break;
             }
-            m_sortScript.RelocateLayer(order, orderLimit);
+            m_sortScript.RelocateLayer(order, baseOrder);
         }
 
         public virtual void Initialize(Transform parent, Obj3DType type, int mId, int stepIdx)
