@@ -104,8 +104,8 @@ namespace garderel
             m_alongs.Clear();
             for (int i = 0; i < points.Count; ++i)
             {
-                Vector2 t = points[i];
-                if ((t - m_pos).sqrMagnitude > 0.01f || i == points.Count - 1) m_alongs.Enqueue(t);
+                Vector2 point = points[i];
+                if ((point - m_pos).sqrMagnitude > 0.01f || i == points.Count - 1) m_alongs.Enqueue(point);
             }
             PrepareMove(m_alongs.Peek() - m_pos);
         }
