@@ -24,7 +24,6 @@ namespace garderel
         {
             Grid start = HomeSceneManager.Inst().createMap.Query(from);
             Grid end = HomeSceneManager.Inst().createMap.Query(to);
-            Grid current = HomeSceneManager.Inst().createMap.Query(from);
 
             Path path = m_cachedPaths.Find(it => it.from == start && it.to == end);
             if (path == null)
@@ -155,9 +154,9 @@ namespace garderel
                     seat.Key.FreeSeat(this, game);
                     if (!seat.Key.dirty)
                     {
-                        garderel.cfg.item._level gamelv = CSingleton<tab.item>.Inst().Find(seat.Key.value.mId).levels[seat.Key.value.stepIdx];
-                        garderel.cfg.item obj = CSingleton<tab.item>.Inst().Find(gamelv.value);
-                        if (UnityEngine.Random.Range(0,10000) < obj.levels[0].value)
+                        garderel.cfg.item._level tableLv = CSingleton<tab.item>.Inst().Find(seat.Key.value.mId).levels[seat.Key.value.stepIdx];
+                        garderel.cfg.item dirtyItem = CSingleton<tab.item>.Inst().Find(tableLv.value);
+                        if (UnityEngine.Random.Range(0,10000) < dirtyItem.levels[0].value)
                         {
                             seat.Key.dirty = true;
                             HSingleton<PlayerModule>.Inst().tableDirtys.Add(seat.Key.value.mId);
@@ -232,9 +231,9 @@ namespace garderel
                 case State.PlayGame:
                     long pass = timeMs - timeMsEnter;
                     garderel.cfg.item girl = CSingleton<tab.item>.Inst().Find(it => it.id == GirlId);
-                    float w = girl.levels[HSingleton<EstateModule>.Inst().girls[0].stepIdx].attr[0].value * 1.0f / 10000;
-                    garderel.cfg.item it_ = CSingleton<tab.item>.Inst().Find(it => it.id == game.mId);
-                    float total = it_.levels[game.stepIdx].value * 1000 * (1 - w);
+                    float speedUp = girl.levels[HSingleton<EstateModule>.Inst().girls[0].stepIdx].attr[0].value * 1.0f / 10000;
+                    garderel.cfg.item gameCfg = CSingleton<tab.item>.Inst().Find(it => it.id == game.mId);
+                    float total = gameCfg.levels[game.stepIdx].value * 1000 * (1 - speedUp);
                     if (pass > total) ChangeState(State.Leave);
                     ChangeSlider(1.0f * pass / total);
                     break;
@@ -274,11 +273,11 @@ namespace garderel
             ChangeState(State.PlayGame);
         }
         //顾客游戏设置进度条
-        public void ChangeSlider(float num)
+        public void ChangeSlider(float progress)
         {
-            if (m_barSlider != null && (num >= 0 && num <= 1))
+            if (m_barSlider != null && (progress >= 0 && progress <= 1))
             {
-                m_barSlider.size = new Vector2(1f * num, m_barSlider.size.y);
+                m_barSlider.size = new Vector2(1f * progress, m_barSlider.size.y);
             }
         }
     }
