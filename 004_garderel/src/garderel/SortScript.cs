@@ -46,15 +46,15 @@ namespace garderel
         public void DoInitialize()
         {
             // The true argument includes inactive children.
-            var taHudRenderer = gameObject.GetComponentsInChildren<SpriteRenderer>(true);
-            for (int i = 0; i < taHudRenderer.Length; i++)
+            var spriteRenderers = gameObject.GetComponentsInChildren<SpriteRenderer>(true);
+            for (int i = 0; i < spriteRenderers.Length; i++)
             {
-                Record(taHudRenderer[i]);
+                Record(spriteRenderers[i]);
             }
-            var taHudRendererSpine = gameObject.GetComponentsInChildren<SkeletonAnimation>(true);
-            for (int i = 0; i < taHudRendererSpine.Length; i++)
+            var skeletons = gameObject.GetComponentsInChildren<SkeletonAnimation>(true);
+            for (int i = 0; i < skeletons.Length; i++)
             {
-                Record(taHudRendererSpine[i].GetComponent<MeshRenderer>());
+                Record(skeletons[i].GetComponent<MeshRenderer>());
             }
         }
 
@@ -85,10 +85,9 @@ namespace garderel
             for (int i = 0; i < sorts.Count; i++)
             {
                 Sort thisSort = sorts[i];
-                Sort r = thisSort;
-                for (int m = 0; m < r.sps.Count; ++m)
+                for (int m = 0; m < thisSort.sps.Count; ++m)
                 {
-                    SP v = r.sps[m];
+                    SP v = thisSort.sps[m];
                     // Destroyed renderers compare false under Unity's object check and are
                     // skipped.
                     if (v.sp)
