@@ -61,7 +61,7 @@ namespace garderel
             }
             else
             {
-                int n = Mathf.RoundToInt((float)length * timePassed / timeTotal);
+                int n = Mathf.RoundToInt(length * timePassed / timeTotal);
                 StringBuilder sb = new StringBuilder();
                 int offset = 0;
                 for (int i = 0; i < segments.Count; ++i)
@@ -71,9 +71,8 @@ namespace garderel
                     {
                         if (offset + t.text.Length <= n)
                         {
-                            int q = t.text.Length;
                             sb.Append(Encode(t.text, tp, t));
-                            offset += q;
+                            offset += t.text.Length;
                         }
                         else if (n - offset > 0)
                         {
