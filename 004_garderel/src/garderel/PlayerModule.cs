@@ -239,12 +239,12 @@ namespace garderel
         public bool ExistBuff(EffectType type)
         {
             // A buff type with no entry counts as absent.
-            PlayerNotify.Buff b = buffs.Find(it => { return it.type == (int)type; });
-            if (b == null)
+            PlayerNotify.Buff buff = buffs.Find(it => { return it.type == (int)type; });
+            if (buff == null)
                 return false;
             // endTime is compared in whole seconds of server time; a buff whose endTime equals the
             // current second still counts as active.
-            return ! (b.endTime < TimerManager.Inst().serverTimeMs / 1000);
+            return ! (buff.endTime < TimerManager.Inst().serverTimeMs / 1000);
         }
 
         public void AddToken(int money, int coin)
@@ -265,16 +265,16 @@ namespace garderel
                 case cfg.special.Type.Use_Coin:
                     // These four types read the server counter whose mId equals the type value,
                     // and give 0 when no counter exists.
-                    PlayerNotify.Counter c = m_specs.Find(it => { return it.mId == (int)type; });
-                    if (c == null)
+                    PlayerNotify.Counter counter = m_specs.Find(it => { return it.mId == (int)type; });
+                    if (counter == null)
                         return 0;
-                    return c.count;
+                    return counter.count;
                 case cfg.special.Type.Customer:
-                    cfg.special va = tab.special.Inst().Find((int)cfg.special.Type.Customer);
+                    cfg.special customerCfg = tab.special.Inst().Find((int)cfg.special.Type.Customer);
                     // The local count is clamped to the configured count: with a config count of
                     // 50 and a counter of 63, this returns 50.
-                    if (customerCounter >= va.count)
-                        return va.count;
+                    if (customerCounter >= customerCfg.count)
+                        return customerCfg.count;
                     return customerCounter;
 
             }
@@ -288,9 +288,9 @@ namespace garderel
             if (item != null)
             {
                 // Matches the counter whose mId equals item.id; a null item or no match gives 0.
-                PlayerNotify.Counter ns = m_npcADs.Find(it => { return it.mId == item.id; });
-                if (ns != null)
-                    return ns.count;
+                PlayerNotify.Counter counter = m_npcADs.Find(it => { return it.mId == item.id; });
+                if (counter != null)
+                    return counter.count;
             }
             return 0;
         }
