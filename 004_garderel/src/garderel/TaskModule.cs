@@ -58,9 +58,9 @@ namespace garderel {
                 // An entry with a known mId is replaced in place and reported through
                 // onTaskUpdate; an unknown one is appended without that event.
                 foreach (ProtoTask up in dailyUps.norm) {
-                    int ifind = dailys.FindIndex(info => { return info.mId == up.mId; });
-                    if (ifind >= 0) {
-                        HSingleton<TaskModule>.Inst().onTaskUpdate.Fire(dailys[ifind] = up);
+                    int idx = dailys.FindIndex(info => { return info.mId == up.mId; });
+                    if (idx >= 0) {
+                        HSingleton<TaskModule>.Inst().onTaskUpdate.Fire(dailys[idx] = up);
                     }
                     else {
                         dailys.Add(up);
@@ -70,9 +70,9 @@ namespace garderel {
                 // Removal runs after the merge, so a task that is both updated and listed as done
                 // ends up removed.
                 for (int i = 0; i < dailyUps.done.Count; ++i) {
-                    int isfind = dailys.FindIndex(it => it.mId == dailyUps.done[i]);
-                    if (isfind >= 0) {
-                        dailys.RemoveAt(isfind);
+                    int idx = dailys.FindIndex(it => it.mId == dailyUps.done[i]);
+                    if (idx >= 0) {
+                        dailys.RemoveAt(idx);
                     }
                 }
             }
