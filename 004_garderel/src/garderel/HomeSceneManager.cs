@@ -11,10 +11,7 @@ using Util.Extention;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using HtmlAgilityPack;
-using garderel.cfg;
-using garderel.pps;
 using UnityEngine.Rendering;
-using Util;
 
 namespace garderel
 {
