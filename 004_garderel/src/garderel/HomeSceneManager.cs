@@ -46,14 +46,13 @@ public class HomeSceneManager : Singleton<HomeSceneManager>, IScene, IGameEvent
 
         public garderel.pps.CombatRequest.CR Convert()
         {
-            var cr = new garderel.pps.CombatRequest.CR()
+            return new garderel.pps.CombatRequest.CR()
             {
                 type = m_type,
                 mId = m_mId,
                 randSeed = m_randSeed,
                 time = m_time
             };
-            return cr;
         }
     }
     long m_customerOutTime;
