@@ -210,10 +210,10 @@ public class HomeSceneManager : Singleton<HomeSceneManager>, IScene, IGameEvent
     {
         m_customerOutTime = TimerManager.Inst().serverTimeMs;
         string numstr = CodeStr.StrValue(ClientErrorCode.Manage_CustomerOut);
-        string[] num = numstr.Split('|');
-        m_customerOutNum[0] = int.Parse(num[0]);
-        m_customerOutNum[1] = int.Parse(num[1]);
-        m_fixedTime = int.Parse(num[2]);
+        string[] parts = numstr.Split('|');
+        m_customerOutNum[0] = int.Parse(parts[0]);
+        m_customerOutNum[1] = int.Parse(parts[1]);
+        m_fixedTime = int.Parse(parts[2]);
     }
 
     protected void OnFrameUpdate()
@@ -383,13 +383,13 @@ public class HomeSceneManager : Singleton<HomeSceneManager>, IScene, IGameEvent
 
     public void SummonNextNpc(bool IsStart)
     {
-        NpcObj temp = npcObjs.Dequeue();
-        temp.ChangeState(NpcObj.State.Reset);
+        NpcObj npc = npcObjs.Dequeue();
+        npc.ChangeState(NpcObj.State.Reset);
         if (IsStart)
         {
-            temp.HideObj();
+            npc.HideObj();
         }
-        npcObjs.Enqueue(temp);
+        npcObjs.Enqueue(npc);
         npcObjs.Peek().ChangeState(NpcObj.State.Enter);
     }
 
@@ -497,10 +497,10 @@ public class HomeSceneManager : Singleton<HomeSceneManager>, IScene, IGameEvent
             case garderel.pps.CombatRequest.CType.TOKEN_UPDATE:
                 {
                     long now = TimerManager.Inst().serverTimeMs / 1000;
-                    int num =HSingleton<PlayerModule>.Inst().BankCoin(now);
-                    HSingleton<PlayerModule>.Inst().AddToken(0, num);
+                    int coin =HSingleton<PlayerModule>.Inst().BankCoin(now);
+                    HSingleton<PlayerModule>.Inst().AddToken(0, coin);
                     AddOp(new Op(type, 0, now, seed), PlayerBehaviorType.NowSend);
-                    GuiManager.Inst().ReplaceAll(typeof(HomePageFrame).Name).As<HomePageFrame>().GetMoneyShow(null, num);
+                    GuiManager.Inst().ReplaceAll(typeof(HomePageFrame).Name).As<HomePageFrame>().GetMoneyShow(null, coin);
                 }
                 break;
             case garderel.pps.CombatRequest.CType.FIX:
@@ -525,10 +525,10 @@ public class HomeSceneManager : Singleton<HomeSceneManager>, IScene, IGameEvent
                 {
                     PlayAD((long now) =>
                     {
-                        int uuid = HSingleton<PlayerModule>.Inst().tableDirtys.Find(it => it == mId);
-                        if (uuid > 0)
+                        int dirtyId = HSingleton<PlayerModule>.Inst().tableDirtys.Find(it => it == mId);
+                        if (dirtyId > 0)
                         {
-                            HSingleton<PlayerModule>.Inst().tableDirtys.Remove(uuid);
+                            HSingleton<PlayerModule>.Inst().tableDirtys.Remove(dirtyId);
                         }
                         EstateNotify.Item station = EstateModule.Inst().equips.Find(it => it.mId == mId);
                         item._level levelCfg = tab.item.Inst().Find(mId).levels[station.stepIdx];
@@ -648,8 +648,8 @@ public class HomeSceneManager : Singleton<HomeSceneManager>, IScene, IGameEvent
     {
         if (GamePath.ads)
         {
-            string m_eventUseId = AuthModule.Inst().account.openId + "-" + (TimerManager.Inst().serverTimeMs / 1000);
-            AnalyticsData.Inst().OnChargeRequest(m_eventUseId, "ad", 0.1, "rmb", 0D, cType.ToString());
+            string orderId = AuthModule.Inst().account.openId + "-" + (TimerManager.Inst().serverTimeMs / 1000);
+            AnalyticsData.Inst().OnChargeRequest(orderId, "ad", 0.1, "rmb", 0D, cType.ToString());
             if (!m_IsOpenADs)
             {
                 m_IsOpenADs = true;
@@ -659,7 +659,7 @@ public class HomeSceneManager : Singleton<HomeSceneManager>, IScene, IGameEvent
                     {
                         action.Invoke(TimerManager.Inst().serverTimeMs / 1000);
                         m_IsOpenADs = false;
-                        AnalyticsData.Inst().OnChargeSuccess(m_eventUseId);
+                        AnalyticsData.Inst().OnChargeSuccess(orderId);
                     }, delegate ()
                     {
                         m_IsOpenADs = false;
