@@ -132,8 +132,7 @@ namespace garderel
         protected void Process(object proto)
         {
             Util.Logger.Instance.Info("Execute protocol : " + proto.ToString());
-            var imp = ProtoImpls.manager.GetImpl(proto, 0L);
-            imp.Process(string.Empty, string.Empty);
+            ProtoImpls.manager.GetImpl(proto, 0L).Process(string.Empty, string.Empty);
         }
 
         void Receive(UnityWebRequest www)
