@@ -473,11 +473,9 @@ namespace garderel.pps {
       // rows of 0, 100 and 250 in that order and a player at 180, the row at 100 is picked. If no
       // row qualifies, FindLast returns null and lvData.lv throws at the next call.
       var lvData = CSingleton<tab.exp>.Inst().RecordList.FindLast((it) => it.totalExp <= HSingleton<PlayerModule>.Inst().totalExp);
-      var uid = Singleton<AuthModule>.Inst().account.openId;
-      Singleton<AuthModule>.Inst().account.type.ToString();
       // Reports the account openId, the account type, the tag "login" and the looked-up level to
       // AnalyticsData.
-      Singleton<AnalyticsData>.Inst().SetAccount(uid, Singleton<AuthModule>.Inst().account.type, "login", lvData.lv);
+      Singleton<AnalyticsData>.Inst().SetAccount(Singleton<AuthModule>.Inst().account.openId, Singleton<AuthModule>.Inst().account.type, "login", lvData.lv);
     } else {
       // A nonzero login ret opens the error box and leaves the state and the player binding
       // untouched.
@@ -667,7 +665,7 @@ namespace garderel.pps {
     /// (T)proto throws InvalidCastException when the registered factory pairs a message with the
     /// wrong handler type, so the type in Register and the T of the handler must match.
     /// </summary>
-    public IProtoTokenIdImpl(object proto, long obj) { m_proto = (T)proto; m_value = obj; }
+    public IProtoTokenIdImpl(object proto, long meta) { m_proto = (T)proto; m_value = meta; }
     public abstract void Process(string remoteAddr, string localAddr);
   }
 }
