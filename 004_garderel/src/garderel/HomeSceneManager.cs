@@ -583,7 +583,6 @@ public class HomeSceneManager : Singleton<HomeSceneManager>, IScene, IGameEvent
             case PlayerBehaviorType.NowSend:
                 {
                     m_lastTrySyncTime = UnityEngine.Time.realtimeSinceStartup;
-                    ConvertOps(op);
                     HttpNetwork.Inst().Communicate(AuthModule.Inst().addr, ConvertOps(op));
                 }
                 break;
