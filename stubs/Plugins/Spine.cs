@@ -1,5 +1,5 @@
 // Stands in for the Spine runtime (Spine, Spine.Unity): the classes part 004 names; skeletons are not drawn.
-// Spine's interfaces and enums are declared by 004_garderel/src/Util/UIUtil.cs; no class here implements them.
+// Spine's interfaces and enums are declared by garderel/src/Util/UIUtil.cs; no class here implements them.
 using UnityEngine;
 
 namespace Spine

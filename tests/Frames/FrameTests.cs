@@ -26,7 +26,7 @@ namespace Tests.Frames
         {
             Fresh(() => new BundleManager());
             m_gui = Fresh(() => new GuiManager());
-            Scripts(Path.Combine(StartTests.Repo, "004_garderel/Resources"));
+            Scripts(Path.Combine(StartTests.Repo, "garderel/Resources"));
             var load = ILSharpWrapper.load;
             Undo(() =>
             {

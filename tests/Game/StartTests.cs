@@ -41,7 +41,7 @@ namespace Tests.Game
                 l.Stop();
                 Directory.CreateDirectory(Path.Combine(dir, "StreamingAssets"));
                 File.WriteAllText(Path.Combine(dir, "StreamingAssets/GamePath.xml"),
-                    Regex.Replace(File.ReadAllText(Path.Combine(Repo, "004_garderel/StreamingAssets/GamePath.xml")), @"127\.0\.0\.1:\d+", "127.0.0.1:" + m_port).Replace("noUpdateSrv=\"0\"", "noUpdateSrv=\"" + (noUpdateSrv ? 1 : 0) + "\""));
+                    Regex.Replace(File.ReadAllText(Path.Combine(Repo, "garderel/StreamingAssets/GamePath.xml")), @"127\.0\.0\.1:\d+", "127.0.0.1:" + m_port).Replace("noUpdateSrv=\"0\"", "noUpdateSrv=\"" + (noUpdateSrv ? 1 : 0) + "\""));
                 File.Copy(Path.Combine(Repo, "stubs/GameServer/notice.xml"), Path.Combine(dir, "notice.xml"));
             }
 
@@ -64,7 +64,7 @@ namespace Tests.Game
 
             public void StartGame(string platform = "WindowsEditor")
             {
-                File.WriteAllText(Path.Combine(dir, "example.json"), "{\"dataPath\": \"" + Path.Combine(Repo, "004_garderel")
+                File.WriteAllText(Path.Combine(dir, "example.json"), "{\"dataPath\": \"" + Path.Combine(Repo, "garderel")
                     + "\", \"streamingAssetsPath\": \"StreamingAssets\", \"persistentDataPath\": \"run\", \"platform\": \"" + platform + "\"}");
                 m_game = Start("example.dll", Path.Combine(dir, "example.json"));
                 m_game.OutputDataReceived += (s, e) => { lock (m_out) m_out.AppendLine(e.Data); };
