@@ -67,7 +67,7 @@ namespace garderel.LSharpScript
             });
             right_doing.onClick.AddListener(() =>
             {
-                HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10010), 0f);
+                HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_CondNotEnough), 0f);
             });
         }
 
@@ -93,7 +93,7 @@ namespace garderel.LSharpScript
             Text.text = achieveTask._Lv.des;
             progress.value = progressRange.current * 1.0f / progressRange.max;
             progress_Text.text = progressRange.ToStyle1();
-            right_Text.text = CodeStr.StrValue(10011, achieveTask._Lv.drop.count);
+            right_Text.text = CodeStr.StrValue(ClientErrorCode.Manage_AddCoinShow, achieveTask._Lv.drop.count);
             UnityHelper.ShowHide(right_drop_coin,achieveTask._Lv.drop.id==1,false);
             UnityHelper.ShowHide(right_drop_money,achieveTask._Lv.drop.id==2,false);
             UnityHelper.ShowHide(right_award, progressRange.max <= progressRange.current, false);

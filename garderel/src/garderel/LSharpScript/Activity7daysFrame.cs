@@ -91,7 +91,7 @@ namespace garderel.LSharpScript
                 // while Today 3 shows string 10010.
                 if (Today+1 != continueDays)
                 {
-                    HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10010), 0);
+                    HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_CondNotEnough), 0);
                 }
                 else
                 {
@@ -107,10 +107,10 @@ namespace garderel.LSharpScript
                             new ActivityFinishRequest { typeId = m_activity7Day.Day.entries[0].tId });
                             break;
                         case garderel.pps.ProtoStatus.UNAVAILABLE:
-                            HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10010), 0);
+                            HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_CondNotEnough), 0);
                             break;
                         case garderel.pps.ProtoStatus.TIMEOUT:
-                            HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10026), 0);
+                            HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_AlreadyReceived), 0);
                             break;
                     }
                 }
@@ -153,9 +153,9 @@ namespace garderel.LSharpScript
             Today = HSingleton<ActivityModule>.Inst().GetToday();
             // Worked example with Today 2: the time text receives 5, the progress bar gets 3/7 ≈
             // 0.43 and the progress text receives 3 and 7.
-            top1_Text_time.text = CodeStr.StrValue(60003, continueDays - Today);
+            top1_Text_time.text = CodeStr.StrValue(ClientErrorCode.Activity_DayShow, continueDays - Today);
             top1_progress.value = (Today+1) * 1.0f / continueDays;
-            top1_progress_Text.text = CodeStr.StrValue(30003, Today+1, continueDays);
+            top1_progress_Text.text = CodeStr.StrValue(ClientErrorCode.Task_Progress, Today+1, continueDays);
             var dates = HSingleton<ActivityModule>.Inst().dates;
             var activity = HSingleton<ActivityModule>.Inst().Find(dates, (int)cfg.activity.Type.SevenRank);
             // Without a SevenRank activity only the header changes and the day list keeps its
@@ -178,7 +178,7 @@ namespace garderel.LSharpScript
             // One row per config day, labelled with the i-th piece of string 60002 split on '|'.
             // When the config has no days, the list is left untouched.
             List<Activity7day> localDate = new List<Activity7day>();
-            var labels = CodeStr.StrValue(60002).Split('|');
+            var labels = CodeStr.StrValue(ClientErrorCode.Activity_activityMoneyShow).Split('|');
             if (activityCfg.days.Count > 0)
             {
                 for (int i = 0; i < activityCfg.days.Count; i++)

@@ -145,7 +145,7 @@ namespace garderel.LSharpScript
 
             Now_cannot.onClick.AddListener(() =>
             { 
-                HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10010), 0f);
+                HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_CondNotEnough), 0f);
             });
         }
 
@@ -180,7 +180,7 @@ namespace garderel.LSharpScript
                 ActivityModule.Date date = HSingleton<ActivityModule>.Inst().FindDate(1);
                 Now_bg_day.text = activity7Day.Day.name;
                 Now_bg_nowTask.text = activity7Day.Day.entries[0].name;
-                Now_bg_Image_Text.text = CodeStr.StrValue(20003,activity7Day.ShowNum);
+                Now_bg_Image_Text.text = CodeStr.StrValue(ClientErrorCode.LvlUp_Drop,activity7Day.ShowNum);
                 var task = FindTask(date.entries,activity7Day.Day.entries[0].tId);
                 Now_progress_Text.text = CodeStr.StrValue("{0}/{1}",task.status == ProtoStatus.Finished? activity7Day.Day.entries[0].cond.value:task.clue, activity7Day.Day.entries[0].cond.value);
                 Now_progress.value = (task.status == ProtoStatus.Finished ? activity7Day.Day.entries[0].cond.value : task.clue) * 1.0f / activity7Day.Day.entries[0].cond.value;
@@ -193,7 +193,7 @@ namespace garderel.LSharpScript
             {
                 //不是今天的一天
                 show_bg_day.text = activity7Day.Day.name;
-                show_bg_Image_Text.text =CodeStr.StrValue(20003,activity7Day.ShowNum) ;
+                show_bg_Image_Text.text =CodeStr.StrValue(ClientErrorCode.LvlUp_Drop,activity7Day.ShowNum) ;
                 UnityHelper.ShowHide(show_award,activity7Day.today > activity7Day.Day.mId,false);
                 UnityHelper.ShowHide(show_delay,activity7Day.today < activity7Day.Day.mId,false);
             }

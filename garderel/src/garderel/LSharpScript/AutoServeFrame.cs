@@ -58,7 +58,7 @@ namespace garderel.LSharpScript
                 }
                 else
                 {
-                    HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10023), 0);
+                    HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_CanNotGet), 0);
                 }
             });
             bg_close.onClick.AddListener(() =>
@@ -97,7 +97,7 @@ namespace garderel.LSharpScript
         {
             var spe = CSingleton<tab.special>.Inst().Find((int)cfg.special.Type.Auto);
             // Uses the same count-minus-used formula as the ad button's check.
-            Text.text = CodeStr.StrValue(40001,spe.count- HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.Auto));
+            Text.text = CodeStr.StrValue(ClientErrorCode.Double_Count,spe.count- HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.Auto));
         }
 
 	}

@@ -114,7 +114,7 @@ namespace garderel.LSharpScript
             // The label is computed only on show and on sync, so it does not advance with time
             // between syncs.
             var time = (Singleton<Util.TimerManager>.Inst().serverTimeMs / 1000);
-            GetNum.text = CodeStr.StrValue(10011, HSingleton<PlayerModule>.Inst().BankCoin(time));
+            GetNum.text = CodeStr.StrValue(ClientErrorCode.Manage_AddCoinShow, HSingleton<PlayerModule>.Inst().BankCoin(time));
         }
     }
 }

@@ -110,7 +110,7 @@ namespace garderel.LSharpScript
 
             top_task.text = task.des;
             top_progress.value = (continueSign.clue * 1f) / (task.cond.value * 1f);
-            top_progress_Text.text = CodeStr.StrValue(30003, range.current, range.max);
+            top_progress_Text.text = CodeStr.StrValue(ClientErrorCode.Task_Progress, range.current, range.max);
             top_day.text = PlayerModule.Inst().continueSign?.continueDays.ToString();
             ChangeTextRectTransform();
             DisplayCenter();
@@ -119,7 +119,7 @@ namespace garderel.LSharpScript
         void DisplayCenter()
         {
             var continueSign = PlayerModule.Inst().continueSign;
-            var moneyShows = CodeStr.StrValue(20005).Split('|');
+            var moneyShows = CodeStr.StrValue(ClientErrorCode.LvlUp_LvlUpMoneyShow).Split('|');
             if (continueSign != null)
             {
                 var records = garderel.tab.sign.Inst().RecordList;

@@ -83,11 +83,11 @@ namespace garderel.LSharpScript
                         
                 }else if (m_sign.nowTask == MySign.NowTask.Doing || m_sign.nowTask == MySign.NowTask.IsLock)
                 {
-                    HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10010), 0f);
+                    HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_CondNotEnough), 0f);
                 }
                 else
                 {
-                    HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10022), 0f);
+                    HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_CanNotByPass), 0f);
                 }
             });
         }
@@ -116,9 +116,9 @@ namespace garderel.LSharpScript
             var protoContinueSign = HSingleton<PlayerModule>.Inst().continueSign;
             var nowDay =  protoContinueSign == null?0: protoContinueSign.continueDays;
             
-            days.text = CodeStr.StrValue(30002,sign.sign.dayContinue);
-            money_bg_Text.text = CodeStr.StrValue(20003,sign.GetMoneyNumShow);
-            progress_Text.text = CodeStr.StrValue(30003, nowDay, sign.sign.dayContinue);
+            days.text = CodeStr.StrValue(ClientErrorCode.Sign_Days,sign.sign.dayContinue);
+            money_bg_Text.text = CodeStr.StrValue(ClientErrorCode.LvlUp_Drop,sign.GetMoneyNumShow);
+            progress_Text.text = CodeStr.StrValue(ClientErrorCode.Task_Progress, nowDay, sign.sign.dayContinue);
             progress.value = (nowDay * 1.0f / sign.sign.dayContinue);
             ShowNow();
         }

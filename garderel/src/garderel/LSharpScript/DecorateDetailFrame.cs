@@ -90,7 +90,7 @@ namespace garderel.LSharpScript
 				}
 				else
 				{
-					HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10009), 0);
+					HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_MoneyNotEnough), 0);
 				}
 			});
 		}
@@ -134,11 +134,11 @@ namespace garderel.LSharpScript
 			{
 				if(item.id == 1000)
 				{
-					center_decorate_buy_des_Tip2_ShowText.text = CodeStr.StrValue(10013);
+					center_decorate_buy_des_Tip2_ShowText.text = CodeStr.StrValue(ClientErrorCode.Manage_AddCoinLimit);
 				}
 				else
 				{
-					center_decorate_buy_des_Tip2_ShowText.text = CodeStr.StrValue(10012);
+					center_decorate_buy_des_Tip2_ShowText.text = CodeStr.StrValue(ClientErrorCode.Manage_AddCoinIncome);
 				}
 			}
 			center_decorate_buy_des_Tip2_Text.text = equipType.lv.attr[0].value.ToString();

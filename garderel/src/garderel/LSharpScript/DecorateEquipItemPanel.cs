@@ -63,7 +63,7 @@ namespace garderel.LSharpScript
             //用不了
             noHave.onClick.AddListener(() =>
             {
-                HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10005), 0);
+                HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_Tip1), 0);
             });
 
             api.GetComponent<Button>().onClick.AddListener(() =>

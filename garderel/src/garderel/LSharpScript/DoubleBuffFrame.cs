@@ -55,7 +55,7 @@ namespace garderel.LSharpScript
 				}
 				else
 				{
-					HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10023), 0);
+					HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_CanNotGet), 0);
 				}
 			});
 		}
@@ -87,7 +87,7 @@ namespace garderel.LSharpScript
 		{
 			var special = CSingleton<tab.special>.Inst().Find((int)cfg.special.Type.DOUBLE);
 			var remaining = special.count - HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.DOUBLE);
-			Text.text = CodeStr.StrValue(40001,remaining);
+			Text.text = CodeStr.StrValue(ClientErrorCode.Double_Count,remaining);
 		}
 	}
 }

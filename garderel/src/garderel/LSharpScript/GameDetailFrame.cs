@@ -144,7 +144,7 @@ namespace garderel.LSharpScript
 			}
 			else
 			{
-				HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10009), 0);
+				HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_MoneyNotEnough), 0);
 			}
 		}
 		

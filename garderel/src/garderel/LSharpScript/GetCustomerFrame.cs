@@ -58,7 +58,7 @@ namespace garderel.LSharpScript
 				}
 				else
 				{
-					HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10023), 0);
+					HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_CanNotGet), 0);
 				}
 			});
 			close.onClick.AddListener(()=>
@@ -84,14 +84,14 @@ namespace garderel.LSharpScript
 		
 		private void OnDisplay()
 		{
-			var str = CodeStr.StrValue(10017).Split('|');
+			var str = CodeStr.StrValue(ClientErrorCode.Manage_GetCustomTitle).Split('|');
 			var limit = CSingleton<tab.special>.Inst().Find((int)cfg.special.Type.custom_limit);
 			UnityHelper.ShowHide(GetOneCustomer, HSingleton<PlayerModule>.Inst().customerCounter <limit.count);
 			UnityHelper.ShowHide(GetMuchCustomer, HSingleton<PlayerModule>.Inst().customerCounter >= limit.count);
 			title.text = str[1];
 			var special = CSingleton<tab.special>.Inst().Find((int)cfg.special.Type.ADD_CUSTOMER);
 			var remaining = special.count - HSingleton<PlayerModule>.Inst().GetSpecicalCount(cfg.special.Type.ADD_CUSTOMER);
-			Text.text = CodeStr.StrValue(40001,remaining);
+			Text.text = CodeStr.StrValue(ClientErrorCode.Double_Count,remaining);
 		}
 		public override void OnHide()
 		{

@@ -57,7 +57,7 @@ namespace garderel.LSharpScript
         {
             var wxdaKuan = CSingleton<garderel.tab.wxdakuan>.Inst().Find(record.mId);
             this.TimeText.text = TimerManager.twepoch.AddSeconds(record.time).ToString();
-            this.NumText.text = CodeStr.StrValue(20003, wxdaKuan.renminbi * 1.000f / 10000);
+            this.NumText.text = CodeStr.StrValue(ClientErrorCode.LvlUp_Drop, wxdaKuan.renminbi * 1.000f / 10000);
         }
 
     }

@@ -55,7 +55,7 @@ namespace garderel.LSharpScript
         public void SetValue(wxdakuan wxdakuan)
         {
             m_wxdakuan = wxdakuan;
-            this.Text1.text = CodeStr.StrValue(20003, m_wxdakuan.renminbi / m_exchangeMoney);
+            this.Text1.text = CodeStr.StrValue(ClientErrorCode.LvlUp_Drop, m_wxdakuan.renminbi / m_exchangeMoney);
             this.Image_type.text = m_wxdakuan.des;
         }
 

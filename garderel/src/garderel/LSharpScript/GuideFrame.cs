@@ -97,7 +97,7 @@ namespace garderel.LSharpScript
         private void OnGuideSync()
         {
             this.m_task = CSingleton<tab.task>.Inst().Find(HSingleton<TaskModule>.Inst().main.mId);
-            this.center_text_progressText.text = CodeStr.StrValue(30003, HSingleton<TaskModule>.Inst().main.clue, this.m_task.cond.value);
+            this.center_text_progressText.text = CodeStr.StrValue(ClientErrorCode.Task_Progress, HSingleton<TaskModule>.Inst().main.clue, this.m_task.cond.value);
             this.center_des.text = this.m_task.name;
             this.bottom_Text.text = this.m_task.drop.count.ToString();
             UnityHelper.ShowHide(this.Get, HSingleton<TaskModule>.Inst().main.status == ProtoStatus.PROTO_STATUS_FINISH, false);

@@ -246,7 +246,7 @@ namespace garderel.LSharpScript
             {
                 HSingleton<PlayerModule>.Inst().Reset();
                 Singleton<GuiManager>.Inst().ShowFrame(typeof(NoviceGuideFrame).Name);
-                int id = int.Parse(CodeStr.StrValue(10027));
+                int id = int.Parse(CodeStr.StrValue(ClientErrorCode.Manage_StartCreateNum));
                 HSingleton<PlayerModule>.Inst().AddCustomer(id);
                 Singleton<HomeSceneManager>.Inst().SummonCustomer(id);
                 
@@ -306,7 +306,7 @@ namespace garderel.LSharpScript
                 var buffCustomerProtect = WayGetBuffTime(EffectType.effect_customer_protect);
                 if (buffCustomerProtect != null)
                 {        
-                    buttom_AutoServe_Time_timeRemaining.text = CodeStr.StrValue(10019, buffCustomerProtect.endTime - Singleton<TimerManager>.Inst().serverTimeMs / 1000);
+                    buttom_AutoServe_Time_timeRemaining.text = CodeStr.StrValue(ClientErrorCode.Manage_ShowTime, buffCustomerProtect.endTime - Singleton<TimerManager>.Inst().serverTimeMs / 1000);
                 }
             }
             else
@@ -319,7 +319,7 @@ namespace garderel.LSharpScript
                 var buffCoinAdd = WayGetBuffTime(EffectType.effect_coin_add);
                 if (buffCoinAdd != null)
                 {
-                    center_doubleBuff_Time_timeRemaining.text = CodeStr.StrValue(10019, buffCoinAdd.endTime - Singleton<TimerManager>.Inst().serverTimeMs / 1000);
+                    center_doubleBuff_Time_timeRemaining.text = CodeStr.StrValue(ClientErrorCode.Manage_ShowTime, buffCoinAdd.endTime - Singleton<TimerManager>.Inst().serverTimeMs / 1000);
                 }
             }
             else
@@ -359,11 +359,11 @@ namespace garderel.LSharpScript
             top_MyCoin_count.text = HSingleton<PlayerModule>.Inst().coin.ToString();
             if (HSingleton<PlayerModule>.Inst().money > 1000000)
             {
-                top_MyMoney_count.text = CodeStr.StrValue(20003, HSingleton<PlayerModule>.Inst().money / 10000);
+                top_MyMoney_count.text = CodeStr.StrValue(ClientErrorCode.LvlUp_Drop, HSingleton<PlayerModule>.Inst().money / 10000);
             }
             else
             {
-                top_MyMoney_count.text = CodeStr.StrValue(20003, Math.Round(HSingleton<PlayerModule>.Inst().money * 1.0f / 10000, 2));
+                top_MyMoney_count.text = CodeStr.StrValue(ClientErrorCode.LvlUp_Drop, Math.Round(HSingleton<PlayerModule>.Inst().money * 1.0f / 10000, 2));
             }
 
 
@@ -402,7 +402,7 @@ namespace garderel.LSharpScript
             money.Play(top_MyMoney.transform);
             var coin = FXControl.Create("Vfx_Test_money");
             coin.Play(top_MyCoin.transform);
-            var sounds = CodeStr.StrValue(10020).Split('|');
+            var sounds = CodeStr.StrValue(ClientErrorCode.Manage_CoinMusic).Split('|');
             Singleton<MusicManager>.Inst().PlaySound(sounds[1]);
             coin.transform.position = dropRoot!=null ? (Vector3)MyWorldToScreen(dropRoot) : Vector3.zero;
 
@@ -477,7 +477,7 @@ namespace garderel.LSharpScript
             {
                 var cT = CSingleton<garderel.tab.task>.Inst().Find(HSingleton<TaskModule>.Inst().main.mId);
                 buttom_guide_Inside_Text.text = cT.des;
-                buttom_guide_Inside_Text1.text = CodeStr.StrValue(30003,  HSingleton<TaskModule>.Inst().main.clue, cT.cond.value);
+                buttom_guide_Inside_Text1.text = CodeStr.StrValue(ClientErrorCode.Task_Progress,  HSingleton<TaskModule>.Inst().main.clue, cT.cond.value);
                 Util.UnityHelper.ShowHide(buttom_guide_goto, HSingleton<TaskModule>.Inst().main.status == ProtoStatus.newbie);
                 Util.UnityHelper.ShowHide(buttom_guide_wip, HSingleton<TaskModule>.Inst().main.status == ProtoStatus.processing);
             }

@@ -98,7 +98,7 @@ namespace garderel.LSharpScript
                 // Copies the same string that OnShow writes into top_inviteNum_Text, then shows
                 // the message with string code 70001, passing 0 as the second Display argument.
                 ThirdpartLogin.Inst().CopyToClipboard(PlayerModule.Inst().GetInviteByteToStr());
-                ComMsgModule.Inst().Display(CodeStr.StrValue(70001).ToString(), 0);
+                ComMsgModule.Inst().Display(CodeStr.StrValue(ClientErrorCode.Preson_HintCopy).ToString(), 0);
             });;
             top_inviteFriend.onClick.AddListener(delegate { GuiManager.Inst().ShowFrame(typeof(InviteGetFrame).Name); });;
             // The account openId is read at click time, so the share uses whichever account

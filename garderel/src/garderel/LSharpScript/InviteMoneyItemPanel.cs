@@ -66,7 +66,7 @@ namespace garderel.LSharpScript
         public void SetValue(wxdakuan wxdakuan)
         {
             m_wxdakuan = wxdakuan;
-            this.Text1.text = CodeStr.StrValue(20003, m_wxdakuan.renminbi / 10000f);
+            this.Text1.text = CodeStr.StrValue(ClientErrorCode.LvlUp_Drop, m_wxdakuan.renminbi / 10000f);
             UnityHelper.Hide(Text2);
             this.Image_type.text = wxdakuan.des;
         }

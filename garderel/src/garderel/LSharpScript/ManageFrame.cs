@@ -142,7 +142,7 @@ center_menu_list.listItem = ILSharpWrapper.load(typeof(ManageMenuItemPanel).Name
                 }
                 else
                 {
-                    HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10009));
+                    HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_MoneyNotEnough));
                 }
             });
             bg_close.onClick.AddListener(() =>
@@ -211,7 +211,7 @@ center_menu_list.listItem = ILSharpWrapper.load(typeof(ManageMenuItemPanel).Name
             List<item> records = CSingleton<tab.item>.Inst().RecordList;
             List<DecoratePage> decorates = new List<DecoratePage>();
             List<item> menus = new List<item>();
-            string[] typeNames = CSingleton<tab.messageTip>.Inst().Find(10001).des.Split('|');
+            string[] typeNames = CSingleton<tab.messageTip>.Inst().Find(ClientErrorCode.Manage_DecorateName).des.Split('|');
             for (int i = 0; i < records.Count; i++)
             {
                 int type = records[i].type.main;
@@ -246,11 +246,11 @@ center_menu_list.listItem = ILSharpWrapper.load(typeof(ManageMenuItemPanel).Name
             {
                 case ManagePageType.decorate:
                     center_decorate_list.SetValues(decorates.ToArray());
-                    tip_Text.text = CodeStr.StrValue(10002);
+                    tip_Text.text = CodeStr.StrValue(ClientErrorCode.Manage_DecorateTip);
                     break;
                 case ManagePageType.menu:
                     center_menu_list.SetValues(menus.ToArray());
-                    tip_Text.text = CodeStr.StrValue(10003);
+                    tip_Text.text = CodeStr.StrValue(ClientErrorCode.Manage_MenuTip);
                     break;
             }
         }
@@ -275,13 +275,13 @@ center_menu_list.listItem = ILSharpWrapper.load(typeof(ManageMenuItemPanel).Name
             UnityHelper.ShowHide(center_girls_lvUp, nextIndex != StepIndex);
             UnityHelper.ShowHide(center_girls_LvMax, nextIndex == StepIndex);
             center_girls_top_name.text = girl.levels[StepIndex].name;
-            center_girls_top_lv.text = CodeStr.StrValue(10008, StepIndex + 1);
+            center_girls_top_lv.text = CodeStr.StrValue(ClientErrorCode.Manage_NextLvl, StepIndex + 1);
             center_girls_top_des.text = girl.levels[StepIndex].des;
             center_girls_center_des_Tip1_Text.text = girl.levels[nextIndex].upAwardMoney.ToString();
             center_girls_center_des_Tip2_Text.text =
-                CodeStr.StrValue(10007, girl.levels[nextIndex].attr[0].value / 100);
-            center_girls_center_des_lv.text = CodeStr.StrValue(10006, nextIndex + 1);
-            tip_Text.text = CodeStr.StrValue(10004);
+                CodeStr.StrValue(ClientErrorCode.Manage_Persent, girl.levels[nextIndex].attr[0].value / 100);
+            center_girls_center_des_lv.text = CodeStr.StrValue(ClientErrorCode.Manage_LvTip, nextIndex + 1);
+            tip_Text.text = CodeStr.StrValue(ClientErrorCode.Manage_GirlTip);
             if (nextIndex != StepIndex)
             {
                 center_girls_lvUp_name.text = girl.levels[StepIndex + 1].cost.ToString();

@@ -77,7 +77,7 @@ namespace garderel.LSharpScript
 
             isLock.onClick.AddListener(() =>
             {
-                HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10005), 0);
+                HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_Tip1), 0);
             });
         }
 

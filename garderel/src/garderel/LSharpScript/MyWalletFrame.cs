@@ -80,14 +80,14 @@ namespace garderel.LSharpScript
                     ChangeShow((wxdakuan)bg_scroll_control_center_GetNewMoney.values[first.Value]);
                 }
             });
-            bg_scroll_control_bottom_des.text = CodeStr.StrValue(80001);
+            bg_scroll_control_bottom_des.text = CodeStr.StrValue(ClientErrorCode.GetMoney_rule);
             bg_BtnGetMoney.onClick.AddListener((() =>
             {
                 if (m_CanGet)
                 {
                     if (HSingleton<PlayerModule>.Inst().money < m_wxdakuan.renminbi)
                     {
-                        var desc = CodeStr.StrValue(80005).Split('|');
+                        var desc = CodeStr.StrValue(ClientErrorCode.GetMoney_MoneyNotEnoughGet).Split('|');
                         T.AsUI<GetMoneySecondFrame>().Display(desc[0], desc[1], desc[2]);
                         return;
                     }
@@ -106,13 +106,13 @@ namespace garderel.LSharpScript
                     }
                     else
                     {
-                        var desc = CodeStr.StrValue(80008).Split('|');
+                        var desc = CodeStr.StrValue(ClientErrorCode.GetMoney_InviteAlreadyGet).Split('|');
                         T.AsUI<GetMoneySecondFrame>().Display(desc[0], desc[1], desc[2]);
                     }
                 }
                 else
                 {
-                    var desc = CodeStr.StrValue(80006).Split('|');
+                    var desc = CodeStr.StrValue(ClientErrorCode.GetMoney_CannotGet).Split('|');
                     T.AsUI<GetMoneySecondFrame>().Display(desc[0], desc[1], desc[2]);
                 }
             }));
@@ -262,7 +262,7 @@ namespace garderel.LSharpScript
                 
                 
                 bg_scroll_control_center_get_condition.text = wxdakuan.condDes[i];
-                bg_scroll_control_center_get_progress_Text.text = CodeStr.StrValue(30003, 
+                bg_scroll_control_center_get_progress_Text.text = CodeStr.StrValue(ClientErrorCode.Task_Progress, 
                         ConditionValue(wxdakuan.conds[i].type), wxdakuan.conds[i].value);
                 bg_scroll_control_center_get_progress.value = (
                         value * 1.0f / wxdakuan.conds[i].value);

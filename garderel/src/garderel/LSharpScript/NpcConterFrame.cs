@@ -69,7 +69,7 @@ namespace garderel.LSharpScript{
                     }
                     else
                     {
-                        HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10023) ,0f);
+                        HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_CanNotGet) ,0f);
                     }
                 }
                 GuiManager.Inst().HideFrame(api);
@@ -110,16 +110,16 @@ namespace garderel.LSharpScript{
             
             switch ((NpcId)mId) {
                 case NpcId.chaishen:
-                    bg_title.text = CodeStr.StrValue(10015);
+                    bg_title.text = CodeStr.StrValue(ClientErrorCode.Manage_NpcChaishen);
                 break;
                 case NpcId.zhoujie:
-                    bg_title.text = CodeStr.StrValue(10016);
+                    bg_title.text = CodeStr.StrValue(ClientErrorCode.Manage_NpcZhoujie);
                     break;
             }
 
             if (m_item!=null)
             {
-                CaishenShow.text = CodeStr.StrValue(40001, m_item.levels[0].value - HSingleton<PlayerModule>.Inst().GetNpcCount(m_item));
+                CaishenShow.text = CodeStr.StrValue(ClientErrorCode.Double_Count, m_item.levels[0].value - HSingleton<PlayerModule>.Inst().GetNpcCount(m_item));
             }
         }
     }

@@ -157,7 +157,7 @@ namespace garderel.LSharpScript
             scroll_content_bg_CopyBtn.onClick.AddListener(() =>
             {
                 ThirdpartLogin.Inst().CopyToClipboard(HSingleton<PlayerModule>.Inst().GetInviteByteToStr());
-                HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(70001),0f);
+                HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Preson_HintCopy),0f);
             });
             scroll_content_center_content_invite_Btn.onClick.AddListener(() =>
             {
@@ -165,12 +165,12 @@ namespace garderel.LSharpScript
             });
             scroll_content_center_content_help_Btn.onClick.AddListener(() =>
             {
-                ThirdpartLogin.Inst().CopyToClipboard(CodeStr.StrValue(70013));
-                HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(70001),0f);
+                ThirdpartLogin.Inst().CopyToClipboard(CodeStr.StrValue(ClientErrorCode.Preson_QQnumber));
+                HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Preson_HintCopy),0f);
             });
             scroll_content_center_content_clean_Btn.onClick.AddListener(() =>
             {
-                HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(70004),0f);
+                HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Preson_HintClean),0f);
             });
             scroll_content_center_content_update_Btn.onClick.AddListener(() =>
             {
@@ -190,7 +190,7 @@ namespace garderel.LSharpScript
             });
             scroll_content_center_content_logOut_Btn.onClick.AddListener(() =>
             {
-                T.AsUI<CommonUserSecondFrame>().Display(CodeStr.StrValue(70008),CodeStr.StrValue(70009),()=>
+                T.AsUI<CommonUserSecondFrame>().Display(CodeStr.StrValue(ClientErrorCode.Preson_LogoutTitle),CodeStr.StrValue(ClientErrorCode.Preson_Logout),()=>
                 {
                     GuiManager.Inst().ReplaceAll(typeof(VersionCheckFrame).Name,false);
                 });
@@ -199,7 +199,7 @@ namespace garderel.LSharpScript
 
         IEnumerator CheckVersion()
         {
-            string[] texts = CodeStr.StrValue(70005).Split('|');
+            string[] texts = CodeStr.StrValue(ClientErrorCode.Preson_HintVersion).Split('|');
             HSingleton<ComMsgModule>.Inst().Display(texts[0], 0f);
             yield return WaitSeconds.Delay(1f);
             HSingleton<ComMsgModule>.Inst().Display(texts[1], 0f);
@@ -225,10 +225,10 @@ namespace garderel.LSharpScript
             Util.UnityHelper.ShowHide(scroll_content_top_touxiang_WXHeadShow, HSingleton<PlayerModule>.Inst().WXsprite != null);
             scroll_content_bg_playerInviteId.text = HSingleton<PlayerModule>.Inst().GetInviteByteToStr();
             scroll_content_bg_WXtitle.text = HSingleton<PlayerModule>.Inst().playerInfo.name;
-            CodeStr.StrValue(70013);
+            CodeStr.StrValue(ClientErrorCode.Preson_QQnumber);
             scroll_content_center_content_help_showQQText.text = CodeStr.StrValue("{0}{1}",
-                CodeStr.StrValue(70012),
-                CodeStr.StrValue(70013));
+                CodeStr.StrValue(ClientErrorCode.Preson_QQInvite),
+                CodeStr.StrValue(ClientErrorCode.Preson_QQnumber));
         }
 
         public override void OnHide()

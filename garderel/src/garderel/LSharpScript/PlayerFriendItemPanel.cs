@@ -55,7 +55,7 @@ namespace garderel.LSharpScript
         {
             Name.text = friend.name;
             var time = Helper.FromClock(friend.timeInvite);
-            Time.text = CodeStr.StrValue(70010, time.Year, time.Month, time.Day);
+            Time.text = CodeStr.StrValue(ClientErrorCode.Preson_AddFriendTime, time.Year, time.Month, time.Day);
         }
 
     }

@@ -67,7 +67,7 @@ namespace garderel.LSharpScript
             right_doing.onClick.AddListener(() =>
             {
                 //当前没有可以升级
-                HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(20004), 0);
+                HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.LvlUp_TakeShow), 0);
             });
         }
 
@@ -97,8 +97,8 @@ namespace garderel.LSharpScript
             UnityHelper.ShowHide(right_done, exp.m_proto == ProtoStatus.Done);
             UnityHelper.ShowHide(right_award, exp.m_proto == ProtoStatus.Award);
             UnityHelper.ShowHide(right_doing, exp.m_proto == ProtoStatus.Doing);
-            this.left_Image_Text.text = CodeStr.StrValue(20001, exp.m_exp.lv);
-            this.center_Text.text = CodeStr.StrValue(20002, exp.m_exp.totalExp - progress);
+            this.left_Image_Text.text = CodeStr.StrValue(ClientErrorCode.LvlUp_Name, exp.m_exp.lv);
+            this.center_Text.text = CodeStr.StrValue(ClientErrorCode.LvlUp_Des, exp.m_exp.totalExp - progress);
 
             if (playerExp == 0 && exp.m_exp.totalExp == 0)
             {
@@ -109,8 +109,8 @@ namespace garderel.LSharpScript
                 this.center_progress.value = playerExp * 1.000000f / exp.m_exp.totalExp;
             }
             
-            this.center_progress_Text.text = CodeStr.StrValue(30003, progress, exp.m_exp.totalExp);
-            this.right_Text.text = CodeStr.StrValue(20003, exp.m_exp.money * 1.000f / 10000);
+            this.center_progress_Text.text = CodeStr.StrValue(ClientErrorCode.Task_Progress, progress, exp.m_exp.totalExp);
+            this.right_Text.text = CodeStr.StrValue(ClientErrorCode.LvlUp_Drop, exp.m_exp.money * 1.000f / 10000);
         }
 
     }

@@ -261,7 +261,7 @@ namespace garderel.LSharpScript {
         }
         IEnumerator MyPop() {
             UnityHelper.Show(Pop);
-            Pop_ComMsgPanel_des.text = CodeStr.StrValue(70014);
+            Pop_ComMsgPanel_des.text = CodeStr.StrValue(ClientErrorCode.Preson_Agreement);
             Pop_ComMsgPanel.GetComponent<Tweener>().Play(true);
             yield return WaitSeconds.Delay(1f, TimeType.Time);
             UnityHelper.Hide(Pop);

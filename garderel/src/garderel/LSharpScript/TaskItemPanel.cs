@@ -75,7 +75,7 @@ namespace garderel.LSharpScript
             });
             right_doing.onClick.AddListener(delegate
             {
-                HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(10010), 0f);
+                HSingleton<ComMsgModule>.Inst().Display(CodeStr.StrValue(ClientErrorCode.Manage_CondNotEnough), 0f);
             });
         }
 
@@ -115,7 +115,7 @@ namespace garderel.LSharpScript
             // Fill fraction; for example, r.current 3 of r.max 5 gives 0.6.
             progress.value = r.current * 1f / r.max;
             progress_Text.text = r.ToStyle1();
-            right_Text.text = CodeStr.StrValue(10011, m_taskCfg.drop.count.ToString());
+            right_Text.text = CodeStr.StrValue(ClientErrorCode.Manage_AddCoinShow, m_taskCfg.drop.count.ToString());
         }
     }
 }

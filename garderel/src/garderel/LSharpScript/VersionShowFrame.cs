@@ -54,7 +54,7 @@ namespace garderel.LSharpScript {
         public override void OnShow()
         {
             base.OnShow();
-            bg_ShowVersion.text = CodeStr.StrValue(70011);
+            bg_ShowVersion.text = CodeStr.StrValue(ClientErrorCode.Preson_version);
         }
     }
 }
