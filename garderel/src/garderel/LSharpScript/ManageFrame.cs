@@ -136,7 +136,7 @@ center_menu_list.listItem = ILSharpWrapper.load(typeof(ManageMenuItemPanel).Name
             {
                 int UserMoney = HSingleton<PlayerModule>.Inst().coin;
                 EstateNotify.Item GirlData = HSingleton<EstateModule>.Inst().girls[0];
-                if (CSingleton<tab.item>.Inst().Find((it => it.type.main == 4)).levels[GirlData.stepIdx + 1].cost <= UserMoney)
+                if (CSingleton<tab.item>.Inst().Find((it => it.type.main == (int)item.MainType.Girl)).levels[GirlData.stepIdx + 1].cost <= UserMoney)
                 {
                     Singleton<HomeSceneManager>.Inst().CombatSync(new EstateUnlockRequest() { id = GirlData.mId, });
                 }
@@ -218,9 +218,9 @@ center_menu_list.listItem = ILSharpWrapper.load(typeof(ManageMenuItemPanel).Name
                 int subType = records[i].type.subs;
                 switch (type)
                 {
-                    case 2:
+                    case (int)item.MainType.Decorate:
                         DecoratePage page = new DecoratePage();
-                        if (subType == 2)
+                        if (subType == (int)item.SubsType.Desktop)
                         {
                             var dex = records[i].id % 1100;
                             page.items = records[i].levels;
@@ -237,7 +237,7 @@ center_menu_list.listItem = ILSharpWrapper.load(typeof(ManageMenuItemPanel).Name
                         }
                         decorates.Add(page);
                         break;
-                    case 3:
+                    case (int)item.MainType.Game:
                         menus.Add(records[i]);
                         break;
                 }
@@ -270,7 +270,7 @@ center_menu_list.listItem = ILSharpWrapper.load(typeof(ManageMenuItemPanel).Name
         {
             int StepIndex = HSingleton<EstateModule>.Inst().girls.
                 Find(it => it.mId / 1000 == 4).stepIdx;
-            item girl = CSingleton<tab.item>.Inst().Find((it => it.type.main == 4));
+            item girl = CSingleton<tab.item>.Inst().Find((it => it.type.main == (int)item.MainType.Girl));
             var nextIndex = StepIndex < maxLevelIndex ? StepIndex + 1 : maxLevelIndex;
             UnityHelper.ShowHide(center_girls_lvUp, nextIndex != StepIndex);
             UnityHelper.ShowHide(center_girls_LvMax, nextIndex == StepIndex);
