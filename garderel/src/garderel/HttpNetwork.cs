@@ -165,7 +165,7 @@ namespace garderel
                     if (hp != null)
                     {
                         OnRecv();
-                        if (hp.code == 0)
+                        if (hp.code == CodeError.Succeed)
                         {
                             for (int i = 0; i < hp.protos.Count; ++i)
                             {

@@ -30,7 +30,7 @@ namespace garderel.LSharpScript
             byte[] bytes = File.ReadAllBytes(Framework.configPath);
             CSingleton<CSVTableManager>.Inst().LoadBinaryZipFile(bytes, new CSer(), false);
 
-            Global.cconf = DeJson.Serializer.Read<CConf>(CodeStr.StrValue(1001));
+            Global.cconf = DeJson.Serializer.Read<CConf>(CodeStr.StrValue(CodeError.CConf));
             
             // The factory maps a state type number to a new state object: Login gives LoginState
             // and Main gives MainState. Any other value returns null.

@@ -84,12 +84,12 @@ namespace garderel.LSharpScript {
                                             UnityHelper.ShowHide(game_forget,!string.IsNullOrEmpty(AuthModule.Inst().account.openId));
                                         });
             HttpNetwork.Instance.StartGame((reason, code) => {
-                                               if (reason == ReasonType.RT_OK && code == 0)
+                                               if (reason == ReasonType.RT_OK && code == CodeError.Succeed)
                                                {
                                                }
                                                else
                                                {
-                                                   if (code == 100)
+                                                   if (code == CodeError.VersionMissMatch)
                                                    {
                                                        var msgBoxFrame = GuiManager.Instance.ShowFrame<MessageBoxFrame>();
                                                        msgBoxFrame.SetDesc(CodeStr.StrValue(code),
