@@ -95,7 +95,7 @@ namespace garderel.LSharpScript
             progress_Text.text = progressRange.ToStyle1();
             right_Text.text = CodeStr.StrValue(ClientErrorCode.Manage_AddCoinShow, achieveTask._Lv.drop.count);
             UnityHelper.ShowHide(right_drop_coin,achieveTask._Lv.drop.id==1,false);
-            UnityHelper.ShowHide(right_drop_money,achieveTask._Lv.drop.id==2,false);
+            UnityHelper.ShowHide(right_drop_money,achieveTask._Lv.drop.id==CC.ItemMoney2,false);
             UnityHelper.ShowHide(right_award, progressRange.max <= progressRange.current, false);
             UnityHelper.ShowHide(right_doing, progressRange.max > progressRange.current, false);
         }
