@@ -13,15 +13,15 @@ namespace Util
         }
 
         public static bool IsAlphabet(int unicode) {
-            return (unicode >= (int)'a' && unicode <= (int)'z') ||
-                   (unicode >= (int)'A' && unicode <= (int)'Z');
+            return (unicode >= 'a' && unicode <= 'z') ||
+                   (unicode >= 'A' && unicode <= 'Z');
         }
 
         public static bool IsValidLetter(int unicode) {
-            return unicode >= (int)'0' && unicode <= (int)'9' ||
-                   unicode == (int)'.' ||
-                   unicode == (int)'-' ||
-                   unicode == (int)'_';
+            return unicode >= '0' && unicode <= '9' ||
+                   unicode == '.' ||
+                   unicode == '-' ||
+                   unicode == '_';
         }
         #endregion
 
