@@ -94,7 +94,7 @@ namespace garderel.LSharpScript
             progress.value = progressRange.current * 1.0f / progressRange.max;
             progress_Text.text = progressRange.ToStyle1();
             right_Text.text = CodeStr.StrValue(ClientErrorCode.Manage_AddCoinShow, achieveTask._Lv.drop.count);
-            UnityHelper.ShowHide(right_drop_coin,achieveTask._Lv.drop.id==1,false);
+            UnityHelper.ShowHide(right_drop_coin,achieveTask._Lv.drop.id==CC.ItemCoin1,false);
             UnityHelper.ShowHide(right_drop_money,achieveTask._Lv.drop.id==CC.ItemMoney2,false);
             UnityHelper.ShowHide(right_award, progressRange.max <= progressRange.current, false);
             UnityHelper.ShowHide(right_doing, progressRange.max > progressRange.current, false);

@@ -106,7 +106,7 @@ namespace garderel.LSharpScript
             RangeValue r = new RangeValue(task.clue, m_taskCfg.cond.value);
 
             // Drop id 1 shows the coin icon, 2 shows the money icon, and any other id hides both.
-            UnityHelper.ShowHide(right_drop_coin, m_taskCfg.drop.id == 1);
+            UnityHelper.ShowHide(right_drop_coin, m_taskCfg.drop.id == CC.ItemCoin1);
             UnityHelper.ShowHide(right_drop_money, m_taskCfg.drop.id == CC.ItemMoney2);
             UnityHelper.ShowHide(right_award, m_task.mId == 1 ? r.current >= m_taskCfg.cond.value : m_task.status == ProtoStatus.READYGET);
             UnityHelper.ShowHide(right_doing, m_task.mId == 1 ? r.current < m_taskCfg.cond.value : m_task.status == ProtoStatus.UN_DONE);
